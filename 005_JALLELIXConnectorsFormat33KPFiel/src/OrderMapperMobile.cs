@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using JALLELIX.Common.Types.Orders;
+using JALLELIX.Common.Interfaces;
+using JALLELIX.Common.Serialization;
+using JALLELIX.Connectors.Format_3_3_KP.FileStruct;
+
+namespace JALLELIX.Connectors.Format_3_3_KP.FieldMappers
+{
+    public class OrderMapperMobile : IOrderMapperMobile
+    {
+        /// <summary>
+        /// Mapper dla zamówienia dla JALLELIX Mobile
+        /// </summary>
+        /// <returns>Lista obiektów ZamowienieTypeMobile</returns>
+        public ZamowienieTypeMobile MapOrderFieldsMobile(List<object> orderDataMobile)
+        {
+            var collection = JallelixDeserializer<ZAM>.ConvertDataToDocument<ZAM_NAG, ZAM_POZ>(orderDataMobile);
+            ZamowienieTypeMobile orderMobile = new ZamowienieTypeMobile();
+
+            // WarId, DelInd, DocumentId and the zero totals are fixed values, not taken from the
+            // order.
+            orderMobile.NaglowekMobile.WarId = 1;
+            orderMobile.NaglowekMobile.DateMod = collection.Header.DATA_ZAM;
+            orderMobile.NaglowekMobile.DelInd = 0;
+            orderMobile.NaglowekMobile.DocumentId = "112233";
+            orderMobile.NaglowekMobile.Number = collection.Header.NR_ZAM;
+            orderMobile.NaglowekMobile.IssueDate = collection.Header.DATA_ZAM;
+            orderMobile.NaglowekMobile.WorthNet = 0;
+            orderMobile.NaglowekMobile.WorthGross = 0;
+            orderMobile.NaglowekMobile.Remarks = collection.Header.UWAGI;
+            // UserId takes ID_PRAC as a string without the numeric check used by OrderMapper.
+            orderMobile.NaglowekMobile.UserId = collection.Header.ID_PRAC;
+            // ID_KLT must be numeric, as in OrderMapper.
+            orderMobile.NaglowekMobile.CustomerId = long.Parse(collection.Header.ID_KLT);
+
+            foreach (var item in collection.Items)
+            {
+                PozycjaTypeMobile pozycja = new PozycjaTypeMobile();
+                pozycja.WarId = 1;
+                pozycja.DateMod = collection.Header.DATA_ZAM;
+                pozycja.DelInd = 0;
+                pozycja.DocumentId = "112233";
+                pozycja.Number = collection.Header.NR_ZAM;
+                pozycja.ProductUniqueId = item.ID_ASO;
+                // Every line gets Ordinal 1, so line order is not carried over.
+                pozycja.Ordinal = 1;
+                pozycja.Quantity = item.ILOSC;
+                pozycja.UnitId = item.ID_JED;
+                
+                orderMobile.PozycjeMobile.Add(pozycja);
+            }
+
+            return orderMobile;
+        }
+
+    }
+}

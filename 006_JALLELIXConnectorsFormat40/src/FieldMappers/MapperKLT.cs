@@ -1,0 +1,138 @@
+using JALLELIX.Common.JallelixConf;
+using JALLELIX.Common.Helpers;
+using JALLELIX.Common.Interfaces;
+using JALLELIX.Common.Types;
+using JALLELIX.Connectors.Format_4_0.FileStruct;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+
+namespace JALLELIX.Connectors.Format_4_0.FieldMappers
+{
+    /// <summary>
+    /// Builds the KLT customer set from the database, skipping excluded and duplicate customers,
+    /// and always appends the fixed retail customer.
+    /// </summary>
+    public class MapperKLT : JALLELIX.Common.Interfaces.IFieldMapper
+    {
+        private ExportSettingsType _exportSettings;
+
+        /// <summary>
+        /// Setter dla obiektu z parametrami eksportu
+        /// </summary>
+        public ExportSettingsType ExportSettings
+        {
+            set
+            {
+                this._exportSettings = value;
+            }
+        }
+
+        /// <summary>
+        /// Mapowanie pól JALLELIX na pola wg formatu pliku eksportu
+        /// </summary>
+        /// <param name="exportedData">Dane wejściowe</param>
+        public void MapJallelixFields(ref Dictionary<string, List<object>> exportedData)
+        {
+            List<object> dataKLT = new List<object>();
+
+            JallelixLogger.Trace("Client export range type: " + Configuration.ClientExportRangeType);
+
+            SqlQueryGenerator p = new SqlQueryGenerator(ref exportedData, "KLT");
+
+            string sql = p.Generate();
+
+            using (SqlConnection conn = new SqlConnection(Configuration.ConnectionString))
+            {
+                SqlCommand dbCommand = new SqlCommand(sql, conn);
+                dbCommand.CommandTimeout = Configuration.ServerTimeout;
+                conn.Open();
+                SqlDataReader reader = dbCommand.ExecuteReader();
+
+                JallelixLogger.Trace("KLT - has rows: " + reader.HasRows);
+
+                while (reader.Read())
+                {
+                    // Customers flagged "Nie raportuj" in pole4 are left out entirely.
+                    if (reader["k.pole4"].ToString() != "mStore - Nie raportuj") //Wyklucza odbiorcow z wlaczona opcja "Nie raportuj"
+                    {
+
+                        KLT newKLT = new KLT();
+
+                        //Uzupelnianie klientow
+                        newKLT.ID_MAG = !(Configuration.StoreSymbolAlternative != null && Configuration.StoreSymbolAlternative != string.Empty) ? Configuration.StoreSymbol : Configuration.StoreSymbolAlternative;
+                        newKLT.ID_KLT = reader["IdKontrahenta"].ToString() == "" ? "1" : reader["IdKontrahenta"].ToString();
+                        newKLT.ID_PLT = reader["IdPlatnika"].ToString() == "" ? "1" : reader["IdPlatnika"].ToString();
+                        newKLT.NAZWA = reader["NazwaPelna"].ToString() == "" ? reader["NazwaSkrot"].ToString() : reader["NazwaPelna"].ToString();
+                        newKLT.SKROT = reader["NazwaSkrot"].ToString() == "" ? reader["NazwaPelna"].ToString() : reader["NazwaSkrot"].ToString();
+                        newKLT.ID_KRAJ = reader["IdKraj"].ToString() == "" ? "PL" : reader["IdKraj"].ToString();
+                        newKLT.MIASTO = reader["Miejscowosc"].ToString() == "" ? "BRAK" : reader["Miejscowosc"].ToString();
+                        newKLT.KOD = reader["KodPocztowy"].ToString() == "" ? "00000" : reader["KodPocztowy"].ToString();
+                        newKLT.ULICA = reader["UlicaLokal"].ToString() == "" ? "BRAK" : reader["UlicaLokal"].ToString();
+                        newKLT.NR_LOK = "";
+                        // The dash-stripped NIP is checked only for emptiness; a non-empty NIP is
+                        // stored with its dashes.
+                        newKLT.NIP = reader["NIP"].ToString().Replace("-", "") == "" ? "0000000000" : reader["NIP"].ToString();
+                        // Any of these int.Parse or decimal.Parse calls throws on an empty or
+                        // non-numeric column and stops the mapping.
+                        newKLT.ST_MOB = int.Parse(reader["Zablokowany"].ToString());
+                        newKLT.ZABLOKOWANY = int.Parse(reader["Blokowanie"].ToString());
+                        newKLT.ID_WALUTA = "PLN";
+                        newKLT.LIMIT_KREDYT = decimal.Parse(reader["LimitKredytowy"].ToString());
+                        newKLT.LIMIT_SALDO = decimal.Parse(reader["LimitSaldo"].ToString());
+                        newKLT.MIN_LOGIST = decimal.Parse(reader["k.Pole5"].ToString());
+                        newKLT.PH = reader["IdHandlowca"].ToString();
+                        newKLT.PLAT_TERMIN = int.Parse(reader["TerminNaleznosci"].ToString());
+                        newKLT.PLAT_METOD = reader["MetodaPlatnosci"].ToString();
+                        newKLT.DOST_MIN = int.Parse(reader["k.Pole6"].ToString());
+                        newKLT.DOST_NA = int.Parse(reader["k.Pole7"].ToString());
+                        newKLT.DOST_DZIEN = reader["k.Pole8"].ToString();
+                        newKLT.DOST_LICZ = int.Parse(reader["k.Pole9"].ToString());
+                        newKLT.DOST_ROBOCZ = int.Parse(reader["k.Pole10"].ToString());
+
+                        // Customers with id "1" or named "Sprzedaż detaliczna" are skipped so the
+                        // fixed retail record added below is the only one.
+                        if (!ListContainsChecker.Contains<KLT>(ref dataKLT, newKLT) && newKLT.ID_KLT != "1" && newKLT.NAZWA != "Sprzedaż detaliczna")
+                        {
+                            dataKLT.Add(newKLT);
+                        }
+
+                    }
+                }
+
+                //Sprzedaz detaliczna - Dodanie rekordu na sztywno
+                KLT newKLT2 = new KLT();
+
+                newKLT2.ID_MAG = !(Configuration.StoreSymbolAlternative != null && Configuration.StoreSymbolAlternative != string.Empty) ? Configuration.StoreSymbol : Configuration.StoreSymbolAlternative;
+                newKLT2.ID_KLT = "1";
+                newKLT2.ID_PLT = "1";
+                newKLT2.NAZWA = "Sprzedaż detaliczna";
+                newKLT2.SKROT = "Sprzedaż detaliczna";
+                newKLT2.ID_KRAJ = "PL";
+                newKLT2.MIASTO = "BRAK";
+                newKLT2.KOD = "00000";
+                newKLT2.ULICA = "BRAK";
+                newKLT2.NR_LOK = "";
+                newKLT2.NIP = "0000000000";
+                newKLT2.ST_MOB = 1;
+                newKLT2.ID_WALUTA = "PLN";
+                newKLT2.PLAT_METOD = "1";
+
+                // Added after all rows, so the retail customer is always the last KLT record.
+                dataKLT.Add(newKLT2);
+
+
+
+
+
+                reader.Close();
+                JallelixLogger.Trace("KLT - rows number: " + dataKLT.Count);
+
+                if (!exportedData.ContainsKey("KLT")) exportedData.Add("KLT", dataKLT);
+            }
+
+
+        }
+
+
+    }
+}

@@ -1,0 +1,77 @@
+using JALLELIX.Orders.DAL;
+using JALLELIX.Orders.Types;
+using System;
+using System.Data.SqlClient;
+using JALLELIXHelper = JALLELIX.Common.Helpers;
+
+namespace JALLELIX.Orders
+{
+    /// <summary>
+    /// Order import on the 77xx procedures; approval here takes no InformacjeDodatkowe argument.
+    /// </summary>
+    public class ZamowieniaService77xx : ZamowienieServiceBase
+    {
+        protected override void DodajZamowienieSerwer(Common.Types.Orders.ZamowienieType zamowienie)
+        {
+            // Filled by the header insert; all later calls depend on it.
+            long docId = 0;
+            long posId = 0;
+
+            using (var connection = new SqlConnection(ConnectionString))
+            {
+                connection.Open();
+                var transaction = connection.BeginTransaction();
+
+                var context = new SqlContext(connection, transaction);
+
+                try
+                {
+                    // The header goes first so items and approval have a document id.
+                    db_77xx.RM_DodajZamowienie_Server(context, zamowienie.Naglowek.IdFirmy, zamowienie.Naglowek.IdKontrahenta,
+                        zamowienie.Naglowek.IdMagazynu, zamowienie.Naglowek.TypZamowieniaSql, zamowienie.Naglowek.DataClarion,
+                        zamowienie.Naglowek.IdUzytkownika, zamowienie.Naglowek.TrybRejestracjiSql,
+                        zamowienie.Naglowek.ObliczanieOdSql, zamowienie.Naglowek.FlagaStanu, out docId);
+                    foreach (var pozycjaZam in zamowienie.Pozycje)
+                    {
+                        // The fixed zero arguments are the same as in the other order versions.
+                        db_77xx.RM_DodajPozycjeZamowienia_Server(context, out posId, docId,
+                            pozycjaZam.IdArtykulu, pozycjaZam.KodVat, pozycjaZam.Ilosc, decimal.Zero, decimal.Zero,
+                            pozycjaZam.IloscDoRezerwacji, pozycjaZam.CenaNetto, pozycjaZam.CenaBrutto,
+                            pozycjaZam.CenaNettoWaluta, pozycjaZam.CenaBruttoWaluta, pozycjaZam.Przelicznik,
+                            pozycjaZam.Jednostka, pozycjaZam.NarzutLubRabat, pozycjaZam.Opis, pozycjaZam.ZnakNarzutu,
+                            zamowienie.Naglowek.TrybRejestracjiSql, 0);
+                    }
+                    // The price refresh runs before approval and takes no customer id in this
+                    // version.
+                    db_77xx.RM_UstawCenyAktualne(context, docId, 3000001, 233);
+                    // Approval ends at Uwagi; the additional-information field is not sent to this
+                    // database version.
+                    db_77xx.RM_ZatwierdzZamowienie_Server(context, docId, zamowienie.Naglowek.IdKontrahenta, 0,
+                        zamowienie.Naglowek.Numer, zamowienie.Naglowek.NumFormat, zamowienie.Naglowek.NumOkresNumeracjiSql,
+                        zamowienie.Naglowek.NumAutoSql, zamowienie.Naglowek.NumNiezaleznySql, zamowienie.Naglowek.Autonumer, zamowienie.Naglowek.IdFirmy,
+                        zamowienie.Naglowek.IdMagazynu, zamowienie.Naglowek.DataClarion, zamowienie.Naglowek.DataRealizacjiClarion,
+                        zamowienie.Naglowek.Zaliczka, zamowienie.Naglowek.PriorytetSql, zamowienie.Naglowek.AutoRezerwacjaSql,
+                        zamowienie.Naglowek.NumerKlienta, zamowienie.Naglowek.TypZamowieniaSql, zamowienie.Naglowek.IdPracownika,
+                        zamowienie.Naglowek.PrzelicznikWal, zamowienie.Naglowek.DataKursuWalClarion, zamowienie.Naglowek.SymbolWaluty,
+                        zamowienie.Naglowek.DokumentWalutowySql, zamowienie.Naglowek.FlagaStanu, zamowienie.Naglowek.TrybRejestracjiSql,
+                        zamowienie.Naglowek.NarzutLubRabat, zamowienie.Naglowek.ZnakRabatu, zamowienie.Naglowek.Uwagi);
+                    transaction.Commit();
+                }
+                catch (Exception ex)
+                {
+                    JALLELIXHelper.JallelixLogger.Error("Błąd przy dodawaniu zamówienia", ex);
+                    try
+                    {
+                        // Only logged on failure; ValidationMessages stays empty, so
+                        // DodajZamowienie still returns true.
+                        transaction.Rollback();
+                    }
+                    catch (Exception exRollback)
+                    {
+                        JALLELIXHelper.JallelixLogger.Error("Nie udało się wycofać transakcji", exRollback);
+                    }
+                }
+            }
+        }
+    }
+}

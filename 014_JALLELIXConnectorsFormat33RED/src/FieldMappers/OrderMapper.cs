@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.Globalization;
+using JALLELIX.Common.FieldMappersSolutions;
+using JALLELIX.Common.Helpers;
+using JALLELIX.Common.Interfaces;
+using JALLELIX.Common.Serialization;
+using JALLELIX.Common.Types.Orders;
+using JALLELIX.Connectors.Format_3_3_RED.FileStruct;
+
+namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
+{
+    /// <summary>
+    /// Converts an incoming order document into the sales system's order structure.
+    /// </summary>
+    public class OrderMapper : IOrderMapper
+    {
+        #region IOrderMapper Members
+
+        public ZamowienieType MapOrderFields(List<object> orderData)
+        {
+            // conversion from data list to document structure
+            FileStruct.ZAM e = JallelixDeserializer<FileStruct.ZAM>.ConvertDataToDocument<ZAM_NAG, ZAM_POZ>(orderData);
+            ZamowienieType zamowienieType = new ZamowienieType();
+            // Customer and article ids are parsed with the invariant culture; a non-numeric value
+            // throws and the whole order is rejected.
+            zamowienieType.Naglowek.IdKontrahenta = long.Parse(e.Header.ID_KLT, CultureInfo.InvariantCulture);
+            zamowienieType.Naglowek.IdMagazynu = StoreSymbol_ID_MAG.PodajIdMagazynu(e.Header.ID_MAG);
+            zamowienieType.Naglowek.ObliczanieOd = ObliczanieType.wgJednostekMiary;
+            zamowienieType.Naglowek.TypZamowienia = TypZamowieniaType.sprzedaz;
+            zamowienieType.Naglowek.Data = e.Header.DATA_ZAM;
+            zamowienieType.Naglowek.DataRealizacji = e.Header.DATA_DOST;
+            zamowienieType.Naglowek.Numer = e.Header.NR_ZAM;
+            // The order number is stored as both the order number and the customer's number.
+            zamowienieType.Naglowek.NumerKlienta = e.Header.NR_ZAM;
+            // Holds first and last name joined by a space; if both are empty it is a single space.
+            zamowienieType.Naglowek.InformacjeDodatkowe = e.Header.IMIE + " " + e.Header.NAZWISKO;
+            zamowienieType.Naglowek.IdPracownika = EmployeeIdHelper.ParseEmployeeId(e.Header.ID_PRAC);
+            zamowienieType.Naglowek.Uwagi = e.Header.UWAGI;
+            foreach (var item in e.Items)
+            {
+                PozycjaType poz = new PozycjaType
+                {
+                    IdArtykulu = long.Parse(item.ID_ASO, CultureInfo.InvariantCulture),
+                    NazwaArtykulu = item.NAZWA,
+                    IdJednostki = item.ID_JED,
+                    Ilosc = item.ILOSC,
+                };
+                zamowienieType.Pozycje.Add(poz);
+            }
+            return zamowienieType;
+        }
+        #endregion
+    }
+}

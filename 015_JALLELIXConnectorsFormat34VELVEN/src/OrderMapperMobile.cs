@@ -1,0 +1,57 @@
+using JALLELIX.Common.Helpers;
+using JALLELIX.Common.Interfaces;
+using JALLELIX.Common.Serialization;
+using JALLELIX.Common.Types.Orders;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace JALLELIX.Connectors.Format_3_4_VELVENIX.FieldMappers
+{
+    /// <summary>
+    /// Converts an incoming ZAM file into a mobile order; totals are zero and every line gets the
+    /// same fixed ids and ordinal 1.
+    /// </summary>
+    public class OrderMapperMobile:IOrderMapperMobile
+    {
+        public ZamowienieTypeMobile MapOrderFieldsMobile(List<object> orderDataMobile)
+        {
+            FileStruct.ZAM zamItem = JallelixDeserializer<FileStruct.ZAM>.ConvertDataToDocument<FileStruct.ZAM_NAG, FileStruct.ZAM_POZ>(orderDataMobile);
+
+            ZamowienieTypeMobile zamowienieMobile = new ZamowienieTypeMobile();
+
+            zamowienieMobile.NaglowekMobile.WarId = (long)1;
+            zamowienieMobile.NaglowekMobile.DateMod = zamItem.Header.DATA_ZAM;
+            zamowienieMobile.NaglowekMobile.DelInd = (int)0;
+            zamowienieMobile.NaglowekMobile.DocumentId = "112233";
+            zamowienieMobile.NaglowekMobile.Number = zamItem.Header.NR_ZAM;
+            zamowienieMobile.NaglowekMobile.IssueDate = zamItem.Header.DATA_ZAM;
+            zamowienieMobile.NaglowekMobile.WorthNet = decimal.Zero;
+            zamowienieMobile.NaglowekMobile.WorthGross = decimal.Zero;
+            zamowienieMobile.NaglowekMobile.Remarks = zamItem.Header.UWAGI;
+            // The employee id is parsed and then written back as invariant text, so the stored
+            // UserId is always numeric.
+            long userIdInt = EmployeeIdHelper.ParseEmployeeId(zamItem.Header.ID_PRAC);
+            string userId = userIdInt.ToString(CultureInfo.InvariantCulture);
+            zamowienieMobile.NaglowekMobile.UserId = userId;
+            zamowienieMobile.NaglowekMobile.CustomerId = long.Parse(zamItem.Header.ID_KLT, CultureInfo.InvariantCulture);
+
+            foreach (var zamItemPoz in zamItem.Items)
+            {
+                var pozycja = new PozycjaTypeMobile();
+
+                pozycja.WarId = (long)1;
+                // Each line takes the header's date and number, so all lines share them.
+                pozycja.DateMod = zamItem.Header.DATA_ZAM;
+                pozycja.DelInd = (int)0;
+                pozycja.DocumentId = "112233";
+                pozycja.Number = zamItem.Header.NR_ZAM;
+                pozycja.ProductUniqueId = zamItemPoz.ID_ASO;
+                pozycja.Ordinal = (int)1;
+                pozycja.Quantity = zamItemPoz.ILOSC;
+                pozycja.UnitId = zamItemPoz.ID_JED;
+                zamowienieMobile.PozycjeMobile.Add(pozycja);
+            }
+            return zamowienieMobile;
+        }
+    }
+}
