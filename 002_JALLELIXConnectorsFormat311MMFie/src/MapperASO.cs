@@ -5,7 +5,7 @@ using System.Data.SqlClient;
 
 using JALLELIX.Connectors.Format_3_1_1_MM.FileStruct;
 using JALLELIX.Common.Interfaces;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Types;
 

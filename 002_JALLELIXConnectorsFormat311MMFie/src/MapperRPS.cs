@@ -5,7 +5,7 @@ using System.CodeDom.Compiler;
 
 using JALLELIX.Common;
 using JALLELIX.Common.Types;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Interfaces;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using JALLELIX.Common.Serialization;
 using JALLELIX.Common.Types;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Interfaces;
 using JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using JALLELIX.Common.Helpers;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Interfaces;
 using JALLELIX.Common.Types;
 using System.Data.SqlClient;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using JALLELIX.Common.Helpers;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Interfaces;
 using JALLELIX.Common.Types;
 using JALLELIX.Connectors.Format_3_3_KP.FileStruct;

@@ -1,5 +1,5 @@
 using JALLELIX.Common.Helpers;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Interfaces;
 using JALLELIX.Common.Types;
 using JALLELIX.Connectors.Format_3_3_KP.FileStruct;

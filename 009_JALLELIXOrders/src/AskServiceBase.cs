@@ -1,4 +1,4 @@
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Types.Ask;
 using System.Collections.Generic;
 using JALLELIX.Orders.DAL;

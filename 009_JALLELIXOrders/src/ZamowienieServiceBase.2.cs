@@ -27,7 +27,7 @@ namespace JALLELIX.Orders
     /// Validates an order, fills in defaults and hands it to the version-specific writer;
     /// ValidationMessages holds the outcome of the last call.
     /// </summary>
-    public abstract class ZamowienieServiceBase
+    public abstract partial class ZamowienieServiceBase
     {
         /// <summary>
         /// This list is shared across calls on one instance and cleared at the start of each
@@ -88,6 +88,7 @@ namespace JALLELIX.Orders
         protected virtual void Validate()
         {
             var context = new JALLELIX.Orders.DAL.DataContext(ConnectionString);
+            ValidateNumerIArtykuly();
 
             //1 - firma obecna
             if (_zamowienie.Naglowek.IdFirmy == 0)

@@ -114,6 +114,17 @@ namespace JALLELIX.Common
         public int LastSell = 0;
         public bool AllowRunningMultiple = false;
         public bool DocumentRPSSumLine = false;
+        public bool UseUnifiedWarehouseSelection = false;
+        public List<string> SelectedStoreSymbols = new List<string>();
+        public Types.WarehouseSelectionScope WarehouseScope = Types.WarehouseSelectionScope.Selected;
+        public bool ConfigurationWizardEnabled = true;
+        public int ConfigurationWizardVariantCount = 2;
+        public bool ConfigurationWizardCompleted = false;
+        public int ConfigurationWizardMode = 0;
+        public bool SuppressStoreSymbolAlternativeOrderWarning = false;
+        public string StoreSymbolAlternativeOrderWarningValue = "";
+        public bool UseConfigurationWizardFileKinds = false;
+        public List<string> ConfigurationWizardFileKinds = new List<string>();
 
         private JallelixConf()
         {

@@ -4,7 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using JALLELIX.Common;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Interfaces;
 using JALLELIX.Common.Types;
@@ -264,12 +264,12 @@ namespace JALLELIX.Connector
             if (zamowienie.Naglowek.IdMagazynu == 0)
                 zamowienie.Naglowek.IdMagazynu = idMagazynu;
             zamowienie.Naglowek.NumFormat = Configuration.OrderNumberMask;
-            zamowienie.Naglowek.TrybRejestracji = Configuration.RegisterInBuffer ? TrybRejestracjiType.Bufor : TrybRejestracjiType.Zamowienie;
+            zamowienie.Naglowek.TrybRejestracji = Configuration.RegisterInBuffer ? TrybRejestracjiType.Bufor : TrybRejestracjiType.RejestrGlowny;
             zamowienie.Naglowek.AutoRezerwacja = Configuration.AutoReservation;
 
             // The first line item with an unknown article or unit rejects the whole order, so
             // nothing is saved partially.
-            foreach (PozycjaType poz in zamowienie.Pozycje)
+            foreach (JALLELIX.Common.Types.Orders.PozycjaType poz in zamowienie.Pozycje)
             {
                 // uzupełnienie vatu
                 try

@@ -4,7 +4,7 @@ using System.Linq;
 using JALLELIX.Common;
 using JALLELIX.Common.Helpers;
 using System.Data.SqlClient;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Types;
 
 namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers

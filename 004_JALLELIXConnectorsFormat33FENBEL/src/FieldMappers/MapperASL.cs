@@ -4,7 +4,7 @@ using JALLELIX.Common.Types;
 using JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FileStruct;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 
 namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Interfaces;
 using JALLELIX.Common.Types;

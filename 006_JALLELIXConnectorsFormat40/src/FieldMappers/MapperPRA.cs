@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 
 using JALLELIX.Common;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.FieldMappersSolutions.Stock;
 using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Interfaces;

@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using System.Linq;
 
 using JALLELIX.Common;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Exceptions;
 using JALLELIX.Common.FieldMappersSolutions.Stock;
 using JALLELIX.Common.Helpers;

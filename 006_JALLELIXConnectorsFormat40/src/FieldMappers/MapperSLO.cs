@@ -1,4 +1,4 @@
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Interfaces;
 using JALLELIX.Common.Types;

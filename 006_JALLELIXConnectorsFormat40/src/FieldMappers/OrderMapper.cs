@@ -5,7 +5,7 @@ using JALLELIX.Connectors.Format_4_0.FileStruct;
 using System.Collections.Generic;
 
 using JALLELIX.Common;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Exceptions;
 using JALLELIX.Common.FieldMappersSolutions;
 using JALLELIX.Common.FieldMappersSolutions.Stock;

@@ -2,7 +2,7 @@ using JALLELIX.Common.Interfaces;
 using JALLELIX.Common.Types;
 using JALLELIX.Connectors.KP_1_7_5_NonStop.FileStruct;
 using System.Collections.Generic;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 
 namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
 {

@@ -1,5 +1,4 @@
 using JALLELIX.Common;
-using JALLELIX.Orders.Helpers;
 using JALLELIX.Orders.Types;
 using System;
 using System.Data;

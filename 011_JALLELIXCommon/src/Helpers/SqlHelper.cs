@@ -1,4 +1,3 @@
-using JALLELIX.Common.Properties;
 using System;
 using System.Data;
 using System.Data.SqlClient;
@@ -213,6 +212,25 @@ namespace JALLELIX.Common.Helpers
             {
                 con.Open();
                 SqlCommand cmd = new SqlCommand(sqlStr) { Connection = con, CommandTimeout = 0 };
+                nrOfRowsAffected = cmd.ExecuteNonQuery();
+            }
+            return nrOfRowsAffected;
+        }
+
+        /// <summary>
+        /// Wykonuje przekazane zapytanie (ExecuteNonQuery) z jego parametrami
+        /// </summary>
+        public int ExecuteSql(string sqlStr, params SqlParameter[] sqlParams)
+        {
+            int nrOfRowsAffected;
+            using (SqlConnection con = new SqlConnection(_sqlConnectionString))
+            {
+                con.Open();
+                SqlCommand cmd = new SqlCommand(sqlStr) { Connection = con, CommandTimeout = 0 };
+                if (sqlParams != null)
+                {
+                    cmd.Parameters.AddRange(sqlParams);
+                }
                 nrOfRowsAffected = cmd.ExecuteNonQuery();
             }
             return nrOfRowsAffected;

@@ -19,6 +19,10 @@ namespace JALLELIX.Common.Types
         public bool IsExportCompetitionProducts { get; set; }
         public bool IsCustomerExportSettings { get; set; }
         public bool IsDocumentRPSSumLine { get; set; }
+        public bool ApplyPriceSettingsToAllExportFiles { get; set; }
+        public WarehouseSelectionMode WarehouseSelectionMode { get; set; }
+        public ConnectorSettingMode StoreSymbolAlternativeMode { get; set; }
+        public ConnectorSettingMode AnonimizedCustomerMode { get; set; }
     }
 
     public class ImportFeatures

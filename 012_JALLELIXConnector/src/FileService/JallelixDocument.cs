@@ -5,7 +5,7 @@ using JALLELIX.Common.Serialization;
 using System.Reflection;
 using System.Collections;
 using JALLELIX.Common;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 
 namespace JALLELIX.Connector.FileService
 {

@@ -5,7 +5,7 @@ using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Interfaces;
 using JALLELIX.Common.Types;
 using JALLELIX.Connectors.Format_3_3_RED.FileStruct;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 
 namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Data.SqlClient;
 
 using JALLELIX.Common.Types;
-using JALLELIX.Common.JallelixConf;
+using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Resources;
 using JALLELIX.Connectors.Format_3_3_RED.FileStruct;
