@@ -29,14 +29,15 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod
             get
             {
                 // A new features object is built on every read, so a caller changing it affects no
-                // other caller. Exports allow file output for ASO, RPS and KLT only, and imports
-                // allow only the order service.
+                // other caller. Exports allow file output for ASO, RPS and KLT, RPK on demand, and
+                // imports allow only the order service.
                 return new ConnectorFeatures
                 {
                     ExportFeatures = new ExportFeatures
                     {
                         IsExportFileService = true,
                         ExportFileKinds = new List<string> { "ASO", "RPS", "KLT" },
+                        ExportOnDemandFileKinds = new List<string> { "RPK" },
                         IsExportCompetitionProducts = false,
                         IsCustomerExportSettings = true,
                         IsDocumentRPSSumLine = true

@@ -21,6 +21,7 @@ namespace JALLELIX.Connectors.Format_4_0
                     {
                         IsExportFileService = true,
                         ExportFileKinds = new System.Collections.Generic.List<string> { "ASO", "SMG", "KLT", "GRK", "RGB" },
+                        ExportOnDemandFileKinds = new System.Collections.Generic.List<string> { "RPK" },
                         IsExportCompetitionProducts = false,
                         IsCustomerExportSettings = true,
                         IsDocumentRPSSumLine = true

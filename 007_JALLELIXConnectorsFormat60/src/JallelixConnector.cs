@@ -29,6 +29,10 @@ namespace JALLELIX.Connectors.Format_6_0
                     "SAL",
                     "CUS"
                 },
+                ExportOnDemandFileKinds = new List<string>
+                {
+                    "RPK"
+                },
                 IsExportCompetitionProducts = false,
                 IsCustomerExportSettings = true,
                 IsDocumentRPSSumLine = true,

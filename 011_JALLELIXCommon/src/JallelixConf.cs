@@ -18,6 +18,10 @@ namespace JALLELIX.Common
     {
         public enum ClientExportRangeTypes
         {
+            // Written by the setup wizard (Start: SelectedDate, other modes: CurrentDate); no
+            // plug-in's client export has a branch for them.
+            CurrentDate = 5,
+            SelectedDate = 4,
             All = 3,
             ByAttribute = 2,
             OnlyInReport = 1

@@ -99,8 +99,11 @@ namespace JALLELIX.Connector
 
         private void CreateFieldMappers()
         {
-            // A file kind listed twice makes Add throw and aborts connector creation.
-            foreach (string fileKind in _connector.Features.ExportFeatures.ExportFileKinds)
+            // A file kind listed twice makes Add throw and aborts connector creation; the on-demand
+            // kinds get their mappers too.
+            List<string> fileKinds = new List<string>(_connector.Features.ExportFeatures.ExportFileKinds);
+            fileKinds.AddRange(_connector.Features.ExportFeatures.ExportOnDemandFileKinds ?? new List<string>());
+            foreach (string fileKind in fileKinds)
             {
                 string typeName = string.Format(JallelixConnectorSettings.ConnectorMapperTypeFormat, _connectorVersion, fileKind);
                 IFieldMapper mapper = (IFieldMapper)_connectorAssembly.CreateInstance(typeName);
@@ -176,8 +179,10 @@ namespace JALLELIX.Connector
         public void ExportOnDemand()
         {
             _exportedData = new Dictionary<string, List<object>>();
-            // Same flow as Export but over the on-demand kinds; ImportASK runs this after each
-            // saved inquiry.
+            // Same flow as Export but over the on-demand kinds and the latest inquiry's period;
+            // ImportASK runs this after each saved inquiry.
+            ExportSettings.DateFrom = DataExOd();
+            ExportSettings.DateTo = DataExDo();
             foreach (string fileKind in _connector.Features.ExportFeatures.ExportOnDemandFileKinds)
                 ExportData(fileKind);
 
@@ -461,7 +466,7 @@ namespace JALLELIX.Connector
             catch (Exception)
             {
                 string message = string.Format("Nie znaleziono firmy o nazwie {0}. Wpisz poprawną nazwę firmy w konfiguracji.", Configuration.CompanyName);
-                ordersService.ValidationMessages.Add(new ValidationError(message));
+                askService.ValidationMessages.Add(new ValidationError(message));
                 return false;
             }
             try
@@ -471,10 +476,12 @@ namespace JALLELIX.Connector
             catch (Exception)
             {
                 string message = string.Format("Nie znaleziono magazynu o symbolu {0}. Wpisz poprawny symbol magazynu w konfiguracji.", Configuration.StoreSymbol);
-                ordersService.ValidationMessages.Add(new ValidationError(message));
+                askService.ValidationMessages.Add(new ValidationError(message));
                 return false;
             }
             ask.Naglowek.IdFirmy = idFirmy;
+            ask.Naglowek.Producent = Configuration.ConnectorVersion + " " + Configuration.DefaultManufacturer;
+            ExportSettings.IdAsk = ask.Naglowek.IdAsk;
             if (!askService.DodajAsk(ask))
                 return false;
             else

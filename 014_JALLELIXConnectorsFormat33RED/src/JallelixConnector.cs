@@ -28,12 +28,13 @@ namespace JALLELIX.Connectors.Format_3_3_RED
                 IsExportFileService = true,
                 ApplyPriceSettingsToAllExportFiles = true,
                 ExportFileKinds = new List<string> { "ASO", "SMG", "RPS", "KLT" },
+                ExportOnDemandFileKinds = new List<string> { "RPK" },
                 IsExportCompetitionProducts = false,
                 IsCustomerExportSettings = true,
                 IsDocumentRPSSumLine = true,
-                WarehouseSelectionMode = WarehouseSelectionMode.SingleWarehouse,
-                StoreSymbolAlternativeMode = ConnectorSettingMode.Required,
-                AnonimizedCustomerMode = ConnectorSettingMode.Optional
+                WarehouseSelectionMode = WarehouseSelectionMode.Legacy,
+                StoreSymbolAlternativeMode = ConnectorSettingMode.ReadOnly,
+                AnonimizedCustomerMode = ConnectorSettingMode.Editable
             },
             ImportFeatures = new ImportFeatures
             {

@@ -50,9 +50,9 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                 KLT item;
                 while (reader.Read())
                 {
-                    // Only clients whose PlatnikVat equals ClientPayerState.With are exported. A
-                    // NULL in that column makes int.Parse throw.
-                    if (int.Parse(reader["PlatnikVat"].ToString()) == (int)ClientPayerState.With)
+                    // Only clients whose PlatnikVat equals 1 are exported. A NULL in that column
+                    // makes int.Parse throw.
+                    if (int.Parse(reader["PlatnikVat"].ToString()) == 1)
                     {
                         item = new KLT()
                         {
@@ -92,7 +92,7 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                     ULICA = "BRAK",
                     NR_LOK = "",
                     NIP = "0000000000",
-                    ST_MOB = (int)ClientStatus.Active
+                    ST_MOB = 1
                 };
 
                 dataKLT.Add(item);

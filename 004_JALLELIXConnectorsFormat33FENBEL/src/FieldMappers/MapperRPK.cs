@@ -61,8 +61,8 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                     rpk = new RPK();
                     rpk.Header = new RPK_NAG();
                     rpk.Items = new List<RPK_POZ>();
-                    // The ID_ASK value is the same fixed string on every header.
-                    rpk.Header.ID_ASK = "123abc-123abc-123abc";
+                    // The ID_ASK value is the answered inquiry's id on every header.
+                    rpk.Header.ID_ASK = _exportSettings.IdAsk;
                     rpk.Header.DATA_OD = _exportSettings.DateFrom;
                     rpk.Header.DATA_DO = _exportSettings.DateTo;
 

@@ -24,8 +24,8 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
             // long.Parse throws on a missing or non-numeric customer or article id, which aborts
             // the whole order.
             jallelix.Naglowek.IdKontrahenta = long.Parse(subiekt.Header.ID_KLT);
-            jallelix.Naglowek.ObliczanieOd = ObliczanieType.OdCenySprzedazyZapisanejWKartotece;
-            jallelix.Naglowek.TypZamowienia = TypZamowieniaType.Sprzedazowe;
+            jallelix.Naglowek.ObliczanieOd = ObliczanieType.OdNetto;
+            jallelix.Naglowek.TypZamowienia = TypZamowieniaType.OdOdbiorcy;
             jallelix.Naglowek.Data = subiekt.Header.DATA_ZAM;
             jallelix.Naglowek.DataRealizacji = subiekt.Header.DATA_DOST;
             jallelix.Naglowek.Numer = subiekt.Header.NR_ZAM;

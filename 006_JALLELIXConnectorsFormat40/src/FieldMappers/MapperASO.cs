@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using JALLELIX.Common;
 using static JALLELIX.Common.JallelixConf;
-using JALLELIX.Common.FieldMappersSolutions.Stock;
 using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Interfaces;
 using JALLELIX.Common.Types;

@@ -66,7 +66,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                     newRPK.Items = new List<RPK_POZ>();
                        
                     //Uzupelnianie naglowka
-                    newRPK.Header.ID_ASK = "123abc-123abc-123abc";
+                    newRPK.Header.ID_ASK = this._exportSettings.IdAsk;
                     // Header dates come from the export settings, not from the row, so all
                     // documents carry the same period.
                     newRPK.Header.DATA_OD = this._exportSettings.DateFrom;

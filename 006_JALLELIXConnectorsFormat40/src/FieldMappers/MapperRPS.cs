@@ -5,8 +5,6 @@ using System.Linq;
 
 using JALLELIX.Common;
 using static JALLELIX.Common.JallelixConf;
-using JALLELIX.Common.Exceptions;
-using JALLELIX.Common.FieldMappersSolutions.Stock;
 using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Interfaces;
 using JALLELIX.Common.Types;

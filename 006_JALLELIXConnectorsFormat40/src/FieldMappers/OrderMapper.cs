@@ -6,9 +6,7 @@ using System.Collections.Generic;
 
 using JALLELIX.Common;
 using static JALLELIX.Common.JallelixConf;
-using JALLELIX.Common.Exceptions;
 using JALLELIX.Common.FieldMappersSolutions;
-using JALLELIX.Common.FieldMappersSolutions.Stock;
 using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Types;
 using System;
@@ -35,8 +33,8 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
             // is not converted.
             zamowieniaTemp.Naglowek.IdKontrahenta = long.Parse(zam.Header.ID_KLT);
             zamowieniaTemp.Naglowek.IdMagazynu = StoreSymbol_ID_MAG.PodajIdMagazynu(zam.Header.ID_MAG);
-            zamowieniaTemp.Naglowek.ObliczanieOd = ObliczanieType.ObliczanieNetto;
-            zamowieniaTemp.Naglowek.TypZamowienia = TypZamowieniaType.TradePoint;
+            zamowieniaTemp.Naglowek.ObliczanieOd = ObliczanieType.OdNetto;
+            zamowieniaTemp.Naglowek.TypZamowienia = TypZamowieniaType.OdOdbiorcy;
             zamowieniaTemp.Naglowek.Data = zam.Header.DATA_ZAM;
             zamowieniaTemp.Naglowek.DataRealizacji = zam.Header.DATA_DOST;
             zamowieniaTemp.Naglowek.Numer = zam.Header.NR_ZAM;

@@ -45,8 +45,8 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                         Header = new RPK_NAG(),
                         Items = new List<RPK_POZ>()
                     };
-                    // The same fixed ID_ASK value is written into every header.
-                    rpk.Header.ID_ASK = "123abc-123abc-123abc";
+                    // Every header carries the id of the inquiry being answered.
+                    rpk.Header.ID_ASK = _exportSettings.IdAsk;
                     rpk.Header.DATA_OD = _exportSettings.DateFrom;
                     rpk.Header.DATA_DO = _exportSettings.DateTo;
                     resultList.Add(rpk);

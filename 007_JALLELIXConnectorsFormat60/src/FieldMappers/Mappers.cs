@@ -10,11 +10,6 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
     using JALLELIX.Common.Types.Orders;
     using System.Data.Common;
     using JALLELIX.Common.Serialization;
-    using JALLELIX.Common.Types.Invoices;
-    using JALLELIX.Common.Types.Payers;
-    using JALLELIX.Common.Types.Stocks;
-    using JALLELIX.Common.Types.Clients;
-    using JALLELIX.Common.Types.Canceled;
     using JALLELIX.Common.FieldMappersSolutions;
     using JallelixConf = JALLELIX.Common.JallelixConf;
 
@@ -168,8 +163,8 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
             // CUSTOMER_ID must be numeric; long.Parse throws on null or text and no order is
             // produced.
             zam.Naglowek.IdKontrahenta = long.Parse(orders.Header.CUSTOMER_ID);
-            zam.Naglowek.ObliczanieOd = ObliczanieType.Netto;
-            zam.Naglowek.TypZamowienia = JALLELIX.Common.Types.Orders.TypZamowieniaType.Zwykle;
+            zam.Naglowek.ObliczanieOd = ObliczanieType.OdNetto;
+            zam.Naglowek.TypZamowienia = JALLELIX.Common.Types.Orders.TypZamowieniaType.OdOdbiorcy;
             zam.Naglowek.Data = orders.Header.ORDER_DATE;
             zam.Naglowek.DataRealizacji = orders.Header.DELIVERY_DATE;
             zam.Naglowek.Numer = orders.Header.PURCHASE_ORDER;
@@ -202,9 +197,8 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                 // PRODUCT_ID must be numeric; one bad item aborts the whole order.
                 poz.IdArtykulu = long.Parse(orderPoz.PRODUCT_ID);
                 poz.NazwaArtykulu = orderPoz.PRODUCT_NAME;
-                // The mapped unit text is itself used as a format string, so a unit containing
-                // braces makes string.Format throw.
-                poz.IdJednostki = string.Format(UnitMappers_ID_JED.MapujJednostkiString(1, orderPoz.MEASURE_UNIT_ID));
+                // The unit comes by its short name and is mapped to its id in company 1.
+                poz.IdJednostki = UnitMappers_ID_JED.MapujJednostki("1", orderPoz.MEASURE_UNIT_ID).ToString();
                 poz.Ilosc = orderPoz.QUANTITY;
 
                 zam.Pozycje.Add(poz);
@@ -276,8 +270,8 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
         /// <returns>Treść zapytania SQL</returns>
         public string Generate()
         {
-            // Any kind other than PRO, SAL or CUS gives an empty query. Other generators in this
-            // class are not reached from Generate.
+            // Any kind other than PRO, SAL, CUS or RPK gives an empty query. Other generators in
+            // this class are not reached from Generate.
             string sqlQuery = string.Empty;
 
             if (this._fileKind == "PRO")
@@ -286,6 +280,8 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                 sqlQuery = GenerateSAL();
             else if (_fileKind == "CUS")
                 sqlQuery = GenerateCUS();
+            else if (_fileKind == "RPK")
+                sqlQuery = GenerateRPK();
 
             JallelixLogger.Trace(_fileKind + " - SQL query:\r\n" + sqlQuery);
 
@@ -306,17 +302,17 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                 string queryFormatted = string.Format(queryCustomers, string.Format("f.Nazwa='{0}'", SqlEscape(JallelixConf.Configuration.CompanyName)));
                 return queryFormatted;
             }
-            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.RepersentedClients)
+            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.OnlyInReport)
             {
                 return GenerateKLTWithRPS();
             }
-            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.FiltredClients)
+            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.ByAttribute)
             {
                 string queryCustomers = new XmlQueryReader(JallelixConf.Configuration.ConnectorVersion)
                                                 .GetSqlStmt("CUS");
 
                 // Filtered mode compares the chosen customer field with the configured value using
-                // = or LIKE. Every method other than Equal, including In, uses LIKE.
+                // = or LIKE. Every method other than Equal, including Separated, uses LIKE.
                 string queryFormatted = string.Format(
                         queryCustomers,
                         string.Format("{0} {1} '{2}' and f.nazwa='{3}'",
@@ -406,9 +402,9 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
             {
                 if (!JallelixConf.Configuration.AllStoreExport)
                 {
-                    // For In, ValueIdentProducts is inserted raw between the parentheses, so it
+                    // For Separated, ValueIdentProducts is inserted raw between the parentheses, so it
                     // must already be a valid SQL list with its own quotes, such as 'A','B'.
-                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.In)
+                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Separated)
                     {
                         where = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and {4} in({5})",
                         SqlEscape(JallelixConf.Configuration.StoreSymbol), SqlEscape(JallelixConf.Configuration.CompanyName),
@@ -424,7 +420,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                 }
                 else
                 {
-                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.In)
+                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Separated)
                     {
                         where = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and {3} in({4})",
                         SqlEscape(JallelixConf.Configuration.CompanyName),
@@ -442,7 +438,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
             {
                 if (!JallelixConf.Configuration.AllStoreExport)
                 {
-                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.In)
+                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Separated)
                     {
                         where = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  ({4} in({5}) or isnull({6},'')<>'')",
                         SqlEscape(JallelixConf.Configuration.StoreSymbol), SqlEscape(JallelixConf.Configuration.CompanyName),
@@ -458,7 +454,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                 }
                 else
                 {
-                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.In)
+                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Separated)
                     {
                         where = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  ({3} in({4}) or isnull({5},'')<>'')",
                         SqlEscape(JallelixConf.Configuration.CompanyName),
@@ -553,7 +549,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
         {
             string where = string.Empty;
 
-            // RPK has no competitor-product variant, and In is not handled: it falls back to LIKE.
+            // RPK has no competitor-product variant, and Separated is not handled: it falls back to LIKE.
             if (!JallelixConf.Configuration.AllStoreExport)
             {
                 where = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  {4} {5} '{6}'",
@@ -603,7 +599,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
             {
                 if (!JallelixConf.Configuration.AllStoreExport)
                 {
-                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.In)
+                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Separated)
                     {
                         where = string.Format("m.symbol='{0}' and {1} in({2}) and f.nazwa='{3}'",
                         SqlEscape(JallelixConf.Configuration.StoreSymbol), _productFieldIdent
@@ -617,7 +613,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                 }
                 else
                 {
-                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.In)
+                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Separated)
                     {
                         where = string.Format("{0} in({1}) and f.nazwa='{2}'",
                         _productFieldIdent, JallelixConf.Configuration.ValueIdentProducts, SqlEscape(JallelixConf.Configuration.CompanyName));
@@ -632,7 +628,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
             {
                 if (!JallelixConf.Configuration.AllStoreExport)
                 {
-                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.In)
+                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Separated)
                     {
                         where = string.Format("m.symbol='{0}' and f.nazwa='{1}' and ({2} in({3}) or isnull({4},'')<>'' )",
                         SqlEscape(JallelixConf.Configuration.StoreSymbol), SqlEscape(JallelixConf.Configuration.CompanyName)
@@ -646,7 +642,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                 }
                 else
                 {
-                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.In)
+                    if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Separated)
                     {
                         where = string.Format("f.nazwa='{0}' and ({1} in({2}) or isnull({3},'')<>'' )",
                         SqlEscape(JallelixConf.Configuration.CompanyName)

@@ -19,6 +19,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
         private ExportSettingsType _exportSettings;
 
         private List<object> _dataKLT = new List<object>();
+        private Dictionary<string, List<object>> _exportedData;
 
         public ExportSettingsType ExportSettings
         {
@@ -33,6 +34,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
             // The list is a field that lives across calls, so it is cleared to keep records from
             // an earlier export out of this one.
             _dataKLT.Clear();
+            _exportedData = exportedData;
             MapKLTH();
             MapKLTM();
 
@@ -45,7 +47,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
 
         private void MapKLTH()
         {
-            string query = new SqlQueryGenerator(_exportSettings, "KLT").Generate();
+            string query = new SqlQueryGenerator(ref _exportedData, "KLT").Generate();
 
             using (SqlConnection conn = new SqlConnection(Configuration.ConnectionString))
             using (SqlCommand command = new SqlCommand(query, conn) { CommandTimeout = Configuration.ServerTimeout })  

@@ -211,6 +211,8 @@ namespace WF_EBIE
                 Appearance = { BackColor = BackColor, Options = { UseBackColor = true } }
             };
             Controls.Add(pageHost);
+            // Docked last, so the page fills the room the header leaves.
+            pageHost.BringToFront();
 
             PanelControl footerPanel = new PanelControl
             {
@@ -923,10 +925,10 @@ namespace WF_EBIE
             cmbProductField.Text = FirstNotEmpty(configuration.ProductFieldIdent, "Nazwa kategorii");
             txtProductValue.Text = configuration.ValueIdentProducts;
             // Combo index order must stay aligned with the switch in ApplyWizardSettings: 0
-            // contains (IsIdent), 1 equals, 2 comma list (Table).
-            cmbProductMethod.SelectedIndex = configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.IsEquals
+            // contains (Like), 1 equals, 2 comma list (Separated).
+            cmbProductMethod.SelectedIndex = configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Equal
                 ? 1
-                : (configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Table ? 2 : 0);
+                : (configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Separated ? 2 : 0);
             checkAutoExport.Checked = configuration.IsAutomatReportsExport;
             checkAutoImport.Checked = configuration.IsAutomatOrdersImport;
             checkAllStores.Checked = configuration.AllStoreExport;
@@ -1242,7 +1244,7 @@ namespace WF_EBIE
         {
             return currentWizardConnectorFeatures != null &&
                    currentWizardConnectorFeatures.ExportFeatures != null &&
-                   currentWizardConnectorFeatures.ExportFeatures.WarehouseSelectionMode == JALLELIX.Common.Types.WarehouseSelectionMode.MultiWarehouse;
+                   currentWizardConnectorFeatures.ExportFeatures.WarehouseSelectionMode == JALLELIX.Common.Types.WarehouseSelectionMode.UnifiedMultiSelect;
         }
 
         private void ApplyWarehouseSelectionUi()
@@ -1255,11 +1257,11 @@ namespace WF_EBIE
             bool supportsUnified = WizardConnectorSupportsUnifiedWarehouseSelection();
             bool useUnified = supportsUnified && checkUseUnifiedWarehouseSelection.Checked;
             // The alternative-symbol setting is read only from connectors with multi-warehouse
-            // export; all others treat it as Disabled.
+            // export; all others treat it as Hidden.
             JALLELIX.Common.Types.ConnectorSettingMode alternativeMode = supportsUnified && currentWizardConnectorFeatures.ExportFeatures != null
                 ? currentWizardConnectorFeatures.ExportFeatures.StoreSymbolAlternativeMode
-                : JALLELIX.Common.Types.ConnectorSettingMode.Disabled;
-            bool supportsAlternativeSymbol = alternativeMode != JALLELIX.Common.Types.ConnectorSettingMode.Disabled;
+                : JALLELIX.Common.Types.ConnectorSettingMode.Hidden;
+            bool supportsAlternativeSymbol = alternativeMode != JALLELIX.Common.Types.ConnectorSettingMode.Hidden;
             checkUseUnifiedWarehouseSelection.Visible = supportsUnified;
             checkAllStores.Visible = !useUnified;
             cmbWarehouseSelection.Visible = useUnified;
@@ -1268,11 +1270,11 @@ namespace WF_EBIE
             // When the check is hidden, ApplyWizardSettings leaves any saved alternative symbol
             // untouched.
             checkUseAlternativeStoreSymbol.Visible = supportsAlternativeSymbol;
-            // A Required mode shows the check but locks it, so its loaded state stays and
+            // A ReadOnly mode shows the check but locks it, so its loaded state stays and
             // validation still demands a symbol when it is checked.
-            checkUseAlternativeStoreSymbol.Enabled = alternativeMode == JALLELIX.Common.Types.ConnectorSettingMode.Optional;
+            checkUseAlternativeStoreSymbol.Enabled = alternativeMode == JALLELIX.Common.Types.ConnectorSettingMode.Editable;
             txtAlternativeStoreSymbol.Visible = supportsAlternativeSymbol;
-            txtAlternativeStoreSymbol.Enabled = alternativeMode == JALLELIX.Common.Types.ConnectorSettingMode.Optional && checkUseAlternativeStoreSymbol.Checked;
+            txtAlternativeStoreSymbol.Enabled = alternativeMode == JALLELIX.Common.Types.ConnectorSettingMode.Editable && checkUseAlternativeStoreSymbol.Checked;
         }
 
         /// <summary>
@@ -1336,7 +1338,7 @@ namespace WF_EBIE
             // An all-current-and-future scope, or a legacy all-stores flag with no explicit list,
             // ticks every available warehouse; otherwise only the saved symbols, and symbols
             // absent from the list tick nothing.
-            IEnumerable<string> editValue = configuration.WarehouseScope == JALLELIX.Common.Types.WarehouseSelectionScope.AllCurrentAndFuture ||
+            IEnumerable<string> editValue = configuration.WarehouseScope == JALLELIX.Common.Types.WarehouseSelectionScope.All ||
                                             (!hasExplicitSelection && configuration.AllStoreExport)
                 ? available
                 : (IEnumerable<string>)selected;
@@ -1703,13 +1705,13 @@ namespace WF_EBIE
             switch (cmbProductMethod.SelectedIndex)
             {
                 case 1:
-                    configuration.MethodIdentProducts = JallelixConf.MethodsIdentField.IsEquals;
+                    configuration.MethodIdentProducts = JallelixConf.MethodsIdentField.Equal;
                     break;
                 case 2:
-                    configuration.MethodIdentProducts = JallelixConf.MethodsIdentField.Table;
+                    configuration.MethodIdentProducts = JallelixConf.MethodsIdentField.Separated;
                     break;
                 default:
-                    configuration.MethodIdentProducts = JallelixConf.MethodsIdentField.IsIdent;
+                    configuration.MethodIdentProducts = JallelixConf.MethodsIdentField.Like;
                     break;
             }
 
@@ -1726,10 +1728,10 @@ namespace WF_EBIE
                 configuration.SelectedStoreSymbols = selected;
                 // Ticking every listed warehouse saves the open-ended scope that also covers
                 // warehouses added later; ticking some saves an explicit list, e.g. 3 of 3 gives
-                // AllCurrentAndFuture, 2 of 3 gives Explicit.
+                // All, 2 of 3 gives Selected.
                 configuration.WarehouseScope = selected.Count > 0 && selected.Count == cmbWarehouseSelection.Properties.Items.Count
-                    ? JALLELIX.Common.Types.WarehouseSelectionScope.AllCurrentAndFuture
-                    : JALLELIX.Common.Types.WarehouseSelectionScope.Explicit;
+                    ? JALLELIX.Common.Types.WarehouseSelectionScope.All
+                    : JALLELIX.Common.Types.WarehouseSelectionScope.Selected;
             }
             if (checkUseAlternativeStoreSymbol.Visible)
             {

@@ -182,6 +182,25 @@ namespace JALLELIX.Common.Helpers
         }
 
         /// <summary>
+        /// Zaciąga DataSeta na podstawie połączenia do bazy, zapytania sqlStr i jego parametrów
+        /// </summary>
+        public DataSet GetDataSet(string sqlStr, params SqlParameter[] sqlParams)
+        {
+            DataSet result = new DataSet();
+            using (SqlConnection connection = new SqlConnection(_sqlConnectionString))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(sqlStr) { Connection = connection, CommandTimeout = 0 };
+                if (sqlParams != null)
+                {
+                    command.Parameters.AddRange(sqlParams);
+                }
+                new SqlDataAdapter(command).Fill(result);
+            }
+            return result;
+        }
+
+        /// <summary>
         /// Zaciąga Scalara ExecuteScalar na podstawie połączenia do bazy z aplikacji mobilnej i zapytania sqlStr
         /// </summary>
         public object GetScalarMobile(string sqlStr)

@@ -54,7 +54,7 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
 					rpkElement.Header = new RPK_NAG();
 					rpkElement.Items = new List<RPK_POZ>();
 
-					rpkElement.Header.ID_ASK = "123abc-123abc-123abc";
+					rpkElement.Header.ID_ASK = _exportSettings.IdAsk;
 					rpkElement.Header.DATA_OD = _exportSettings.DateFrom;
 					rpkElement.Header.DATA_DO = _exportSettings.DateTo;
 

@@ -25,8 +25,8 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
             // throws and the whole order is rejected.
             zamowienieType.Naglowek.IdKontrahenta = long.Parse(e.Header.ID_KLT, CultureInfo.InvariantCulture);
             zamowienieType.Naglowek.IdMagazynu = StoreSymbol_ID_MAG.PodajIdMagazynu(e.Header.ID_MAG);
-            zamowienieType.Naglowek.ObliczanieOd = ObliczanieType.wgJednostekMiary;
-            zamowienieType.Naglowek.TypZamowienia = TypZamowieniaType.sprzedaz;
+            zamowienieType.Naglowek.ObliczanieOd = ObliczanieType.OdNetto;
+            zamowienieType.Naglowek.TypZamowienia = TypZamowieniaType.OdOdbiorcy;
             zamowienieType.Naglowek.Data = e.Header.DATA_ZAM;
             zamowienieType.Naglowek.DataRealizacji = e.Header.DATA_DOST;
             zamowienieType.Naglowek.Numer = e.Header.NR_ZAM;
@@ -34,7 +34,7 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
             zamowienieType.Naglowek.NumerKlienta = e.Header.NR_ZAM;
             // Holds first and last name joined by a space; if both are empty it is a single space.
             zamowienieType.Naglowek.InformacjeDodatkowe = e.Header.IMIE + " " + e.Header.NAZWISKO;
-            zamowienieType.Naglowek.IdPracownika = EmployeeIdHelper.ParseEmployeeId(e.Header.ID_PRAC);
+            zamowienieType.Naglowek.IdPracownika = (int)EmployeeIdHelper.ParseEmployeeId(e.Header.ID_PRAC);
             zamowienieType.Naglowek.Uwagi = e.Header.UWAGI;
             foreach (var item in e.Items)
             {

@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 using JALLELIX.Common.Types;
 using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Helpers;
-using JALLELIX.Common.Resources;
 using JALLELIX.Connectors.Format_3_3_RED.FileStruct;
 using JallelixConfiguration = JALLELIX.Common.JallelixConf;
 
@@ -144,9 +143,9 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
                 XmlQueryReader queryReader = new XmlQueryReader(JallelixConfiguration.Configuration.ConnectorVersion);
                 return string.Format(queryReader.GetSqlStmt("KLT"), string.Format("f.Nazwa='{0}'", EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName)));
             }
-            else if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.ExportClientsByMathedProduct)
+            else if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.OnlyInReport)
                 return GenerateKLTWithRPS();
-            else if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.OnlyClientWithMethodData)
+            else if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.ByAttribute)
             {
                 XmlQueryReader queryReader = new XmlQueryReader(JallelixConfiguration.Configuration.ConnectorVersion);
                 // Equal produces "="; every other method produces "like". The value is quoted as
@@ -233,18 +232,18 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
             {
                 if (JallelixConfiguration.Configuration.AllStoreExport == false)
                 {
-                    // In the InSeries mode the setting is inserted raw inside in(...), so it must
+                    // In the Separated mode the setting is inserted raw inside in(...), so it must
                     // already be a comma-separated list of SQL literals such as 'A','B'. It is not
                     // passed through EscapeSqlLiteral, because that would double the quotes that
                     // delimit the list items.
-                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.InSeries)
+                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         whereClause = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and {4} in({5})", EscapeSqlLiteral(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts);
                     else
                         whereClause = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  {4} {5} '{6}'", EscapeSqlLiteral(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal ? "=" : "like"), EscapeSqlLiteral(JallelixConfiguration.Configuration.ValueIdentProducts));
                 }
                 else
                 {
-                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.InSeries)
+                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         whereClause = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and {3} in({4})", EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts);
 
                     else
@@ -258,14 +257,14 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
                     // With competitor products enabled, a row also qualifies when the competitor
                     // field is not empty. isnull turns NULL into '', so both NULL and blank values
                     // are left out by this OR branch.
-                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.InSeries)
+                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         whereClause = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  ({4} in({5}) or isnull({6},'')<>'')", EscapeSqlLiteral(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts, _competitionProductsFieldIdent);
                     else
                         whereClause = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  ({4} {5} '{6}' or isnull({7},'')<>'')", EscapeSqlLiteral(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal ? "=" : "like"), EscapeSqlLiteral(JallelixConfiguration.Configuration.ValueIdentProducts), _competitionProductsFieldIdent);
                 }
                 else
                 {
-                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.InSeries)
+                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         whereClause = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  ({3} in({4}) or isnull({5},'')<>'')", EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts, _competitionProductsFieldIdent);
                     else
                         whereClause = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  ({3} {4} '{5}' or isnull({6},'')<>'')", EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal ? "=" : "like"), EscapeSqlLiteral(JallelixConfiguration.Configuration.ValueIdentProducts), _competitionProductsFieldIdent);
@@ -288,7 +287,7 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
 
             if (JallelixConfiguration.Configuration.AllStoreExport == false)
             {
-                if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.InSeries)
+                if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                     whereClause = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dm.DataWystawienia>='{2}' and dm.DataWystawienia<='{3}' and {4} in({5})", EscapeSqlLiteral(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts);
 
                 else
@@ -296,7 +295,7 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
             }
             else
             {
-                if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.InSeries)
+                if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                     whereClause = string.Format("f.nazwa='{0}' and dm.DataWystawienia>='{1}' and dm.DataWystawienia<='{2}' and {3} in({4})", EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts);
                 else
                     whereClause = string.Format("f.nazwa='{0}' and dm.DataWystawienia>='{1}' and dm.DataWystawienia<='{2}' and  {3} {4} '{5}'", EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal ? "=" : "like"), EscapeSqlLiteral(JallelixConfiguration.Configuration.ValueIdentProducts));
@@ -314,7 +313,7 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
         }
 
         /// <summary>
-        /// There is no InSeries branch here. Any method other than Equal becomes a like comparison
+        /// There is no Separated branch here. Any method other than Equal becomes a like comparison
         /// on the quoted value.
         /// </summary>
         private string GenerateRPK()
@@ -353,14 +352,14 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
             {
                 if (JallelixConfiguration.Configuration.AllStoreExport == false)
                 {
-                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.InSeries)
+                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         whereClause = string.Format("m.symbol='{0}' and {1} in({2}) and f.nazwa='{3}'", EscapeSqlLiteral(JallelixConfiguration.Configuration.StoreSymbol), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts, EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName));
                     else
                         whereClause = string.Format("m.symbol='{0}' and {1} {2} '{3}' and f.nazwa='{4}'", EscapeSqlLiteral(JallelixConfiguration.Configuration.StoreSymbol), _productFieldIdent, (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal ? "=" : "like"), EscapeSqlLiteral(JallelixConfiguration.Configuration.ValueIdentProducts), EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName));
                 }
                 else
                 {
-                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.InSeries)
+                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         whereClause = string.Format("{0} in({1}) and f.nazwa='{2}'", _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts, EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName));
                     else
                         whereClause = string.Format("{0} {1} '{2}' and f.nazwa='{3}'", _productFieldIdent, (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal ? "=" : "like"), EscapeSqlLiteral(JallelixConfiguration.Configuration.ValueIdentProducts), EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName));
@@ -370,14 +369,14 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
             {
                 if (JallelixConfiguration.Configuration.AllStoreExport == false)
                 {
-                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.InSeries)
+                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         whereClause = string.Format("m.symbol='{0}' and f.nazwa='{1}' and ({2} in({3}) or isnull({4},'')<>'' )", EscapeSqlLiteral(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts, _competitionProductsFieldIdent);
                     else
                         whereClause = string.Format("m.symbol='{0}' and f.nazwa='{1}' and ({2} {3} '{4}' or isnull({5},'')<>'' )", EscapeSqlLiteral(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _productFieldIdent, (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal ? "=" : "like"), EscapeSqlLiteral(JallelixConfiguration.Configuration.ValueIdentProducts), _competitionProductsFieldIdent);
                 }
                 else
                 {
-                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.InSeries)
+                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         whereClause = string.Format("f.nazwa='{0}' and ({1} in({2}) or isnull({3},'')<>'' )", EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts, _competitionProductsFieldIdent);
                     else
                         whereClause = string.Format("f.nazwa='{0}' and ({1} {2} '%{3}%' or isnull({4},'')<>'')", EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _productFieldIdent, (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal ? "=" : "like"), EscapeSqlLiteral(JallelixConfiguration.Configuration.ValueIdentProducts), _competitionProductsFieldIdent);

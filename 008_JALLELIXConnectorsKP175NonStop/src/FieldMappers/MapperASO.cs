@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
 
-using JALLELIX.Connectors.Format_3_1_1_MM.FileStruct;
+using JALLELIX.Connectors.KP_1_7_5_NonStop.FileStruct;
 using JALLELIX.Common.Interfaces;
 using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Types;
 
-namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
+namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
 {
     /// <summary>
     /// Builds the "ASO" product list. Stock, price and unit data come from each row of the "ASO"
@@ -38,8 +38,7 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                 {
                     // An EAN is kept only if it is 8, 13 or 14 characters long. Otherwise fourteen
                     // zeros are sent. An empty short name falls back to the full name. An empty
-                    // currency becomes PLN. An empty producer conversion factor becomes 1, but an
-                    // empty litre factor becomes 0.
+                    // producer conversion factor becomes 1.
                     ASO fObj = new ASO
                     {
                         ID_MAG = Configuration.StoreSymbol,
@@ -48,18 +47,13 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                         EAN = ((reader["KodKreskowy"].ToString().Length == 8) || (reader["KodKreskowy"].ToString().Length == 13) || (reader["KodKreskowy"].ToString().Length == 14)) ? reader["KodKreskowy"].ToString() : "00000000000000",
                         NAZWA = reader["NazwaArtykulu"].ToString(),
                         SKROT = (reader["NazwaArtykulu2"].ToString() == string.Empty) ? reader["NazwaArtykulu"].ToString() : reader["NazwaArtykulu2"].ToString(),
-                        ID_WALUTA = reader["SymbolWaluty"].ToString() == string.Empty ? "PLN" : reader["SymbolWaluty"].ToString(),
                         CENA_NETTO = decimal.Parse(reader["CenaNetto"].ToString()),
                         VAT = decimal.Parse(reader["VAT"].ToString()),
                         ID_JED = reader["IdJednostki"].ToString(),
-                        NAZWA_JED = reader["NazwaJednostki"].ToString(),
                         ID_PROD = (reader["Producent"].ToString() == string.Empty) ? Configuration.DefaultManufacturer : reader["Producent"].ToString(),
-                        NAZWA_PROD = (reader["Producent"].ToString() == string.Empty) ? Configuration.DefaultManufacturer : reader["Producent"].ToString(),
                         ST_MOB = int.Parse(reader["Zablokowany"].ToString()),
                         STAN_PP = decimal.Parse(reader["Stan"].ToString()),
-                        ID_TYP = (reader["RodzajArtykulu"].ToString() == "Opakowanie") ? "OPAK" : "STAN",
                         PRZELICZNIK = decimal.Parse((reader["PrzelicznikJednostkiProducenta"].ToString() == string.Empty) ? "1" : reader["PrzelicznikJednostkiProducenta"].ToString()),
-                        PRZELICZNIK_KAT = decimal.Parse((reader["PrzelicznikWLitrach"].ToString() == string.Empty) ? "0" : reader["PrzelicznikWLitrach"].ToString()),
                     };
                     fObj.IdArtukulu = fObj.ID_ASO;
 

@@ -4,11 +4,10 @@ using System.Linq;
 using JALLELIX.Common;
 using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Helpers;
-using JALLELIX.Common.Tools;
 using JALLELIX.Common.Types;
 using JallelixConfiguration = JALLELIX.Common.JallelixConf;
 
-namespace JALLELIX.Connectors.Format_3_1_1_VP.FieldMappers
+namespace JALLELIX.Connectors.Format_4_0.FieldMappers
 {
     internal class SqlQueryGenerator
     {
@@ -48,7 +47,7 @@ namespace JALLELIX.Connectors.Format_3_1_1_VP.FieldMappers
         { 
         
             string sql = String.Empty;
-            // Only these five kinds are dispatched. Any other kind leaves the query empty, and the
+            // Only these kinds are dispatched. Any other kind leaves the query empty, and the
             // empty string is still logged and returned.
             if (_fileKind == "ASO")
                 sql = GenerateASO();
@@ -60,6 +59,10 @@ namespace JALLELIX.Connectors.Format_3_1_1_VP.FieldMappers
                 sql = GenerateKLT();
             else if (_fileKind == "SLO_ID_PROD")
                 sql = GenerateSLO_ID_PROD();
+            else if (_fileKind == "GRK")
+                sql = GenerateGRK();
+            else if (_fileKind == "RGB")
+                sql = GenerateRGB();
 
             // Every generated query is traced before it is returned, including an empty one.
             JallelixLogger.Trace(_fileKind + " - SQL query:\r\n" + sql);
@@ -105,7 +108,7 @@ namespace JALLELIX.Connectors.Format_3_1_1_VP.FieldMappers
             {
                 // Every ASO entry must be a FileStruct.ASO. Any other type makes the cast yield
                 // null and the property access throw.
-                whStr=whStr + ","+((e as Format_3_1_1_VP.FileStruct.ASO).ID_ASO);
+                whStr=whStr + ","+((e as Format_4_0.FileStruct.ASO).ID_ASO);
             }
 
             XmlQueryReader reader = new XmlQueryReader(JallelixConfiguration.Configuration.ConnectorVersion);
@@ -117,12 +120,57 @@ namespace JALLELIX.Connectors.Format_3_1_1_VP.FieldMappers
         }
 
         /// <summary>
+        /// Groups of the exported articles and clients; as in ASL, the ids come from the ASO and
+        /// KLT rows already in the shared dictionary, each list led by 0.
+        /// </summary>
+        private string GenerateGRK()
+        {
+            string sqlTemplate = "m.symbol='{0}' and f.nazwa='{1}' and ((g.rodzaj='A' and ge.id_elementu in (0{2})) or (g.rodzaj='K' and ge.id_elementu in (0{3})))";
+            string asoStr = String.Empty;
+            string kltStr = String.Empty;
+
+            if (_exportedData.ContainsKey("ASO"))
+                foreach (var e in _exportedData["ASO"])
+                    asoStr = asoStr + "," + (e as FileStruct.ASO).ID_ASO;
+            if (_exportedData.ContainsKey("KLT"))
+                foreach (var e in _exportedData["KLT"])
+                    kltStr = kltStr + "," + (e as FileStruct.KLT).ID_KLT;
+
+            XmlQueryReader reader = new XmlQueryReader(JallelixConfiguration.Configuration.ConnectorVersion);
+            string sql = reader.GetSqlStmt("GRK");
+            return string.Format(sql, String.Format(sqlTemplate, EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), asoStr, kltStr));
+        }
+
+        /// <summary>
+        /// Discounts between the article and client groups exported in GRK.
+        /// </summary>
+        private string GenerateRGB()
+        {
+            string sqlTemplate = "m.symbol='{0}' and f.nazwa='{1}' and r.id_grupy_aso in (0{2}) and r.id_grupy_klt in (0{3})";
+            string asoStr = String.Empty;
+            string kltStr = String.Empty;
+
+            if (_exportedData.ContainsKey("GRK"))
+                foreach (var e in _exportedData["GRK"])
+                {
+                    if ((e as FileStruct.GRK).WSK_ASO_KLT == "A")
+                        asoStr = asoStr + "," + (e as FileStruct.GRK).ID_GRUPA;
+                    else
+                        kltStr = kltStr + "," + (e as FileStruct.GRK).ID_GRUPA;
+                }
+
+            XmlQueryReader reader = new XmlQueryReader(JallelixConfiguration.Configuration.ConnectorVersion);
+            string sql = reader.GetSqlStmt("RGB");
+            return string.Format(sql, String.Format(sqlTemplate, EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), asoStr, kltStr));
+        }
+
+        /// <summary>
         /// Each range type picks a different client filter. An unrecognised range type yields an
         /// empty query.
         /// </summary>
         private string GenerateKLT()
         {
-            if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.AllClientExport)
+            if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.All)
             {
                 // Clients of the configured company are included, plus every payer id returned by
                 // Platnicy_all, even if that payer sits under another company.
@@ -131,9 +179,9 @@ namespace JALLELIX.Connectors.Format_3_1_1_VP.FieldMappers
                 string sql = reader.GetSqlStmt("KLT");
                 return string.Format(sql, String.Format(sqlTemplate, EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), Platnicy_all()));
             }
-            else if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.FilterClientsByProducts)
+            else if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.OnlyInReport)
                 return GenerateKLTWithRPS();
-            else if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.FilterClients)
+            else if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.ByAttribute)
             {
                 // The payer list always ends in 0, so "0,{6}" becomes for example "0,12,15,0". The
                 // repeated 0 does no harm in an IN list.
@@ -142,7 +190,7 @@ namespace JALLELIX.Connectors.Format_3_1_1_VP.FieldMappers
                 string sql = reader.GetSqlStmt("KLT");
                 // EqualTo produces "= 'X'". Any other method produces "like '%X%'", so the value
                 // matches anywhere in the field. The field expression itself is inserted unquoted.
-                return string.Format(sql, String.Format(sqlTemplate, EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _clientFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentClient == MethodsIdentField.EqualTo) ? "=" : "like"), ((JallelixConfiguration.Configuration.MethodIdentClient == MethodsIdentField.EqualTo) ? "" : "%"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentClients), ((JallelixConfiguration.Configuration.MethodIdentClient == MethodsIdentField.EqualTo) ? "" : "%"), Platnicy_all_ByAttribute()));
+                return string.Format(sql, String.Format(sqlTemplate, EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _clientFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentClient == MethodsIdentField.Equal) ? "=" : "like"), ((JallelixConfiguration.Configuration.MethodIdentClient == MethodsIdentField.Equal) ? "" : "%"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentClients), ((JallelixConfiguration.Configuration.MethodIdentClient == MethodsIdentField.Equal) ? "" : "%"), Platnicy_all_ByAttribute()));
             }
             else
                 return string.Empty;
@@ -245,7 +293,7 @@ namespace JALLELIX.Connectors.Format_3_1_1_VP.FieldMappers
                                      select @conacat = @conacat +
                                      coalesce(cast(k.id_platnika as varchar(8))+',',cast(k.id_platnika as varchar(8)))   
                                      from kontrahent k inner join firma f on (k.id_firmy=f.id_firmy) where f.nazwa='{0}' and (k.id_kontrahenta<>k.id_platnika or {1} {2} '{3}{4}{5}')
-                                     select @conacat +'0'",EscapeSqlText(JallelixConfiguration.Configuration.CompanyName),_clientFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentClient == MethodsIdentField.EqualTo) ? "=" : "like"), ((JallelixConfiguration.Configuration.MethodIdentClient == MethodsIdentField.EqualTo) ? "" : "%"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentClients), ((JallelixConfiguration.Configuration.MethodIdentClient == MethodsIdentField.EqualTo) ? "" : "%"));
+                                     select @conacat +'0'",EscapeSqlText(JallelixConfiguration.Configuration.CompanyName),_clientFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentClient == MethodsIdentField.Equal) ? "=" : "like"), ((JallelixConfiguration.Configuration.MethodIdentClient == MethodsIdentField.Equal) ? "" : "%"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentClients), ((JallelixConfiguration.Configuration.MethodIdentClient == MethodsIdentField.Equal) ? "" : "%"));
 
             string result = "0";
             try
@@ -273,22 +321,22 @@ namespace JALLELIX.Connectors.Format_3_1_1_VP.FieldMappers
             {
                 // IsOneOf inserts the configured value verbatim into in(...). The value must
                 // already be a valid SQL list such as 'A','B'.
-                if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.IsOneOf)
+                if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                     whStr = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and {4} in({5})",
                               EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts);
                 else
                     whStr = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  {4} {5} '{6}'",
-                           EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.EqualTo) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts));
+                           EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts));
 
             }
             else
             {
-                if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.IsOneOf)
+                if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                     whStr = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and {3} in({4})",
                               EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts);
                 else
                     whStr = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  {3} {4} '{5}'",
-                           EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.EqualTo) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts));
+                           EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts));
             }
             XmlQueryReader reader = new XmlQueryReader(JallelixConfiguration.Configuration.ConnectorVersion);
             string sql = reader.GetSqlStmt("RPS");
@@ -301,10 +349,10 @@ namespace JALLELIX.Connectors.Format_3_1_1_VP.FieldMappers
             string whStr = String.Empty;
             if (JallelixConfiguration.Configuration.AllStoreExport == false)
                 whStr = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  {4} {5} '%{6}%'",
-                       EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.EqualTo) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts));
+                       EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts));
             else
                 whStr = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  {3} {4} '%{5}%'",
-                       EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.EqualTo) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts));
+                       EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts));
 
             XmlQueryReader reader = new XmlQueryReader(JallelixConfiguration.Configuration.ConnectorVersion);
             string sql = reader.GetSqlStmt("RPS2");
@@ -332,21 +380,21 @@ namespace JALLELIX.Connectors.Format_3_1_1_VP.FieldMappers
                 // competition field is non-empty, whether or not it matches the product filter.
                 if (JallelixConfiguration.Configuration.CanExportCompetitionProducts == false)
                 {
-                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.IsOneOf)
+                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         whStr = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and {4} in({5})",
                                   EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts);
                     else
                         whStr = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  {4} {5} '{6}'",
-                               EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.EqualTo) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts));
+                               EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts));
                 }
                 else
                 {
-                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.IsOneOf)
+                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         whStr = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and ({4} in({5}) or isnull({6},'')<>'')",
                                   EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts, _competitionProductsFieldIdent);
                     else
                         whStr = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  ({4} {5} '{6}' or isnull({7},'')<>'')",
-                               EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.EqualTo) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts), _competitionProductsFieldIdent);
+                               EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts), _competitionProductsFieldIdent);
                 }
             }
             else
@@ -356,12 +404,12 @@ namespace JALLELIX.Connectors.Format_3_1_1_VP.FieldMappers
                     // In the all-store branch there is no IsOneOf variant, so only "=" or "like"
                     // is produced.
                     whStr = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  {3} {4} '{5}'",
-                           EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.EqualTo) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts));
+                           EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts));
                 }
                 else
                 {
                     whStr = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  ({3} {4} '{5}' or isnull({6},'')<>'')",
-                           EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.EqualTo) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts), _competitionProductsFieldIdent);
+                           EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts), _competitionProductsFieldIdent);
                 }
             }
 
@@ -391,23 +439,23 @@ namespace JALLELIX.Connectors.Format_3_1_1_VP.FieldMappers
 
             if (JallelixConfiguration.Configuration.AllStoreExport == false)
             {
-                if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.IsOneOf)
+                if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                     whStr = string.Format("m.symbol='{0}' and {1} in({2}) and f.nazwa='{3}'",
                               EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts, EscapeSqlText(JallelixConfiguration.Configuration.CompanyName));
                 else
                     whStr = string.Format("m.symbol='{0}' and {1} {2} '{3}' and f.nazwa='{4}'",
-                           EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.EqualTo) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName));
+                           EscapeSqlText(JallelixConfiguration.Configuration.StoreSymbol), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName));
 
             }
             else
             {
                 // This is the same product filter as above, without the store condition.
-                if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.IsOneOf)
+                if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                     whStr = string.Format("{0} in({1}) and f.nazwa='{2}'",
                               _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts, EscapeSqlText(JallelixConfiguration.Configuration.CompanyName));
                 else
                     whStr = string.Format("{0} {1} '{2}' and f.nazwa='{3}'",
-                           _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.EqualTo) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName));
+                           _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts), EscapeSqlText(JallelixConfiguration.Configuration.CompanyName));
             }
 
             XmlQueryReader reader = new XmlQueryReader(JallelixConfiguration.Configuration.ConnectorVersion);

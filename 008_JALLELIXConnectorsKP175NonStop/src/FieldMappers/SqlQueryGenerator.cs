@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Types;
-using JALLELIX.Connectors.Format_3_1_1_MM.FileStruct;
+using JALLELIX.Connectors.KP_1_7_5_NonStop.FileStruct;
 using JallelixConf = JALLELIX.Common.JallelixConf;
 
-namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
+namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
 {
     /// <summary>
     /// Builds the SQL text for one export file kind. Each generator loads a statement template by
@@ -28,8 +28,8 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
         }
 
         /// <summary>
-        /// The RPS, RPS2, RPK and ASO generators read DateFrom and DateTo from these settings, so
-        /// those kinds need this overload.
+        /// The RPS and RPS2 generators read DateFrom and DateTo from these settings, so those kinds
+        /// need this overload.
         /// </summary>
         public SqlQueryGenerator(ExportSettingsType exportSettings, string fileKind) {
             _exportSettings = exportSettings;
@@ -37,8 +37,8 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
         }
 
         /// <summary>
-        /// ASL and KLT with the WITH_RPS range read this dictionary. They expect it to already hold
-        /// the rows exported for ASO, or for RPS and RPK.
+        /// ASJ and KLT with the OnlyInReport range read this dictionary. They expect it to already
+        /// hold the rows exported for ASO, or for RPS.
         /// </summary>
         public SqlQueryGenerator(ref Dictionary<string, List<object>> exportedData, string fileKind) { 
             _exportedData = exportedData;
@@ -54,14 +54,12 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
             if (_fileKind == "ASO")
                 sql = GenerateASO();
 
-            if (_fileKind == "ASL")
-                sql = GenerateASL();
+            if (_fileKind == "ASJ")
+                sql = GenerateASJ();
             else if (_fileKind == "RPS")
                 sql = GenerateRPS();
             else if (_fileKind == "RPS2")
                 sql = GenerateRPS2();
-            else if (_fileKind == "RPK")
-                sql = GenerateRPK();
             else if (_fileKind == "KLT")
                 sql = GenerateKLT();
             else if (_fileKind == "KLT2")
@@ -103,7 +101,7 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
             return (new XmlQueryReader(JallelixConf.Configuration.ConnectorVersion)).GetSqlStmt("SLO_ID_PROD");
         }
 
-        private string GenerateASL()
+        private string GenerateASJ()
         {
             // The leading 0 turns a run of ",id" pieces into a valid IN list. Ids 5 and 7 give "in
             // (0,5,7)". With no ids it gives "in (0)", which is still valid SQL.
@@ -117,23 +115,23 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
             }
             // The inner Format builds the filter and the outer Format places it into the
             // template's {0}. Any other braces in the template would have to be doubled.
-            return string.Format(new XmlQueryReader(JallelixConf.Configuration.ConnectorVersion).GetSqlStmt("ASL"), string.Format(ASLfilter, idarts, SqlText(JallelixConf.Configuration.JM_PROD_NAME)));
+            return string.Format(new XmlQueryReader(JallelixConf.Configuration.ConnectorVersion).GetSqlStmt("ASJ"), string.Format(ASLfilter, idarts, SqlText(JallelixConf.Configuration.JM_PROD_NAME)));
         }
 
         private string GenerateKLT() {
             // A range type other than the three handled here makes this method return an empty
             // string.
-            if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.ALL)
+            if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.All)
                 return string.Format(new XmlQueryReader(JallelixConf.Configuration.ConnectorVersion).GetSqlStmt("KLT"),
                     string.Format("f.Nazwa='{0}'", SqlText(JallelixConf.Configuration.CompanyName)));
-            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.WITH_RPS)
+            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.OnlyInReport)
                 return GenerateKLTWithRPS();
 
-            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.ONLY_SELECTED)
+            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.ByAttribute)
                 return string.Format(new XmlQueryReader(JallelixConf.Configuration.ConnectorVersion).GetSqlStmt("KLT"),
                     string.Format("{0} {1} '{2}' and f.nazwa='{3}'",
                     this._clientFieldIdent,
-                    JallelixConf.Configuration.MethodIdentClient == JallelixConf.MethodsIdentField.EXACT_MATCH ? "=" : "like",
+                    JallelixConf.Configuration.MethodIdentClient == JallelixConf.MethodsIdentField.Equal ? "=" : "like",
                     SqlText(JallelixConf.Configuration.ValueIdentClients),
                     SqlText(JallelixConf.Configuration.CompanyName)));
 
@@ -142,10 +140,10 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
 
 
         /// <summary>
-        /// Collects each customer from the exported sales (RPS headers) and purchase items (RPK),
-        /// plus that customer's payer. Both the "RPS" and "RPK" keys must exist in the dictionary,
-        /// or the indexer throws KeyNotFoundException. Duplicate ids are left in the list, which
-        /// does not change an IN result.
+        /// Collects each customer from the exported sales (RPS headers), plus that customer's
+        /// payer. The "RPS" key must exist in the dictionary, or the indexer throws
+        /// KeyNotFoundException. Duplicate ids are left in the list, which does not change an IN
+        /// result.
         /// </summary>
         private string GenerateKLTWithRPS() {
             var ktrWhereFilter = "k.id_kontrahenta in (0{0})";
@@ -161,17 +159,6 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                 // When a customer has no payer, or the lookup fails, this appends 0. The list
                 // already starts with 0, so that value selects no extra customers.
                 idkts = idkts + "," + IdPlatnika(idst).ToString();
-            }
-
-            foreach (var item in _exportedData["RPK"])
-            {
-                foreach (var xItem in (item as RPK).Items)
-                {
-                    string idst = string.Empty;
-                    idst = xItem.ID_KLT;
-                    idkts = idkts + "," + xItem.ID_KLT;
-                    idkts = idkts + "," + IdPlatnika(idst).ToString();
-                }
             }
 
             return string.Format(new XmlQueryReader(JallelixConf.Configuration.ConnectorVersion).GetSqlStmt("KLT"),
@@ -207,13 +194,13 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
         }
 
         private string GenerateKLT2() {
-            if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.ALL)
+            if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.All)
                 return string.Format(new XmlQueryReader(JallelixConf.Configuration.ConnectorVersion).GetSqlStmt("KLT2"),
                     string.Format("f.Nazwa='{0}'", SqlText(JallelixConf.Configuration.CompanyName)));
-            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.WITH_RPS)
+            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.OnlyInReport)
                 return GenerateKLT2WithRPS();
 
-            // Range types other than ALL and WITH_RPS return an empty string here.
+            // Range types other than All and OnlyInReport return an empty string here.
             return string.Empty;
         }
 
@@ -233,9 +220,9 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
             // stores of the company are read.
             if (!JallelixConf.Configuration.AllStoreExport)
             {
-                // With IN_RANGE, the configured value is inserted without quoting. It must already
+                // With Separated, the configured value is inserted without quoting. It must already
                 // be a SQL list, such as 1,2,3 or 'a','b'.
-                if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.IN_RANGE)
+                if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Separated)
                     filter = 
                     string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and {4} in({5})",
                     SqlText(JallelixConf.Configuration.StoreSymbol),
@@ -252,12 +239,12 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                      _exportSettings.DateFrom.ToString("yyyyMMdd"),
                     _exportSettings.DateTo.ToString("yyyyMMdd"),
                     this._productFieldIdent,
-                    JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.EXACT_MATCH ? "=" : "like",
+                    JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Equal ? "=" : "like",
                     SqlText(JallelixConf.Configuration.ValueIdentProducts));
             }
             else
             {
-                if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.IN_RANGE)
+                if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Separated)
                     filter =
                     string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and {3} in({4})",
                     SqlText(JallelixConf.Configuration.CompanyName),
@@ -272,7 +259,7 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                      _exportSettings.DateFrom.ToString("yyyyMMdd"),
                     _exportSettings.DateTo.ToString("yyyyMMdd"),
                     this._productFieldIdent,
-                    JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.EXACT_MATCH ? "=" : "like",
+                    JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Equal ? "=" : "like",
                     SqlText(JallelixConf.Configuration.ValueIdentProducts));
             }
 
@@ -286,7 +273,7 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
             // Same rules as RPS, but the date filter applies to dm.DataWystawienia instead of dh.
             if (!JallelixConf.Configuration.AllStoreExport)
             {
-                if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.IN_RANGE)
+                if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Separated)
                     filter =
                     string.Format("m.symbol='{0}' and f.nazwa='{1}' and dm.DataWystawienia>='{2}' and dm.DataWystawienia<='{3}' and {4} in({5})",
                     SqlText(JallelixConf.Configuration.StoreSymbol),
@@ -303,12 +290,12 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                  _exportSettings.DateFrom.ToString("yyyyMMdd"),
                     _exportSettings.DateTo.ToString("yyyyMMdd"),
                     this._productFieldIdent,
-                    JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.EXACT_MATCH ? "=" : "like",
+                    JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Equal ? "=" : "like",
                     SqlText(JallelixConf.Configuration.ValueIdentProducts));
             }
             else
             {
-                if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.IN_RANGE)
+                if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Separated)
                     filter =
                     string.Format("f.nazwa='{0}' and dm.DataWystawienia>='{1}' and dm.DataWystawienia<='{2}' and {3} in({4})",
                     SqlText(JallelixConf.Configuration.CompanyName),
@@ -323,7 +310,7 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                     _exportSettings.DateFrom.ToString("yyyyMMdd"),
                     _exportSettings.DateTo.ToString("yyyyMMdd"),
                     this._productFieldIdent,
-                    JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.EXACT_MATCH ? "=" : "like",
+                    JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Equal ? "=" : "like",
                     SqlText(JallelixConf.Configuration.ValueIdentProducts));
             }
 
@@ -338,69 +325,6 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
             return string.Format(new XmlQueryReader(JallelixConf.Configuration.ConnectorVersion).GetSqlStmt("SELLEBEX"), filter);
         }
 
-        private string GenerateRPK()
-        {
-            string filter = string.Empty;
-
-            // RPK checks only for EXACT_MATCH. Every other method, IN_RANGE included, produces a
-            // quoted like comparison.
-            if (!JallelixConf.Configuration.AllStoreExport)
-            {
-                if (!JallelixConf.Configuration.CanExportCompetitionProducts)
-                {
-                    filter = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  {4} {5} '{6}'",
-                    SqlText(JallelixConf.Configuration.StoreSymbol),
-                    SqlText(JallelixConf.Configuration.CompanyName),
-                    _exportSettings.DateFrom.ToString("yyyyMMdd"),
-                    _exportSettings.DateTo.ToString("yyyyMMdd"),
-                    this._productFieldIdent,
-                    JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.EXACT_MATCH ? "=" : "like",
-                    SqlText(JallelixConf.Configuration.ValueIdentProducts));
-                }
-                else {
-                    // With competition products enabled, a row also passes when the competition
-                    // field is non-empty. isnull makes NULL count as empty. The parentheses keep
-                    // the or inside the store, company and date conditions.
-                    filter = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  ({4} {5} '{6}' or isnull({7},'')<>'')",
-                    SqlText(JallelixConf.Configuration.StoreSymbol),
-                    SqlText(JallelixConf.Configuration.CompanyName),
-                    _exportSettings.DateFrom.ToString("yyyyMMdd"),
-                    _exportSettings.DateTo.ToString("yyyyMMdd"),
-                    this._productFieldIdent,
-                    JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.EXACT_MATCH ? "=" : "like",
-                    SqlText(JallelixConf.Configuration.ValueIdentProducts),
-                    this._competitionProductsFieldIdent);
-                }
-            }
-            else
-            {
-                if (!JallelixConf.Configuration.CanExportCompetitionProducts)
-                {
-                    filter = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  {3} {4} '{5}'",
-                    SqlText(JallelixConf.Configuration.CompanyName),
-                    _exportSettings.DateFrom.ToString("yyyyMMdd"),
-                    _exportSettings.DateTo.ToString("yyyyMMdd"),
-                    this._productFieldIdent,
-                    JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.EXACT_MATCH ? "=" : "like",
-                    SqlText(JallelixConf.Configuration.ValueIdentProducts));
-                }
-                else
-                {
-                    filter = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  ({3} {4} '{5}' or isnull({6},'')<>'')",
-                    SqlText(JallelixConf.Configuration.CompanyName),
-                    _exportSettings.DateFrom.ToString("yyyyMMdd"),
-                    _exportSettings.DateTo.ToString("yyyyMMdd"),
-                    this._productFieldIdent,
-                    JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.EXACT_MATCH ? "=" : "like",
-                    SqlText(JallelixConf.Configuration.ValueIdentProducts),
-                    this._competitionProductsFieldIdent);
-                }
-
-            }
-
-            return string.Format(new XmlQueryReader(JallelixConf.Configuration.ConnectorVersion).GetSqlStmt("RPK"), filter);
-        }
-
         private string GenerateSMK()
         {
             string filter = string.Empty;
@@ -413,7 +337,7 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
 
             if (!JallelixConf.Configuration.AllStoreExport)
             {
-                if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.IN_RANGE)
+                if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Separated)
                     filter = string.Format("m.symbol='{0}' and {1} in({2}) and f.nazwa='{3}'",
                         SqlText(JallelixConf.Configuration.StoreSymbol),
                     this._productFieldIdent,
@@ -422,18 +346,18 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                 else
                     filter = string.Format("m.symbol='{0}' and {1} {2} '{3}' and f.nazwa='{4}'",
                         SqlText(JallelixConf.Configuration.StoreSymbol),
-                    this._productFieldIdent, JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.EXACT_MATCH ? "=" : "like",
+                    this._productFieldIdent, JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Equal ? "=" : "like",
                     SqlText(JallelixConf.Configuration.ValueIdentProducts), SqlText(JallelixConf.Configuration.CompanyName));
             }
             else
             {
-                if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.IN_RANGE)
+                if (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Separated)
                     filter = string.Format("{0} in({1}) and f.nazwa='{2}'",
                     this._productFieldIdent,
                     JallelixConf.Configuration.ValueIdentProducts, SqlText(JallelixConf.Configuration.CompanyName));
                 else
                     filter = string.Format("{0} {1} '{2}' and f.nazwa='{3}'",
-                    this._productFieldIdent, JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.EXACT_MATCH ? "=" : "like",
+                    this._productFieldIdent, JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Equal ? "=" : "like",
                     SqlText(JallelixConf.Configuration.ValueIdentProducts), SqlText(JallelixConf.Configuration.CompanyName));
             }
 
@@ -522,7 +446,7 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
 
         /// <summary>
         /// Maps the configured competition field label to a column expression. The category labels
-        /// point to ka and the multi-level category to katree, so the RPK template must define
+        /// point to ka and the multi-level category to katree, so the template must define
         /// those aliases. Unlisted labels pass through verbatim.
         /// </summary>
         private string _competitionProductsFieldIdent

@@ -10,9 +10,9 @@ using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Interfaces;
 
 using System.Data.SqlClient;
-using JALLELIX.Connectors.Format_3_1_1_MM.FileStruct;
+using JALLELIX.Connectors.KP_1_7_5_NonStop.FileStruct;
 
-namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
+namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
 {
     /// <summary>
     /// Builds the "RPS" export: one RPS object per sales document, then one per warehouse document,
@@ -140,7 +140,6 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                         _RPS = new RPS();
                         _RPS.Header = new RPS_NAG();
                         _RPS.Items = new List<RPS_POZ>();
-                        _RPS.Sum = new RPS_SUM();
 
                         isw++;
                         ip = 1;
@@ -179,7 +178,6 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                         _RPS.Header.NR_DOKUMENTU = reader["NumerDokumentu"].ToString();
                         _RPS.Header.DATA_WYST = Convert.ToDateTime(reader["DataWystawienia"].ToString());
                         _RPS.Header.DATA_SPRZ = Convert.ToDateTime(reader["DataSprzedazy"].ToString());
-                        _RPS.Header.ID_WALUTA = reader["Waluta"].ToString();
 
                         // If the original and corrected ids match, a correction number is set only
                         // for correction documents. If they differ, the original's number is
@@ -201,14 +199,7 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                         else _RPS.Header.DATA_DOK_KR = Convert.ToDateTime("1900-01-01 00:00:00.000");
 
 
-                        _RPS.Header.POLE_1 = reader["KodPracownika"].ToString();
-                        _RPS.Header.POLE_2 = reader["ImieNazwiskoPracownika"].ToString();
-
                         nl++;
-
-                        _RPS.Sum.DATA_OD = _exportSettings.DateFrom;
-                        _RPS.Sum.DATA_DO = _exportSettings.DateTo;
-                        _RPS.Sum.RODZ_DATA = @"DATA_WYST";
 
                         _dataRPS.Add(_RPS);
                     }
@@ -224,13 +215,11 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                     if (Configuration.CanExportCompetitionProducts) pch = reader[this._competitionProductFieldIdent].ToString() != string.Empty;
 
                     RPS_POZ _RPS_POZ = new RPS_POZ();
-                    _RPS_POZ.NR_POZ = int.Parse(reader["IdPozycji"].ToString());
+                    _RPS_POZ.LP_ASO = int.Parse(reader["IdPozycji"].ToString());
                     _RPS_POZ.ID_ASO = reader["IdArtykulu"].ToString();
                     _RPS_POZ.ID_JED = reader["IdJednostki"].ToString();
                     _RPS_POZ.ILOSC = decimal.Parse(reader["Ilosc"].ToString());
-                    // An empty litre quantity becomes 1, not 0.
-                    _RPS_POZ.ILOSC_KAT = decimal.Parse((reader["IloscWLitrach"].ToString() == string.Empty) ? "1" : reader["IloscWLitrach"].ToString());
-                    _RPS_POZ.ID_PROD = (reader["Producent"].ToString() == string.Empty) ? Configuration.DefaultManufacturer : reader["Producent"].ToString();
+                    string idProd = (reader["Producent"].ToString() == string.Empty) ? Configuration.DefaultManufacturer : reader["Producent"].ToString();
                     _RPS_POZ.CENA_NETTO = decimal.Parse(reader["CenaNettoPoRabacie"].ToString());
                     _RPS_POZ.WART_NETTO = decimal.Parse(reader["WartoscNettoPozycji"].ToString());
                     _RPS_POZ.WARTOSC_VAT = decimal.Parse(reader["WartoscVATPozycji"].ToString());
@@ -244,9 +233,8 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                     // For other items the *_BYLO fields keep their defaults.
                     if (isko == 1 && (sd == "FVk" || sd == "PRk"))
                     {
-                        _RPS_POZ.NR_POZ = int.Parse(reader["IdPozycjiOryginalnej"].ToString());
+                        _RPS_POZ.LP_ASO = int.Parse(reader["IdPozycjiOryginalnej"].ToString());
                         _RPS_POZ.ILOSC_BYLO = decimal.Parse(reader["IloscBylo"].ToString());
-                        _RPS_POZ.ILOSC_KAT_BYLO = decimal.Parse((reader["IloscWLitrachBylo"].ToString() == string.Empty) ? "1" : reader["IloscWLitrachBylo"].ToString());
                         _RPS_POZ.WART_NETTO_BYLO = decimal.Parse(reader["WartoscNettoPozycjiBylo"].ToString());
                         _RPS_POZ.WARTOSC_VAT_BYLO = decimal.Parse(reader["WartoscVATPozycjiBylo"].ToString());
                     }
@@ -254,7 +242,7 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                     // The exception manufacturer uses PriceRange2 and every other manufacturer
                     // uses PriceRange. Only the configured name is upper-cased, so a product's
                     // manufacturer must already be upper case to match.
-                    if (Configuration.ExceptionManufacturer.ToUpper().ToString() == _RPS_POZ.ID_PROD.ToString())
+                    if (Configuration.ExceptionManufacturer.ToUpper().ToString() == idProd)
                     {
 
                     switch (Configuration.PriceRange2.ToString())
@@ -443,7 +431,6 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                         _RPS.Header.NR_DOKUMENTU = reader["NumerDokumentu"].ToString();
                         _RPS.Header.DATA_WYST = Convert.ToDateTime(reader["DataWystawienia"].ToString());
                         _RPS.Header.DATA_SPRZ = Convert.ToDateTime(reader["DataSprzedazy"].ToString());
-                        _RPS.Header.ID_WALUTA = "PLN".ToString();
 
                         // The target warehouse is exported as a customer id offset by 1000000,
                         // e.g. warehouse 7 becomes "1000007".
@@ -451,16 +438,7 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
 
                         _RPS.Header.NR_DOK_KR = reader["NumerDokumentuKorygowanego"].ToString();
 
-                        _RPS.Header.POLE_1 = reader["KodPracownika"].ToString();
-                        _RPS.Header.POLE_2 = reader["ImieNazwiskoPracownika"].ToString();
-
                         nl++;
-
-                        // Sum is not created on this path. These lines therefore rely on the RPS
-                        // constructor to create Sum.
-                        _RPS.Sum.DATA_OD = _exportSettings.DateFrom;
-                        _RPS.Sum.DATA_DO = _exportSettings.DateTo;
-                        _RPS.Sum.RODZ_DATA = @"DATA_WYST";
 
                         _dataRPS.Add(_RPS);
                     }
@@ -471,12 +449,10 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                     /* ITEMS */
 
                     RPS_POZ _RPS_POZ = new RPS_POZ();
-                    _RPS_POZ.NR_POZ = int.Parse(reader["IdPozycji"].ToString());
+                    _RPS_POZ.LP_ASO = int.Parse(reader["IdPozycji"].ToString());
                     _RPS_POZ.ID_ASO = reader["IdArtykulu"].ToString();
                     _RPS_POZ.ID_JED = reader["IdJednostki"].ToString();
                     _RPS_POZ.ILOSC = decimal.Parse(reader["Ilosc"].ToString());
-                    _RPS_POZ.ILOSC_KAT = decimal.Parse((reader["IloscWLitrach"].ToString() == string.Empty) ? "1" : reader["IloscWLitrach"].ToString()); ;
-                    _RPS_POZ.ID_PROD = (reader["Producent"].ToString() == string.Empty) ? Configuration.DefaultManufacturer : reader["Producent"].ToString();
                     _RPS_POZ.CENA_NETTO = decimal.Parse(reader["CenaNettoPoRabacie"].ToString());
                     _RPS_POZ.WART_NETTO = decimal.Parse(reader["WartoscNettoPozycji"].ToString());
                     _RPS_POZ.WARTOSC_VAT = decimal.Parse(reader["WartoscVATPozycji"].ToString());

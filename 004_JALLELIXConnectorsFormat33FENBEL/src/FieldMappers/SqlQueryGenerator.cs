@@ -7,7 +7,7 @@ using System.Data.SqlClient;
 using static JALLELIX.Common.JallelixConf;
 using JALLELIX.Common.Types;
 
-namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
+namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
 {
     class SqlQueryGenerator
     {
@@ -77,7 +77,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
             string products = string.Empty;
             if (_exportedData.ContainsKey("ASO"))
                 foreach (var product in _exportedData["ASO"])
-                    products += "," + (product as JALLELIX.Connectors.Format_3_3_MM.FileStruct.ASO).ID_ASO;
+                    products += "," + (product as JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FileStruct.ASO).ID_ASO;
 
             where = string.Format(where, products, Configuration.JM_PROD_NAME);
             return string.Format(new XmlQueryReader(Configuration.ConnectorVersion).GetSqlStmt("ASL"), where);
@@ -85,14 +85,14 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
 
         private string GenerateKLT()
         {
-            if (Configuration.ClientExportRangeType == ClientExportRangeTypes.ClientsFromCompany)
+            if (Configuration.ClientExportRangeType == ClientExportRangeTypes.All)
             {
                 string where = string.Format("f.Nazwa='{0}'", Configuration.CompanyName);
                 return string.Format(new XmlQueryReader(Configuration.ConnectorVersion).GetSqlStmt("KLT"), where);
             }
-            else if (Configuration.ClientExportRangeType == ClientExportRangeTypes.ClientsFromRPS)
+            else if (Configuration.ClientExportRangeType == ClientExportRangeTypes.OnlyInReport)
                 return this.GenerateKLTWithRPS();
-            else if (Configuration.ClientExportRangeType == ClientExportRangeTypes.CustomFilter)
+            else if (Configuration.ClientExportRangeType == ClientExportRangeTypes.ByAttribute)
             {
                 string where = string.Format("{0} {1} '{2}' and f.nazwa='{3}'", _clientFieldIdent, Configuration.MethodIdentClient == MethodsIdentField.Like ? "like" : "=", Configuration.ValueIdentClients, Configuration.CompanyName);
                 return string.Format(new XmlQueryReader(Configuration.ConnectorVersion).GetSqlStmt("KLT"), where);
@@ -104,7 +104,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
             string where = "k.id_kontrahenta in (0{0})", ids = string.Empty;
             foreach (var rps in _exportedData["RPS"])
             {
-                string idClient = (rps as JALLELIX.Connectors.Format_3_3_MM.FileStruct.RPS).Header.ID_KLT, idTyp = (rps as JALLELIX.Connectors.Format_3_3_MM.FileStruct.RPS).Header.ID_TYP;
+                string idClient = (rps as JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FileStruct.RPS).Header.ID_KLT, idTyp = (rps as JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FileStruct.RPS).Header.ID_TYP;
                 if (idTyp == "MS" || idTyp == "KMS" || idTyp == "MM")
                     ids += ",0";
                 else
@@ -137,14 +137,14 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
 
         private string GenerateKLT2()
         {
-            if (Configuration.ClientExportRangeType == ClientExportRangeTypes.ClientsFromCompany)
+            if (Configuration.ClientExportRangeType == ClientExportRangeTypes.All)
             {
                 string where = string.Format("f.Nazwa='{0}'", Configuration.CompanyName);
                 return string.Format(new XmlQueryReader(Configuration.ConnectorVersion).GetSqlStmt("KLT2"), where);
             }
-            else if (Configuration.ClientExportRangeType == ClientExportRangeTypes.ClientsFromRPS)
+            else if (Configuration.ClientExportRangeType == ClientExportRangeTypes.OnlyInReport)
                 return this.GenerateKLT2WithRPS();
-            else if (Configuration.ClientExportRangeType == ClientExportRangeTypes.CustomFilter)
+            else if (Configuration.ClientExportRangeType == ClientExportRangeTypes.ByAttribute)
             {
                 string where = string.Format("{0} {1} '{2}' and f.nazwa='{3}'", _clientFieldIdent, Configuration.MethodIdentClient == MethodsIdentField.Like ? "like" : "=", Configuration.ValueIdentClients, Configuration.CompanyName);
                 return string.Format(new XmlQueryReader(Configuration.ConnectorVersion).GetSqlStmt("KLT2"), where);
@@ -166,14 +166,14 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
             {
                 if (!Configuration.AllStoreExport)
                 {
-                    if (Configuration.MethodIdentProducts == MethodsIdentField.List)
+                    if (Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         where = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and {4} in({5})", Configuration.StoreSymbol, Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.ValueIdentProducts);
                     else
                         where = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  {4} {5} '{6}'", Configuration.StoreSymbol, Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.MethodIdentProducts == MethodsIdentField.Like ? "like" : "=", Configuration.ValueIdentProducts);
                 }
                 else
                 {
-                    if (Configuration.MethodIdentProducts == MethodsIdentField.List)
+                    if (Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         where = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and {3} in({4})", Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.ValueIdentProducts);
                     else
                         where = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  {3} {4} '{5}'", Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.MethodIdentProducts == MethodsIdentField.Like ? "like" : "=", Configuration.ValueIdentProducts);
@@ -183,14 +183,14 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
             {
                 if (!Configuration.AllStoreExport)
                 {
-                    if (Configuration.MethodIdentProducts == MethodsIdentField.List)
+                    if (Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         where = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  ({4} in({5}) or isnull({6},'')<>'')", Configuration.StoreSymbol, Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.ValueIdentProducts, _competitionProductsFieldIdent);
                     else
                         where = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  ({4} {5} '{6}' or isnull({7},'')<>'')", Configuration.StoreSymbol, Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.MethodIdentProducts == MethodsIdentField.Like ? "like" : "=", Configuration.ValueIdentProducts, _competitionProductsFieldIdent);
                 }
                 else
                 {
-                    if (Configuration.MethodIdentProducts == MethodsIdentField.List)
+                    if (Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         where = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  ({3} in({4}) or isnull({5},'')<>'')", Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.ValueIdentProducts, _competitionProductsFieldIdent);
                     else
                         where = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  ({3} {4} '{5}' or isnull({6},'')<>'')", Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.MethodIdentProducts == MethodsIdentField.Like ? "like" : "=", Configuration.ValueIdentProducts, _competitionProductsFieldIdent);
@@ -205,14 +205,14 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
             string where = string.Empty;
             if (!Configuration.AllStoreExport)
             {
-                if (Configuration.MethodIdentProducts == MethodsIdentField.List)
+                if (Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                     where = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dm.DataWystawienia>='{2}' and dm.DataWystawienia<='{3}' and {4} in({5})", Configuration.StoreSymbol, Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.ValueIdentProducts);
                 else
                     where = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dm.DataWystawienia>='{2}' and dm.DataWystawienia<='{3}' and  {4} {5} '{6}'", Configuration.StoreSymbol, Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.MethodIdentProducts == MethodsIdentField.Like ? "like" : "=", Configuration.ValueIdentProducts);
             }
             else
             {
-                if (Configuration.MethodIdentProducts == MethodsIdentField.List)
+                if (Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                     where = string.Format("f.nazwa='{0}' and dm.DataWystawienia>='{1}' and dm.DataWystawienia<='{2}' and {3} in({4})", Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.ValueIdentProducts);
                 else
                     where = string.Format("f.nazwa='{0}' and dm.DataWystawienia>='{1}' and dm.DataWystawienia<='{2}' and  {3} {4} '{5}'", Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.MethodIdentProducts == MethodsIdentField.Like ? "like" : "=", Configuration.ValueIdentProducts);
@@ -252,14 +252,14 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
             {
                 if (!Configuration.AllStoreExport)
                 {
-                    if (Configuration.MethodIdentProducts == MethodsIdentField.List)
+                    if (Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         where = string.Format("m.symbol='{0}' and {1} in({2}) and f.nazwa='{3}'", Configuration.StoreSymbol, _productFieldIdent, Configuration.ValueIdentProducts, Configuration.CompanyName);
                     else
                         where = string.Format("m.symbol='{0}' and {1} {2} '{3}' and f.nazwa='{4}'", Configuration.StoreSymbol, _productFieldIdent, Configuration.MethodIdentProducts == MethodsIdentField.Like ? "like" : "=", Configuration.ValueIdentProducts, Configuration.CompanyName);
                 }
                 else
                 {
-                    if (Configuration.MethodIdentProducts == MethodsIdentField.List)
+                    if (Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         where = string.Format("{0} in({1}) and f.nazwa='{2}'", _productFieldIdent, Configuration.ValueIdentProducts, Configuration.CompanyName);
                     else
                         where = string.Format("{0} {1} '{2}' and f.nazwa='{3}'", _productFieldIdent, Configuration.MethodIdentProducts == MethodsIdentField.Like ? "like" : "=", Configuration.ValueIdentProducts, Configuration.CompanyName);
@@ -269,7 +269,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
             {
                 if (!Configuration.AllStoreExport)
                 {
-                    if (Configuration.MethodIdentProducts == MethodsIdentField.List)
+                    if (Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         where = string.Format("m.symbol='{0}' and f.nazwa='{1}' and ({2} in({3}) or isnull({4},'')<>'' )", Configuration.StoreSymbol, Configuration.CompanyName, _productFieldIdent, Configuration.ValueIdentProducts, _competitionProductsFieldIdent);
                     else
                         where = string.Format("m.symbol='{0}' and f.nazwa='{1}' and ({2} {3} '{4}' or isnull({5},'')<>'' )"
@@ -281,7 +281,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                 }
                 else
                 {
-                    if (Configuration.MethodIdentProducts == MethodsIdentField.List)
+                    if (Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         where = string.Format("f.nazwa='{0}' and ({1} in({2}) or isnull({3},'')<>'' )", Configuration.CompanyName, _productFieldIdent, Configuration.ValueIdentProducts, _competitionProductsFieldIdent);
                     else
                         where = string.Format("f.nazwa='{0}' and ({1} {2} '%{3}%' or isnull({4},'')<>'')"

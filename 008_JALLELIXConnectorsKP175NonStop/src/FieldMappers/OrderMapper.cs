@@ -1,15 +1,14 @@
 using System;
 using System.Collections.Generic;
 
-using JALLELIX.Common.Xml;
 using JALLELIX.Common.Types;
 using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Types.Orders;
 using JALLELIX.Common.Interfaces;
 using JALLELIX.Common.Serialization;
-using JALLELIX.Connectors.Format_3_1_1_MM.FileStruct;
+using JALLELIX.Connectors.KP_1_7_5_NonStop.FileStruct;
 
-namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
+namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
 {
     public class OrderMapper : IOrderMapper
     {
@@ -22,8 +21,8 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
             ZAM zam = JallelixDeserializer<ZAM>.ConvertDataToDocument<ZAM_NAG, ZAM_POZ>(orderData);
             ZamowienieType zamowienie = new ZamowienieType();
             zamowienie.Naglowek.IdKontrahenta = long.Parse(zam.Header.ID_KLT);
-            zamowienie.Naglowek.ObliczanieOd = ObliczanieType.Netto;
-            zamowienie.Naglowek.TypZamowienia = TypZamowieniaType.SO;
+            zamowienie.Naglowek.ObliczanieOd = ObliczanieType.OdNetto;
+            zamowienie.Naglowek.TypZamowienia = TypZamowieniaType.OdOdbiorcy;
             zamowienie.Naglowek.Data = zam.Header.DATA_ZAM;
             zamowienie.Naglowek.DataRealizacji = zam.Header.DATA_DOST;
             zamowienie.Naglowek.Numer = zam.Header.NR_ZAM;
