@@ -180,11 +180,12 @@ namespace JALLELIX.Connector
         {
             _exportedData = new Dictionary<string, List<object>>();
             // Same flow as Export but over the on-demand kinds and the latest inquiry's period;
-            // ImportASK runs this after each saved inquiry.
-            ExportSettings.DateFrom = DataExOd();
-            ExportSettings.DateTo = DataExDo();
+            // ImportASK runs this after each saved inquiry. The export's own settings are kept.
+            ExportSettingsType exportSettings = ExportSettings;
+            ExportSettings = new ExportSettingsType { IdAsk = exportSettings.IdAsk, DateFrom = DataExOd(), DateTo = DataExDo() };
             foreach (string fileKind in _connector.Features.ExportFeatures.ExportOnDemandFileKinds)
                 ExportData(fileKind);
+            ExportSettings = exportSettings;
 
             JallelixLogger.Trace("Exported file count: " + _exportedData.Count.ToString());
             foreach (string fileKind in _exportedData.Keys)
@@ -196,7 +197,19 @@ namespace JALLELIX.Connector
             string[] ordersFiles = Directory.GetFiles(Configuration.FolderImport, Configuration.OrderFileMask);
             foreach (string file in ordersFiles)
             {
-                if (ImportOrder(file))
+                bool imported;
+                // An error of one file (its layout, an unknown warehouse symbol, the database)
+                // refuses that file only; the next files are still imported.
+                try
+                {
+                    imported = ImportOrder(file);
+                }
+                catch (Exception ex)
+                {
+                    ordersService.ValidationMessages.Add(new ValidationError(ex.Message));
+                    imported = false;
+                }
+                if (imported)
                 {
                     JallelixLogger.Info("Poprawnie dodano zamówienie do bazy z pliku " + file);
                     MoveOrderFileToRecv(file);
@@ -432,7 +445,17 @@ namespace JALLELIX.Connector
             string[] askFiles = Directory.GetFiles(Configuration.FolderImport, "ASK*.TXT");
             foreach (string file in askFiles)
             {
-                if (ImportASK(file))
+                bool imported;
+                try
+                {
+                    imported = ImportASK(file);
+                }
+                catch (Exception ex)
+                {
+                    askService.ValidationMessages.Add(new ValidationError(ex.Message));
+                    imported = false;
+                }
+                if (imported)
                 {
                     JallelixLogger.Info("Zapytanie ASK poprawnie dodano do bazy, z pliku " + file);
                     MoveOrderFileToRecv(file);
