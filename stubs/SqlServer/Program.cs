@@ -410,6 +410,7 @@ class Session
     static readonly Regex CastDateRx = new Regex(@"\bcast\s*\(\s*([\w\.\[\]]+)\s+as\s+(?:small)?datetime2?\s*\)", RegexOptions.IgnoreCase);
     static readonly Regex DateLitRx = new Regex(@"^'((?:19|20)\d\d)(0[1-9]|1[0-2])(0[1-9]|[12]\d|3[01])'$");
     static readonly Regex CompareEndRx = new Regex(@"(<|>|=|\bbetween|\band)\s*$", RegexOptions.IgnoreCase);
+    static readonly Regex DateRx = new Regex(@"^\d{4}-\d\d-\d\d( \d\d:\d\d:\d\d(\.\d{1,3})?)?$");
     static readonly Regex ParamRx = new Regex(@"@\w+");
 
     /// <summary>T-SQL the code sends -> SQLite, outside string literals only; names = @parameters used.</summary>
@@ -423,7 +424,7 @@ class Session
         {
             int q = sql.IndexOf('\'', i);
             string code = sql.Substring(i, (q < 0 ? sql.Length : q) - i);
-            code = TopRx.Replace(code, m => { limit = limit == null ? m.Groups[2].Value : ""; return "select" + m.Groups[1].Value; });
+            code = TopRx.Replace(code, m => { limit = limit == null ? m.Groups[2].Value : ""; return "select" + m.Groups[1].Value + " "; });
             foreach (var rx in Drops) code = rx.Replace(code, "");
             code = IsNullRx.Replace(code, "ifnull(");
             code = CastDateRx.Replace(code, "$1");
@@ -501,6 +502,7 @@ class Session
         if (vals.Count == 0) return TypeInfo.Of(0x26, 4);
         if (ints) return TypeInfo.Of(0x26, small ? 4 : 8);
         if (nums) return TypeInfo.Of(0x6D, 8);
+        if (vals.All(v => v is string s && DateRx.IsMatch(s))) return TypeInfo.Of(0x6F, 8);
         if (vals.All(v => v is byte[])) return TypeInfo.Of(0xA5, vals.Any(v => ((byte[])v).Length > 8000) ? 0xFFFF : 8000);
         return text;
     }
