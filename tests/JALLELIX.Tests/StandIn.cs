@@ -37,6 +37,17 @@ namespace JALLELIX.Tests
             return JallelixConf.Configuration.ConnectionString;
         }
 
+        /// <summary>
+        /// Reads rows from the stand-in's database, to see what a job wrote.
+        /// </summary>
+        public static System.Data.DataTable Read(string sql)
+        {
+            var table = new System.Data.DataTable();
+            using (var adapter = new System.Data.SqlClient.SqlDataAdapter(sql, Start()))
+                adapter.Fill(table);
+            return table;
+        }
+
         private static void Run()
         {
             // bin/ holds the test assembly (CodeBase: the runner may load a shadow copy); the
