@@ -94,6 +94,9 @@ namespace WF_EBIE
                 selectedMode = ModeStart;
                 ShowChoicePage();
             }
+            // Before the form is shown every footer button reads as hidden, so the footer is
+            // measured again once the form is on screen.
+            Shown += (s, e) => UpdateFooterButtonsWidth();
         }
 
         /// <summary>

@@ -4,7 +4,9 @@
 // setting EditValue or Text in code raises the change events, binding a table picks no row, and
 // the select-all entry is not one of Items.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -109,12 +111,23 @@ namespace DevExpress.XtraEditors
             return SelectedIndex >= 0 ? SelectedItem : null;
         }
 
+        /// <summary>
+        /// Lists the rows without data binding, whose current row would pick the first one.
+        /// </summary>
         internal void Bind()
         {
             showing = true;
-            DataSource = Properties.DataSource;
+            Items.Clear();
             DisplayMember = Properties.DisplayMember ?? string.Empty;
-            ValueMember = Properties.ValueMember ?? string.Empty;
+            IListSource listSource = Properties.DataSource as IListSource;
+            IEnumerable rows = listSource != null ? listSource.GetList() : Properties.DataSource as IEnumerable;
+            if (rows != null)
+            {
+                foreach (object row in rows)
+                {
+                    Items.Add(row);
+                }
+            }
             showing = false;
             ShowEditValue();
         }
@@ -124,7 +137,7 @@ namespace DevExpress.XtraEditors
             int index = -1;
             for (int i = 0; i < Items.Count && editValue != null; i++)
             {
-                if (Equals(FilterItemOnProperty(Items[i], ValueMember), editValue))
+                if (Equals(FilterItemOnProperty(Items[i], Properties.ValueMember), editValue))
                 {
                     index = i;
                     break;
@@ -142,7 +155,7 @@ namespace DevExpress.XtraEditors
             // A row picked by the user becomes the edit value.
             if (!showing && SelectedIndex >= 0)
             {
-                EditValue = FilterItemOnProperty(SelectedItem, ValueMember);
+                EditValue = FilterItemOnProperty(SelectedItem, Properties.ValueMember);
             }
         }
     }
@@ -206,6 +219,8 @@ namespace DevExpress.XtraEditors
     {
         public CheckEdit()
         {
+            // Drawn over its container's background and border, like the edges it stands in for.
+            BackColor = Color.Transparent;
             Properties = new CheckEditProperties(this);
         }
 

@@ -178,7 +178,7 @@ namespace DevExpress.XtraEditors
             {
                 dialog.Text = caption;
                 dialog.FormBorderStyle = FormBorderStyle.FixedDialog;
-                dialog.StartPosition = FormStartPosition.CenterParent;
+                dialog.StartPosition = FormStartPosition.CenterScreen;
                 dialog.MinimizeBox = false;
                 dialog.MaximizeBox = false;
                 dialog.ShowInTaskbar = false;
@@ -201,7 +201,7 @@ namespace DevExpress.XtraEditors
                 ok.Top = dialog.ClientSize.Height - ok.Height - 14;
                 dialog.Controls.Add(ok);
                 dialog.AcceptButton = ok;
-                return dialog.ShowDialog();
+                return dialog.ShowDialog(Form.ActiveForm);
             }
         }
     }

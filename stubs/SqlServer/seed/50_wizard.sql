@@ -1,0 +1,8 @@
+-- Setup wizard (010): the columns its company and warehouse lists read from dbo.firma and dbo.magazyn.
+ALTER TABLE FIRMA ADD COLUMN NAZWA_PELNA TEXT COLLATE NOCASE;
+ALTER TABLE MAGAZYN ADD COLUMN LOKALIZACJA TEXT;
+ALTER TABLE MAGAZYN ADD COLUMN OPIS TEXT;
+UPDATE FIRMA SET NAZWA_PELNA = 'Hurtownia Testowa sp. z o.o.' WHERE ID_FIRMY = 1;
+UPDATE FIRMA SET NAZWA_PELNA = 'Firma Druga s.c.' WHERE ID_FIRMY = 2;
+UPDATE MAGAZYN SET LOKALIZACJA = 'Kraków', OPIS = 'Magazyn główny hurtowni' WHERE ID_MAGAZYNU = 1;
+UPDATE MAGAZYN SET LOKALIZACJA = 'Tarnów', OPIS = 'Magazyn drugi hurtowni' WHERE ID_MAGAZYNU = 2;
