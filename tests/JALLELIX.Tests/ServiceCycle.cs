@@ -36,6 +36,7 @@ namespace JALLELIX.Tests
                 new XElement("FolderExport", Export + "/"),
                 new XElement("FolderRecv", Recv + "/"),
                 new XElement("FolderImport", Import + "/"),
+                new XElement("IsAutomatReportsExportLastMonth", "false"),
                 new XElement("ClientExportRangeType", "All"),
                 new XElement("CompanyName", "Hurtownia Testowa"),
                 new XElement("CompanyNIP", "5260001122"),

@@ -48,6 +48,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                         NAZWA = reader["NazwaArtykulu"].ToString(),
                         SKROT = (reader["NazwaArtykulu2"].ToString() == string.Empty) ? reader["NazwaArtykulu"].ToString() : reader["NazwaArtykulu2"].ToString(),
                         CENA_NETTO = decimal.Parse(reader["CenaNetto"].ToString()),
+                        CENA_ZAKUPU = decimal.Parse(reader["CenaZakupuNetto"].ToString()),
                         VAT = decimal.Parse(reader["VAT"].ToString()),
                         ID_JED = reader["IdJednostki"].ToString(),
                         ID_PROD = (reader["Producent"].ToString() == string.Empty) ? Configuration.DefaultManufacturer : reader["Producent"].ToString(),
