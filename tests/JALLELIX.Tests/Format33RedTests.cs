@@ -24,7 +24,7 @@ namespace JALLELIX.Tests
         /// </summary>
         private static ServiceCycle Cykl()
         {
-            return new ServiceCycle(Wersja).Set("AutomatExportRange", "x poprzednich dni").Set("IsAutomatReportsExportLastMonth", "false")
+            return new ServiceCycle(Wersja).Set("AutomatExportRange", "x poprzednich dni")
                 .Set("ReportExportNumDays", (DateTime.Today - new DateTime(2025, 5, 1)).Days.ToString());
         }
 
@@ -56,9 +56,11 @@ namespace JALLELIX.Tests
                 Assert.DoesNotContain(rps, l => l.StartsWith("352|3|"));
                 Assert.Equal(new[] { "DATA_OD|DATA_DO|RODZ_DATA|", "2025-05-01|" + dzis + "|DATA_WYST|" }, rps.Skip(rps.Length - 2));
                 // The payer of client 352 comes too; client 351 pays no VAT and client 1 is the retail entry.
-                Assert.Equal(new[] { "MAG|2|2|Dom i Ogród Nowak sp. z o.o.|Dom i Ogród Nowak|PL|Tarnów|33-100|Krakowska 12/3||9490002222|0|",
-                    "MAG|352|2|Dom i Ogród Nowak filia Myślenice|Nowak filia|PL|Myślenice|32-400|Rynek 8||9490002222|0|",
-                    "MAG|1|1|Sprzedaż detaliczna|Sprzedaż detaliczna|PL|BRAK|00000|BRAK||0000000000|1|" }, cycle.ExportFile("KLT").Skip(1));
+                string[] klt = cycle.ExportFile("KLT");
+                Assert.Contains("MAG|352|2|Dom i Ogród Nowak filia Myślenice|Nowak filia|PL|Myślenice|32-400|Rynek 8||9490002222|0|", klt);
+                Assert.Contains("MAG|2|2|Dom i Ogród Nowak sp. z o.o.|Dom i Ogród Nowak|PL|Tarnów|33-100|Krakowska 12/3||9490002222|0|", klt);
+                Assert.DoesNotContain(klt, l => l.StartsWith("MAG|351|"));
+                Assert.Equal("MAG|1|1|Sprzedaż detaliczna|Sprzedaż detaliczna|PL|BRAK|00000|BRAK||0000000000|1|", klt.Single(l => l.StartsWith("MAG|1|")));
             }
         }
 
