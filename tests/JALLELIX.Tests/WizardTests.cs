@@ -145,7 +145,7 @@ namespace JALLELIX.Tests
                 timer.Tick += (s, e) =>
                 {
                     List<Form> forms = Application.OpenForms.Cast<Form>().ToList();
-                    Form message = forms.FirstOrDefault(f => f.Text == "Kreator WAPRO Jallelix");
+                    Form message = forms.FirstOrDefault(f => !(f is JallelixSetupWizardForm));
                     JallelixSetupWizardForm wizard = forms.OfType<JallelixSetupWizardForm>().FirstOrDefault();
                     if (message != null)
                     {
