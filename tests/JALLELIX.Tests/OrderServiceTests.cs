@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
 using System.Reflection;
 using JALLELIX.Common.Types.Orders;
@@ -36,12 +35,12 @@ namespace JALLELIX.Tests
             var service = new ZamowienieServiceFabryka(connectionString).Create();
 
             Assert.True(service.DodajZamowienie(zamowienie), string.Join("; ", service.ValidationMessages.Select(m => m.ErrorMessage)));
-            var naglowek = Read("select * from ZAMOWIENIE where NR_ZAM_KLIENTA = @nr", "ZK/1/25").Rows.Cast<DataRow>().Single();
+            var naglowek = StandIn.Read("select * from ZAMOWIENIE where NR_ZAM_KLIENTA = 'ZK/1/25'").Rows.Cast<DataRow>().Single();
             Assert.Matches(@"^JALLELIX \d{5}/25$", (string)naglowek["NUMER"]);
             Assert.Equal(new object[] { 1, 2, 1, zamowienie.Naglowek.DataClarion, zamowienie.Naglowek.DataRealizacjiClarion, 10, "Dostawa rano", 62.5m },
                 new[] { naglowek["ID_FIRMY"], naglowek["ID_KONTRAHENTA"], naglowek["ID_MAGAZYNU"], Convert.ToInt64(naglowek["DATA"]), Convert.ToInt64(naglowek["DATA_REALIZACJI"]),
                     naglowek["TRYBREJESTRACJI"], naglowek["UWAGI"], naglowek["WARTOSC_NETTO"] });
-            var pozycje = Read("select p.ID_ARTYKULU, p.ZAMOWIONO, p.JEDNOSTKA, p.CENA_NETTO, p.KOD_VAT from POZYCJA_ZAMOWIENIA p join ZAMOWIENIE z on z.ID_ZAMOWIENIA = p.ID_ZAMOWIENIA where z.NR_ZAM_KLIENTA = @nr order by p.ID_ARTYKULU", "ZK/1/25");
+            var pozycje = StandIn.Read("select p.ID_ARTYKULU, p.ZAMOWIONO, p.JEDNOSTKA, p.CENA_NETTO, p.KOD_VAT from POZYCJA_ZAMOWIENIA p join ZAMOWIENIE z on z.ID_ZAMOWIENIA = p.ID_ZAMOWIENIA where z.NR_ZAM_KLIENTA = 'ZK/1/25' order by p.ID_ARTYKULU");
             Assert.Equal(new[] { "1 5 szt. 10.5 23", "4 2.5 kg 4 5" },
                 pozycje.Rows.Cast<DataRow>().Select(r => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1:0.##} {2} {3:0.##} {4}", r.ItemArray)));
         }
@@ -61,7 +60,7 @@ namespace JALLELIX.Tests
 
             Assert.False(service.DodajZamowienie(zamowienie));
             Assert.Contains("Brak w bazie danych artykułu Nieznany id:999", service.ValidationMessages.Select(m => m.ErrorMessage));
-            Assert.Equal(0, Read("select * from ZAMOWIENIE where NR_ZAM_KLIENTA = @nr", "ZK/2/25").Rows.Count);
+            Assert.Equal(0, StandIn.Read("select * from ZAMOWIENIE where NR_ZAM_KLIENTA = 'ZK/2/25'").Rows.Count);
         }
 
         [Fact]
@@ -76,18 +75,6 @@ namespace JALLELIX.Tests
             Assert.IsType<ZamowieniaService79xx>(fabryka.Create());
             wersja.SetValue(fabryka, "9.10.0");
             Assert.IsType<ZamowieniaService85xx>(fabryka.Create());
-        }
-
-        private static DataTable Read(string sql, string numerKlienta)
-        {
-            var table = new DataTable();
-            using (var connection = new SqlConnection(StandIn.Start()))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                command.Parameters.AddWithValue("@nr", numerKlienta);
-                new SqlDataAdapter(command).Fill(table);
-            }
-            return table;
         }
     }
 }

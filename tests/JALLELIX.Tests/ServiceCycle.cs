@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Xml.Linq;
 using JALLELIX.Common;
 using NLog;
@@ -47,7 +46,7 @@ namespace JALLELIX.Tests
         }
 
         /// <summary>
-        /// Sets one setting of conf.xml (elements follow JallelixConf's field order when given in it).
+        /// Sets one setting of conf.xml.
         /// </summary>
         public ServiceCycle Set(string name, string value)
         {
@@ -69,8 +68,7 @@ namespace JALLELIX.Tests
         /// </summary>
         public int Run()
         {
-            var ordered = new XElement("Configuration", Conf.Elements().OrderBy(e => Array.IndexOf(FieldOrder, e.Name.LocalName)));
-            ordered.Save(Path.Combine(root, "conf.xml"));
+            Conf.Save(Path.Combine(root, "conf.xml"));
             LogManager.Setup().LoadConfiguration(c => c.ForLogger().FilterMinLevel(LogLevel.Info).WriteTo(log));
             JallelixConf.WorkingFolder = root;
             try
@@ -93,7 +91,5 @@ namespace JALLELIX.Tests
         {
             Directory.Delete(root, true);
         }
-
-        private static readonly string[] FieldOrder = typeof(JallelixConf).GetFields().Select(f => f.Name).ToArray();
     }
 }

@@ -20,7 +20,6 @@ namespace JALLELIX.Tests
     public sealed class WizardTests : IDisposable
     {
         private static readonly string BinFolder = JallelixConf.WorkingFolder;
-        private static readonly string[] FieldOrder = typeof(JallelixConf).GetFields().Select(f => f.Name).ToArray();
         private readonly string root = Path.Combine(Path.GetTempPath(), "jallelix-wizard-" + Guid.NewGuid().ToString("N"));
         private readonly List<string> messages = new List<string>();
 
@@ -128,7 +127,7 @@ namespace JALLELIX.Tests
 
         private void WriteConf(params XElement[] settings)
         {
-            new XElement("Configuration", settings.OrderBy(e => Array.IndexOf(FieldOrder, e.Name.LocalName))).Save(Path.Combine(root, "conf.xml"));
+            new XElement("Configuration", settings).Save(Path.Combine(root, "conf.xml"));
         }
 
         /// <summary>
