@@ -14,14 +14,14 @@ namespace JALLELIX.Orders
         public string ConnectionString { get; set; }
         /// <summary>
         /// Rebuilt on every DodajAsk call; after a failed write the subclass adds its rollback
-        /// message here, so callers read it even when DodajAsk returned true.
+        /// message here, and DodajAsk returns false.
         /// </summary>
         public List<ValidationError> ValidationMessages = new List<ValidationError>();
 
         private AskType _ask;
         /// <summary>
-        /// Returns false only when validation fails; a failure during the database write is logged
-        /// and rolled back inside the subclass, and true is still returned.
+        /// Returns false when validation fails, or when the writer adds messages after a failed
+        /// write that it logged and rolled back.
         /// </summary>
         public bool DodajAsk(AskType ask)
         {
@@ -38,7 +38,7 @@ namespace JALLELIX.Orders
             // then replaced by the id looked up from configuration.
             PoprawBledyAsk();
             DodajAskSerwer(_ask);
-            return true;
+            return ValidationMessages.Count == 0;
         }
 
         private void PoprawBledyAsk()

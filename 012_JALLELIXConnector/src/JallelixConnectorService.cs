@@ -126,14 +126,16 @@ namespace JALLELIX.Connector
         public void Export()
         {
             // The dictionary is shared by reference with every mapper, which add their own file
-            // kinds to it; only kinds that end up with a key are written.
+            // kinds to it (later kinds read earlier ones); only kinds that end up with a key are
+            // written, and with the wizard's list only the kinds it names.
             _exportedData = new Dictionary<string, List<object>>();
             foreach (string fileKind in _connector.Features.ExportFeatures.ExportFileKinds)
                 ExportData(fileKind);
 
             JallelixLogger.Trace("Exported file count: " + _exportedData.Count.ToString());
             foreach (string fileKind in _exportedData.Keys)
-                WriteDataToFile(fileKind);
+                if (!Configuration.UseConfigurationWizardFileKinds || Configuration.ConfigurationWizardFileKinds.Contains(fileKind))
+                    WriteDataToFile(fileKind);
         } // Export
 
         private DateTime DataExOd()
@@ -200,6 +202,7 @@ namespace JALLELIX.Connector
                 bool imported;
                 // An error of one file (its layout, an unknown warehouse symbol, the database)
                 // refuses that file only; the next files are still imported.
+                ordersService.ValidationMessages.Clear();
                 try
                 {
                     imported = ImportOrder(file);
@@ -217,8 +220,6 @@ namespace JALLELIX.Connector
                 else
                 {
                     string message = "Nie udało się dodać zamówienia do bazy z pliku " + file;
-                    // ValidationMessages is never cleared here, so messages from earlier files in
-                    // the same run are repeated in later logs.
                     foreach (ValidationError err in ordersService.ValidationMessages)
                     {
                         message += string.Format("\r\n - {0}", err.ErrorMessage);
@@ -446,6 +447,7 @@ namespace JALLELIX.Connector
             foreach (string file in askFiles)
             {
                 bool imported;
+                askService.ValidationMessages.Clear();
                 try
                 {
                     imported = ImportASK(file);
