@@ -18,8 +18,8 @@ namespace JALLELIX.Common
     {
         public enum ClientExportRangeTypes
         {
-            // Written by the setup wizard (Start: SelectedDate, other modes: CurrentDate); no
-            // plug-in's client export has a branch for them.
+            // Written by the setup wizard (Start: SelectedDate, other modes: CurrentDate); the
+            // plug-ins' client exports take the OnlyInReport branch for them.
             CurrentDate = 5,
             SelectedDate = 4,
             All = 3,

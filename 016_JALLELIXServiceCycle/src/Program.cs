@@ -20,10 +20,11 @@ namespace JALLELIX.ServiceCycle
                 ExportRange range = ExportRangeHelper.GetExportDateRange();
                 service.ExportSettings.DateFrom = range.Begin;
                 service.ExportSettings.DateTo = range.End;
-                if (service.Connector.Features.ImportFeatures.IsImportOrderService)
+                if (configuration.IsAutomatOrdersImport && service.Connector.Features.ImportFeatures.IsImportOrderService)
                     service.ImportOrders();
                 service.ImportASKs();
-                service.Export();
+                if (configuration.IsAutomatReportsExport)
+                    service.Export();
                 return 0;
             }
             catch (Exception ex)

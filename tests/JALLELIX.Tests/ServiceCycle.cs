@@ -35,6 +35,8 @@ namespace JALLELIX.Tests
                 new XElement("FolderExport", Export + "/"),
                 new XElement("FolderRecv", Recv + "/"),
                 new XElement("FolderImport", Import + "/"),
+                new XElement("IsAutomatOrdersImport", "true"),
+                new XElement("IsAutomatReportsExport", "true"),
                 new XElement("IsAutomatReportsExportLastMonth", "false"),
                 new XElement("ClientExportRangeType", "All"),
                 new XElement("CompanyName", "Hurtownia Testowa"),

@@ -90,7 +90,8 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                 string where = string.Format("f.Nazwa='{0}'", Configuration.CompanyName);
                 return string.Format(new XmlQueryReader(Configuration.ConnectorVersion).GetSqlStmt("KLT"), where);
             }
-            else if (Configuration.ClientExportRangeType == ClientExportRangeTypes.OnlyInReport)
+            else if (Configuration.ClientExportRangeType == ClientExportRangeTypes.OnlyInReport
+                || Configuration.ClientExportRangeType == ClientExportRangeTypes.SelectedDate || Configuration.ClientExportRangeType == ClientExportRangeTypes.CurrentDate)
                 return this.GenerateKLTWithRPS();
             else if (Configuration.ClientExportRangeType == ClientExportRangeTypes.ByAttribute)
             {
@@ -142,7 +143,8 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                 string where = string.Format("f.Nazwa='{0}'", Configuration.CompanyName);
                 return string.Format(new XmlQueryReader(Configuration.ConnectorVersion).GetSqlStmt("KLT2"), where);
             }
-            else if (Configuration.ClientExportRangeType == ClientExportRangeTypes.OnlyInReport)
+            else if (Configuration.ClientExportRangeType == ClientExportRangeTypes.OnlyInReport
+                || Configuration.ClientExportRangeType == ClientExportRangeTypes.SelectedDate || Configuration.ClientExportRangeType == ClientExportRangeTypes.CurrentDate)
                 return this.GenerateKLT2WithRPS();
             else if (Configuration.ClientExportRangeType == ClientExportRangeTypes.ByAttribute)
             {

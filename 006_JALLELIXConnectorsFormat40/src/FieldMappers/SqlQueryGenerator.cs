@@ -179,7 +179,8 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                 string sql = reader.GetSqlStmt("KLT");
                 return string.Format(sql, String.Format(sqlTemplate, EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), Platnicy_all()));
             }
-            else if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.OnlyInReport)
+            else if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.OnlyInReport
+                || JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.SelectedDate || JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.CurrentDate)
                 return GenerateKLTWithRPS();
             else if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.ByAttribute)
             {

@@ -302,7 +302,8 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                 string queryFormatted = string.Format(queryCustomers, string.Format("f.Nazwa='{0}'", SqlEscape(JallelixConf.Configuration.CompanyName)));
                 return queryFormatted;
             }
-            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.OnlyInReport)
+            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.OnlyInReport
+                || JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.SelectedDate || JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.CurrentDate)
             {
                 return GenerateKLTWithRPS();
             }

@@ -124,7 +124,8 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
             if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.All)
                 return string.Format(new XmlQueryReader(JallelixConf.Configuration.ConnectorVersion).GetSqlStmt("KLT"),
                     string.Format("f.Nazwa='{0}'", SqlText(JallelixConf.Configuration.CompanyName)));
-            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.OnlyInReport)
+            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.OnlyInReport
+                || JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.SelectedDate || JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.CurrentDate)
                 return GenerateKLTWithRPS();
 
             else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.ByAttribute)
@@ -197,10 +198,11 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
             if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.All)
                 return string.Format(new XmlQueryReader(JallelixConf.Configuration.ConnectorVersion).GetSqlStmt("KLT2"),
                     string.Format("f.Nazwa='{0}'", SqlText(JallelixConf.Configuration.CompanyName)));
-            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.OnlyInReport)
+            else if (JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.OnlyInReport
+                || JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.SelectedDate || JallelixConf.Configuration.ClientExportRangeType == JallelixConf.ClientExportRangeTypes.CurrentDate)
                 return GenerateKLT2WithRPS();
 
-            // Range types other than All and OnlyInReport return an empty string here.
+            // ByAttribute returns an empty string here.
             return string.Empty;
         }
 

@@ -136,14 +136,15 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
         private string GenerateKLT()
         {
             // Three client ranges are supported: all clients of the company, clients found on
-            // exported sales, and clients matched by the configured field. Any other range returns
-            // an empty query.
+            // exported sales (also for the wizard's dates), and clients matched by the configured
+            // field. Any other range returns an empty query.
             if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.All)
             {
                 XmlQueryReader queryReader = new XmlQueryReader(JallelixConfiguration.Configuration.ConnectorVersion);
                 return string.Format(queryReader.GetSqlStmt("KLT"), string.Format("f.Nazwa='{0}'", EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName)));
             }
-            else if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.OnlyInReport)
+            else if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.OnlyInReport
+                || JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.SelectedDate || JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.CurrentDate)
                 return GenerateKLTWithRPS();
             else if (JallelixConfiguration.Configuration.ClientExportRangeType == ClientExportRangeTypes.ByAttribute)
             {
