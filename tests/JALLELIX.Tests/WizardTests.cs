@@ -97,6 +97,22 @@ namespace JALLELIX.Tests
             Assert.DoesNotContain("<ConnectorVersion>", File.ReadAllText(Path.Combine(root, "conf.xml")));
         }
 
+        [Fact]
+        public void PrestigeModeShowsTheCompanyRowBelowTheFormatRow()
+        {
+            WriteConf(Database().Concat(new[] { new XElement("ConfigurationWizardVariantCount", "3") }).ToArray());
+            int formatBottom = 0, companyTop = 0, warehouseTop = 0;
+
+            Start("3", f =>
+            {
+                formatBottom = Field<LabelControl>(f, "lblFormatDescription").Bottom;
+                companyTop = Field<LabelControl>(f, "lblCompanyLabel").Top;
+                warehouseTop = Field<LookUpEdit>(f, "cmbWarehouse").Top;
+            });
+
+            Assert.True(companyTop >= formatBottom && warehouseTop >= formatBottom, companyTop + "/" + warehouseTop + " above " + formatBottom);
+        }
+
         [Theory]
         [InlineData(false, "2", true, 1, false)]
         [InlineData(true, "2", false, 1, true)]

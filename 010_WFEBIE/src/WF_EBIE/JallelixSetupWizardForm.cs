@@ -977,14 +977,13 @@ namespace WF_EBIE
 
         private void ApplyConfigurationLayout()
         {
-            if (selectedMode == ModeBusiness)
+            if (selectedMode != ModeStart)
             {
                 SetCompanyRow(202, 224);
             }
             else
             {
-                // Modes other than Business hide the format row, so company and warehouse move up
-                // into its space.
+                // Start hides the format row, so company and warehouse move up into its space.
                 SetCompanyRow(112, 134);
             }
         }
