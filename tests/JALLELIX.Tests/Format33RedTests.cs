@@ -117,6 +117,18 @@ namespace JALLELIX.Tests
             }
         }
 
+        [Fact]
+        public void ExceptionManufacturerMatchesTheProducerWhateverTheCase()
+        {
+            using (var cycle = Cykl())
+            {
+                cycle.Set("ExceptionManufacturer", "alfa").Set("PriceRange2", "Bez cen").Run();
+
+                Assert.Equal("MAG|1|A-100|5900000000017|Farba biała 1 l|Farba biała|PLN|0.00|0.00|1|szt.|Alfa|Alfa|0|6.000000|", cycle.ExportFile("ASO")[1]);
+                Assert.Contains("351|1|1|Alfa|5.0000|6.0000|0.00|0.00|0.00|0.00|0.00|0.00||0.00||||||", cycle.ExportFile("RPS"));
+            }
+        }
+
         [Theory]
         [InlineData("Ceny sprzedaży i zakupu (domyślny)", 20.50, true)]
         [InlineData("Ceny zakupu", 0, false)]

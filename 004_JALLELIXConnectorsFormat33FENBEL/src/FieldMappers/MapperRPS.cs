@@ -278,12 +278,12 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                     }
 
 
-                    // The manufacturer is compared against the uppercased exception list exactly,
-                    // so a mixed-case ID_PROD never matches.
+                    // The manufacturer is compared in the form of the exception list: upper case,
+                    // without spaces.
                     bool wyj = false;
                     foreach (string wyjprod in this.SprWyjatkuProducentow())
                     {
-                        if (wyjprod == itemsDocument.ID_PROD.ToString())
+                        if (wyjprod == itemsDocument.ID_PROD.ToString().ToUpper().Replace(" ", ""))
                             wyj = true;
                     }
 

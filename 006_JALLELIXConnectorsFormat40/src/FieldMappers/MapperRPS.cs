@@ -228,13 +228,13 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                     }
 
                     // Manufacturers listed as exceptions use PriceRange2; all others use
-                    // PriceRange. The comparison is exact, while the list is upper-cased, so
-                    // ID_PROD must already be upper case to match.
+                    // PriceRange. ID_PROD is compared in the form of the list: upper case,
+                    // without spaces.
                     bool producent1 = false;
                     foreach (string prd in SprWyjatkuProducentow())
 
                     {
-                        if (prd == rpsDocItem.ID_PROD.ToString()) { producent1 = true; }
+                        if (prd == rpsDocItem.ID_PROD.ToString().ToUpper().Replace(" ", "")) { producent1 = true; }
                     }
 
                     if (producent1 == false)

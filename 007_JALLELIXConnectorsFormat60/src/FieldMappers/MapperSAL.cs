@@ -176,10 +176,9 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                     bool rezWyjatek = false; 
                     foreach (string p in prod)
                     {
-                        // Matching is exact. The exception list is upper-cased and has its spaces
-                        // removed, but PRODUCER_ID is not, so a producer entered in lower case
-                        // never matches.
-                        if (p == sal_poz.PRODUCER_ID.ToString())
+                        // PRODUCER_ID is compared in the form of the exception list: upper case,
+                        // without spaces.
+                        if (p == sal_poz.PRODUCER_ID.ToString().ToUpper().Replace(" ", ""))
                         {
                             rezWyjatek = true;
                         }                      

@@ -240,9 +240,8 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                     }
 
                     // The exception manufacturer uses PriceRange2 and every other manufacturer
-                    // uses PriceRange. Only the configured name is upper-cased, so a product's
-                    // manufacturer must already be upper case to match.
-                    if (Configuration.ExceptionManufacturer.ToUpper().ToString() == idProd)
+                    // uses PriceRange. Both names are compared upper-cased.
+                    if (Configuration.ExceptionManufacturer.ToUpper().ToString() == idProd.ToUpper())
                     {
 
                     switch (Configuration.PriceRange2.ToString())

@@ -38,10 +38,10 @@ namespace JALLELIX.Common.Helpers
 
         private PriceExportMode GetMode(string producerId)
         {
-            // As in MapperRPS, the list is upper-cased with spaces removed and the id is not, and
+            // As in MapperRPS, the list and the id are compared upper-cased with spaces removed, and
             // any value other than the three listed leaves the sales price.
             string[] wyjatki = (JallelixConf.Configuration.ExceptionManufacturer ?? string.Empty).ToUpper().Replace(" ", "").Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-            string priceRange = Array.IndexOf(wyjatki, producerId) >= 0 ? JallelixConf.Configuration.PriceRange2 : JallelixConf.Configuration.PriceRange;
+            string priceRange = Array.IndexOf(wyjatki, producerId.ToUpper().Replace(" ", "")) >= 0 ? JallelixConf.Configuration.PriceRange2 : JallelixConf.Configuration.PriceRange;
             switch (priceRange)
             {
                 case "Ceny zakupu":

@@ -230,11 +230,10 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
                     
                     bool isException = false;
                     // Manufacturers on the exception list use PriceRange2 instead of PriceRange.
-                    // The list is upper-cased with spaces removed while ID_PROD is not, so the
-                    // match is case- and space-sensitive on the product side.
+                    // ID_PROD is compared in the form of the list: upper case, spaces removed.
                     foreach (var prod in SprWyjatkuProducentow())
                     {
-                        if (prod == item.ID_PROD.ToString())
+                        if (prod == item.ID_PROD.ToString().ToUpper().Replace(" ", ""))
                         {
                             isException = true;
                         }
