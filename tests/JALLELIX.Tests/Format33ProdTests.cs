@@ -114,8 +114,9 @@ namespace JALLELIX.Tests
                 Assert.Equal(1, StandIn.Read("select * from JALLELIX_ASK_Pozycje where ID_ASK = 'ASK-33-1'").Rows.Count);
                 string[] rpk = cycle.ExportFile("RPK");
                 Assert.Equal("ASK-33-1|2025-06-01|2025-06-30|", rpk[1]);
-                Assert.Equal(new[] { "2|FK|80.00|2025-06-03", "2|FK|10.00|2025-06-03", "|PA|89.99|2025-06-10", "2|KFA|60.00|2025-06-16", "301|FK|89.99|2025-06-20" },
-                    rpk.Skip(3).Select(l => l.Split('|')).Select(c => string.Join("|", c[1], c[3], c[8], c[9])));
+                // The correction 4 -> 3 gives its change.
+                Assert.Equal(new[] { "2|FK|4.0000|80.00|2025-06-03", "2|FK|2.0000|10.00|2025-06-03", "|PA|1.0000|89.99|2025-06-10", "2|KFA|-1.0000|-20.00|2025-06-16", "301|FK|1.0000|89.99|2025-06-20" },
+                    rpk.Skip(3).Select(l => l.Split('|')).Select(c => string.Join("|", c[1], c[3], c[6], c[8], c[9])));
             }
         }
     }

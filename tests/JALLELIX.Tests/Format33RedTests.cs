@@ -111,8 +111,9 @@ namespace JALLELIX.Tests
                 Assert.Equal(1, StandIn.Read("select * from JALLELIX_ASK_Pozycje where ID_ASK = 'ASK-35-1'").Rows.Count);
                 string[] rpk = cycle.ExportFile("RPK");
                 Assert.Equal("ASK-35-1|2025-05-01|2025-05-31|", rpk[1]);
-                Assert.Equal(new[] { "1|FK|120.00|2025-05-06", "1|FK|85.00|2025-05-06", "352|FK|89.99|2025-05-12", "352|FK|40.00|2025-05-12", "1|KFA|100.00|2025-05-19",
-                    "1|KFZ|80.00|2025-05-26", "1|KFZ|195.00|2025-05-26", "351|FK|20.50|2025-05-28" },
+                // A correction's line gives the change from its values before.
+                Assert.Equal(new[] { "1|FK|120.00|2025-05-06", "1|FK|85.00|2025-05-06", "352|FK|89.99|2025-05-12", "352|FK|40.00|2025-05-12", "1|KFA|-20.00|2025-05-19",
+                    "1|KFZ|-5.00|2025-05-26", "1|KFZ|-10.00|2025-05-26", "351|FK|20.50|2025-05-28" },
                     rpk.Skip(3).Select(l => l.Split('|')).Select(c => string.Join("|", c[1], c[3], c[9], c[5])));
             }
         }
