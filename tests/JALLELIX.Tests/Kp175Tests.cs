@@ -92,6 +92,19 @@ namespace JALLELIX.Tests
         }
 
         [Fact]
+        public void CompetitionProductsLeaveSalesAndStoreMovesInTheReport()
+        {
+            using (var cycle = Cykl())
+            {
+                cycle.Set("CanExportCompetitionProducts", "true").Set("CompetitionProductsFieldIdent", "Pole1").Run();
+
+                string[] rps = cycle.ExportFile("RPS");
+                Assert.Contains("453||2|||1|1.00|0.00|89.99|89.99|0.00|20.70|0.00|70.00|||89.99|0.00|", rps);
+                Assert.Contains("455||1|||1|4.00|0.00|15.00|60.00|0.00|0.00|0.00|15.00|||20.50|0.00|", rps);
+            }
+        }
+
+        [Fact]
         public void TheProducersUnitIsNoConversion()
         {
             using (var cycle = Cykl())
