@@ -10,10 +10,10 @@ namespace JALLELIX.Tests
     /// </summary>
     public class Format40Tests
     {
-        private const string NaglowekZam = "ZRODLO_CEL|ID_MAG|NR_ZAM|DATA_ZAM|DATA_DOST|ID_WALUTA|WART_NETTO|WART_BRUTTO|ID_PRAC|NAZWISKO|IMIE|ID_KLT|NAZWA|MIASTO|ULICA|NR_LOK|NIP|TYP_ZAM|DOST_MIN|PLAT_TERMIN|PLAT_METOD|RABAT_ZAM|UWAGI|WSK_PRM|ID_PRM_JALLELIX|NAZWA_PRM";
-        private const string PozycjeZam = "NR_POZ|ID_ASO|EAN|NAZWA|ILOSC|ID_JED|CENA_NETTO|CENA_BRUTTO|RABAT";
+        internal const string NaglowekZam = "ZRODLO_CEL|ID_MAG|NR_ZAM|DATA_ZAM|DATA_DOST|ID_WALUTA|WART_NETTO|WART_BRUTTO|ID_PRAC|NAZWISKO|IMIE|ID_KLT|NAZWA|MIASTO|ULICA|NR_LOK|NIP|TYP_ZAM|DOST_MIN|PLAT_TERMIN|PLAT_METOD|RABAT_ZAM|UWAGI|WSK_PRM|ID_PRM_JALLELIX|NAZWA_PRM";
+        internal const string PozycjeZam = "NR_POZ|ID_ASO|EAN|NAZWA|ILOSC|ID_JED|CENA_NETTO|CENA_BRUTTO|RABAT";
 
-        private static string Zamowienie(string magazyn, string numer)
+        internal static string Zamowienie(string magazyn, string numer)
         {
             return "PH|" + magazyn + "|" + numer + "|2025-03-05|2025-03-07|PLN|384.48|472.91|7|Nowak|Anna|2|Dom i Ogród Nowak|Tarnów|Krakowska 12|3|9490002222|STD|0|14|przelew|0|Dostawa rano|0|0|BRAK";
         }

@@ -13,15 +13,8 @@ namespace JALLELIX.Tests
     /// </summary>
     public class ServiceCycleTests
     {
-        private const string NaglowekZam = "ZRODLO_CEL|ID_MAG|NR_ZAM|DATA_ZAM|DATA_DOST|ID_WALUTA|WART_NETTO|WART_BRUTTO|ID_PRAC|NAZWISKO|IMIE|ID_KLT|NAZWA|MIASTO|ULICA|NR_LOK|NIP|TYP_ZAM|DOST_MIN|PLAT_TERMIN|PLAT_METOD|RABAT_ZAM|UWAGI|WSK_PRM|ID_PRM_JALLELIX|NAZWA_PRM";
-        private const string PozycjeZam = "NR_POZ|ID_ASO|EAN|NAZWA|ILOSC|ID_JED|CENA_NETTO|CENA_BRUTTO|RABAT";
         private const string NaglowekAsk = "ID_ASK|DATA_OD|DATA_DO";
         private const string PozycjeAsk = "ID_ASK|ID_MAG|ID_ASO|ID_KAT_ASO|ZRODLO_CEL|NAZWA";
-
-        private static string Zamowienie(string numer)
-        {
-            return "PH|MAG|" + numer + "|2025-03-05|2025-03-07|PLN|20.50|25.22|7|Nowak|Anna|2|Dom i Ogród Nowak|Tarnów|Krakowska 12|3|9490002222|STD|0|14|przelew|0|Dostawa rano|0|0|BRAK";
-        }
 
         private static int Ile(string tekst, string szukany)
         {
@@ -50,8 +43,8 @@ namespace JALLELIX.Tests
         {
             using (var cycle = new ServiceCycle("Format_4_0"))
             {
-                cycle.AddImportFile("ZAM_1.zam", NaglowekZam, Zamowienie("ZK/SC/1"), PozycjeZam, "1|999|5900000000999|Artykuł nieznany|1|1|1.00|1.23|0");
-                cycle.AddImportFile("ZAM_2.zam", NaglowekZam, Zamowienie("ZK/SC/2"), PozycjeZam, "1|1|5900000000017|Farba biała 1 l|1|99|20.50|25.22|0");
+                cycle.AddImportFile("ZAM_1.zam", Format40Tests.NaglowekZam, Format40Tests.Zamowienie("MAG", "ZK/SC/1"), Format40Tests.PozycjeZam, "1|999|5900000000999|Artykuł nieznany|1|1|1.00|1.23|0");
+                cycle.AddImportFile("ZAM_2.zam", Format40Tests.NaglowekZam, Format40Tests.Zamowienie("MAG", "ZK/SC/2"), Format40Tests.PozycjeZam, "1|1|5900000000017|Farba biała 1 l|1|99|20.50|25.22|0");
                 cycle.AddImportFile("ASK_1.TXT", NaglowekAsk, "ASK-SC-3|zła data|2025-03-31", PozycjeAsk, "ASK-SC-3|MAG|1|FARBY|SPRZEDAZ|Farba biała 1 l");
                 cycle.AddImportFile("ASK_2.TXT", NaglowekAsk, "ASK-SC-4|zła data|2025-03-31", PozycjeAsk, "ASK-SC-4|MAG|1|FARBY|SPRZEDAZ|Farba biała 1 l");
 
@@ -70,7 +63,7 @@ namespace JALLELIX.Tests
         {
             using (var cycle = new ServiceCycle("Format_4_0"))
             {
-                cycle.AddImportFile("ZAM_1.zam", NaglowekZam, Zamowienie("ZK/SC/3"), PozycjeZam, "1|1|5900000000017|Farba biała 1 l|1|1|20.50|25.22|0");
+                cycle.AddImportFile("ZAM_1.zam", Format40Tests.NaglowekZam, Format40Tests.Zamowienie("MAG", "ZK/SC/3"), Format40Tests.PozycjeZam, "1|1|5900000000017|Farba biała 1 l|1|1|20.50|25.22|0");
                 cycle.Set("IsAutomatOrdersImport", "false").Set("IsAutomatReportsExport", "false").Run();
 
                 Assert.True(File.Exists(Path.Combine(cycle.Import, "ZAM_1.zam")));
