@@ -40,8 +40,8 @@ namespace JALLELIX.Tests
                 Assert.Equal(0, cycle.Run());
 
                 string dzis = DateTime.Now.ToString("yyyy-MM-dd");
-                Assert.Equal(new[] { "MAG|1|A-100|5900000000017|Farba biała 1 l|Farba biała|PLN|20.50|23.00|1|szt.|Alfa|Alfa|0|1.00000000|1.00000000|",
-                    "MAG|2|A-200|5900000000024|Farba szara 5 l|Farba szara 5 l|PLN|89.99|23.00|1|szt.|Alfa|Alfa|0|1.00000000|1.00000000|" }, cycle.ExportFile("PRO").Skip(1));
+                Assert.Equal(new[] { "MAG|1|A-100|5900000000017|Farba biała 1 l|Farba biała|PLN|20.50|23.00|1|szt.|Alfa|Alfa|1|1.00000000|1.00000000|",
+                    "MAG|2|A-200|5900000000024|Farba szara 5 l|Farba szara 5 l|PLN|89.99|23.00|1|szt.|Alfa|Alfa|1|1.00000000|1.00000000|" }, cycle.ExportFile("PRO").Skip(1));
                 Assert.Equal(new[] { "MAG|1|40.0000|1|Alfa|820.00|PLN|" + dzis + "|", "MAG|2|12.0000|1|Alfa|1079.88|PLN|" + dzis + "|" }, cycle.ExportFile("STO").Skip(1));
                 string[] sal = cycle.ExportFile("SAL");
                 Assert.Equal("INV|MAG|FV 1/03/2025|PLN|1||||||2025-03-05|2025-03-05||", sal[1]);
@@ -49,8 +49,9 @@ namespace JALLELIX.Tests
                 // A receipt goes to the retail client "1".
                 Assert.Contains("REC|MAG|PA 1/04/2025|PLN|1||||||2025-04-10|2025-04-10||", sal);
                 Assert.Equal(new[] { "FROM_DATE|TO_DATE|", "2025-03-01|" + dzis + "|" }, sal.Skip(sal.Length - 2));
+                // Products and clients that are not blocked are active (1).
                 string[] cus = cycle.ExportFile("CUS");
-                Assert.Contains("MAG|2|2|Dom i Ogród Nowak sp. z o.o.|Dom i Ogród Nowak||PL|Tarnów|33-100|Krakowska 12/3||9490002222|0|||małopolskie||||", cus);
+                Assert.Contains("MAG|2|2|Dom i Ogród Nowak sp. z o.o.|Dom i Ogród Nowak||PL|Tarnów|33-100|Krakowska 12/3||9490002222|1|||małopolskie||||", cus);
                 Assert.Equal("MAG|1|1|Sprzedaż detaliczna|Sprzedaż detaliczna||PL|BRAK|00000|BRAK||0000000000|1|||||||", cus.Last());
             }
         }

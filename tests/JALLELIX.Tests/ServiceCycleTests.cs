@@ -92,7 +92,7 @@ namespace JALLELIX.Tests
                 cycle.Set("ClientExportRangeType", "SelectedDate").Set("AutomatExportRange", "x poprzednich dni")
                     .Set("ReportExportNumDays", (DateTime.Today - new DateTime(2025, 3, 1)).Days.ToString()).Run();
 
-                Assert.Contains("MAG|2|2|Dom i Ogród Nowak sp. z o.o.|Dom i Ogród Nowak||PL|Tarnów|33-100|Krakowska 12/3||9490002222|0|||małopolskie||||", cycle.ExportFile("CUS"));
+                Assert.Contains("MAG|2|2|Dom i Ogród Nowak sp. z o.o.|Dom i Ogród Nowak||PL|Tarnów|33-100|Krakowska 12/3||9490002222|1|||małopolskie||||", cycle.ExportFile("CUS"));
             }
         }
     }

@@ -61,7 +61,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                                 STREET              = rd["UlicaLokal"].ToString() == string.Empty ? "BRAK" : rd["UlicaLokal"].ToString(),
                                 APT_NUMBER          = "",
                                 TIN                 = rd["NIP"].ToString().Replace("-", "") == string.Empty ? "0000000000" : rd["NIP"].ToString(),
-                                ACTIVITY            = int.Parse(rd["Zablokowany"].ToString()),
+                                ACTIVITY            = int.Parse(rd["Zablokowany"].ToString()) == 0 ? 1 : 0,
                                 LATITUDE            = 0,
                                 LONGITUDE           = 0,
                                 REGION_1            = rd["Wojewodztwo"].ToString(),

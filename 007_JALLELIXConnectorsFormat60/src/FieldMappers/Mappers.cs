@@ -78,7 +78,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                         MEASURE_UNIT = dataReader["NazwaJednostki"].ToString(),
                         PRODUCER_ID = dataReader["Producent"].ToString() == string.Empty ? JallelixConf.Configuration.DefaultManufacturer : dataReader["Producent"].ToString(),
                         PRODUCER_NAME = dataReader["Producent"].ToString() == string.Empty ? JallelixConf.Configuration.DefaultManufacturer : dataReader["Producent"].ToString(),
-                        ACTIVITY = int.Parse(dataReader["Zablokowany"].ToString()),
+                        ACTIVITY = int.Parse(dataReader["Zablokowany"].ToString()) == 0 ? 1 : 0,
                         STAN_PP = decimal.Parse(dataReader["Stan"].ToString()),
                         ID_TYP = dataReader["RodzajArtykulu"].ToString() == "Opakowanie" ? "OPAK" : "STAN",
                         MULTIPLIER = decimal.Parse(dataReader["PrzelicznikJednostkiProducenta"].ToString() == string.Empty ? "1" : dataReader["PrzelicznikJednostkiProducenta"].ToString()),
