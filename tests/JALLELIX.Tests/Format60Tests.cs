@@ -111,6 +111,21 @@ namespace JALLELIX.Tests
             }
         }
 
+        [Theory]
+        [InlineData("false", "1|2|3")]
+        [InlineData("true", "1|2|3|5")]
+        public void CompetitionProductsByTradeIndexJoinTheProducersProductsInOneOrAllStores(string wszystkieMagazyny, string idArtykulow)
+        {
+            using (var cycle = Cykl("MAG", new DateTime(2025, 3, 1)))
+            {
+                // Article 3 (Beta) alone has a trade index; all have a catalogue index.
+                cycle.Set("AllStoreExport", wszystkieMagazyny).Set("CanExportCompetitionProducts", "true")
+                    .Set("CompetitionProductsFieldIdent", "Indeks_handlowy").Run();
+
+                Assert.Equal(idArtykulow, string.Join("|", cycle.ExportFile("PRO").Skip(1).Select(l => l.Split('|')[1])));
+            }
+        }
+
         [Fact]
         public void PurchasePriceModeSendsOnlyThePurchasePrice()
         {

@@ -514,7 +514,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                 }
                 else
                 {
-                    where = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  ({3} {4} '{5}' or isnull(%{6}%,'')<>'')",
+                    where = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  ({3} {4} '{5}' or isnull({6},'')<>'')",
                         SqlEscape(JallelixConf.Configuration.CompanyName), this._exportSettings.DateFrom.ToString("yyyyMMdd"), this._exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Equal) ? "=" : "like", SqlEscape(JallelixConf.Configuration.ValueIdentProducts), _competitionProductsFieldIdent);
                 }
             }
@@ -650,7 +650,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                         , _productFieldIdent, JallelixConf.Configuration.ValueIdentProducts, _competitionProductsFieldIdent);
                     }
                     else
-                        where = string.Format("f.nazwa='{0}' and ({1} {2} '%{3}%' or isnull({4},'')<>'')",
+                        where = string.Format("f.nazwa='{0}' and ({1} {2} '{3}' or isnull({4},'')<>'')",
                         SqlEscape(JallelixConf.Configuration.CompanyName), _productFieldIdent,
                         (JallelixConf.Configuration.MethodIdentProducts == JallelixConf.MethodsIdentField.Equal) ? "=" : "like",
                         SqlEscape(JallelixConf.Configuration.ValueIdentProducts), _competitionProductsFieldIdent);
@@ -779,7 +779,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                 else if (competitionProductsFieldIdent == "Indeks_katalogowy")
                     return "a.Indeks_katalogowy";
                 else if (competitionProductsFieldIdent == "Indeks_handlowy")
-                    return "a.Indeks_katalogowy";
+                    return "a.Indeks_handlowy";
                 else if (competitionProductsFieldIdent == "Nazwa kategorii")
                     return "ka.Nazwa";
                 else if (competitionProductsFieldIdent == "Kategoria wielopoziomowa")
