@@ -70,6 +70,9 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                         currentSELLEBEX.Header.NR_ZAM = dataReader["NumerZamowienia"].ToString();
                         currentSELLEBEX.Header.ID_STATUS = 0;
                         currentSELLEBEX.Header.STATUS_OPIS = "";
+
+                        dataRows.Add(currentSELLEBEX);
+                        responseCount++;
                     }
 
                     //Wyciąganie zmiennej idZamStr
