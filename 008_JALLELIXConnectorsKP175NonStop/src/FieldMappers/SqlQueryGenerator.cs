@@ -420,7 +420,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                 else if (fieldIdent == "Wyroznik")
                     return "k.wyroznik";
                 else if (fieldIdent == "Producent")
-                    return "a.producent";
+                    return "k.producent";
                 else if (fieldIdent == "Pole1")
                     return "k.pole1";
                 else if (fieldIdent == "Pole2")
@@ -461,7 +461,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                 else if (fieldIdent == "Indeks_katalogowy")
                     return "a.Indeks_katalogowy";
                 else if (fieldIdent == "Indeks_handlowy")
-                    return "a.Indeks_katalogowy";
+                    return "a.Indeks_handlowy";
                 else if (fieldIdent == "Nazwa kategorii")
                     return "ka.Nazwa";
                 else if (fieldIdent == "Kategoria wielopoziomowa")
