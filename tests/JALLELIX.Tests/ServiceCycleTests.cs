@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
+using JALLELIX.Connector.FileService;
 using Xunit;
 
 namespace JALLELIX.Tests
@@ -56,6 +58,23 @@ namespace JALLELIX.Tests
                 // Each of the four refused files gives one reason.
                 Assert.Equal(4, cycle.Log.Split('\n').Count(l => l.StartsWith(" - ")));
             }
+        }
+
+        public class Dokument { public Naglowek Header; public List<Pozycja> Items; }
+        public class Naglowek { public string NR_DOK; public string DATA_DOK; }
+        public class Pozycja { public string NR_POZ; public string ILOSC; }
+
+        [Fact]
+        public void GenericDocumentFileIsReadIntoOneDocument()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllLines(path, new[] { "NR_DOK|DATA_DOK", "D/1|2025-03-05", "1|10", "2|4" });
+            var file = new JallelixDocumentGeneric<Dokument, Naglowek, Pozycja, Pozycja>("Format_4_0", null, "DOK");
+            file.ReadFromFile(path);
+            File.Delete(path);
+
+            Dokument dokument = Assert.IsType<Dokument>(Assert.Single(file.Data));
+            Assert.Equal("D/1|1|2", dokument.Header.NR_DOK + "|" + dokument.Items[0].NR_POZ + "|" + dokument.Items[1].NR_POZ);
         }
 
         [Fact]

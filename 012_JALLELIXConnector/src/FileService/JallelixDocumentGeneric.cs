@@ -37,8 +37,8 @@ namespace JALLELIX.Connector.FileService
             FieldInfo dataField = typeof(T).GetField("Header");
             dataField.SetValue(dataItem, eHeader);
             dataField = typeof(T).GetField("Items");
-            // The built document is not added to data, so a read leaves data unchanged.
             dataField.SetValue(dataItem, eItems);
+            data.Add(dataItem);
         }
 
         // ********** Writing to file **********
