@@ -50,8 +50,16 @@ namespace JALLELIX.Connector.FileService
 
 				// The name holds only month and day, e.g. 3 March gives "_0303.txt", so one run
 				// per day per type overwrites the last.
-				return FileType.Name + "_" + month + day + ".txt";
+				return FileType.Name + "_" + month + day + FileExtension;
 			}
+		}
+
+		/// <summary>
+		/// Extension of the saved file
+		/// </summary>
+		protected virtual string FileExtension
+		{
+			get { return ".txt"; }
 		}
 
 		/// <summary>
@@ -101,6 +109,9 @@ namespace JALLELIX.Connector.FileService
 			catch (Exception exc)
 			{
 				JallelixLogger.Error("Error writing data to temp file\r\n", exc);
+				if (writer != null)
+					writer.Close();
+				File.Delete(tempFilePath);
 				throw;
 			}
 
