@@ -102,7 +102,7 @@ namespace JALLELIX.Connector.Transport
         }
 
         /// <summary>
-        /// A "No such file" error means false. Any other error is rethrown.
+        /// A "No such file" or "not found" error means false. Any other error is rethrown.
         /// </summary>
         public bool FileExists(string remotePath)
         {
@@ -113,7 +113,7 @@ namespace JALLELIX.Connector.Transport
             }
             catch (InvalidOperationException ex)
             {
-                if (ex.Message.IndexOf("No such file", StringComparison.OrdinalIgnoreCase) >= 0)
+                if (ex.Message.IndexOf("No such file", StringComparison.OrdinalIgnoreCase) >= 0 || ex.Message.IndexOf("not found", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     return false;
                 }
@@ -211,11 +211,11 @@ namespace JALLELIX.Connector.Transport
             bool hasPassword = !string.IsNullOrWhiteSpace(_config.SftpPassword);
             bool hasKey = !string.IsNullOrWhiteSpace(_config.SftpPrivateKeyPath);
             StringBuilder builder = new StringBuilder();
-            builder.AppendFormat("-b \"{0}\" ", batchFile);
             builder.AppendFormat("-P {0} ", _config.SftpPort <= 0 ? 22 : _config.SftpPort);
             // BatchMode=yes would disable the password prompt, so it is turned off when a password
-            // is set.
+            // is set; it goes before -b, whose own BatchMode=yes would otherwise win as the first.
             builder.AppendFormat("-o BatchMode={0} ", hasPassword ? "no" : "yes");
+            builder.AppendFormat("-b \"{0}\" ", batchFile);
             builder.AppendFormat("-o LogLevel={0} ", verbose ? "VERBOSE" : "ERROR");
             // An unknown host key is accepted and stored on first connect. A changed key is still
             // rejected.
