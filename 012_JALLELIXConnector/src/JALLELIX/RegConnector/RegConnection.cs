@@ -122,6 +122,7 @@ namespace JALLELIX.RegConnector
         {
             RegistryKey key = RegConnection.OpenRegistry(_subKey, false, false);
             object value = key.GetValue(keyName);
+            key.Close();
 
             // A value that exists but is not REG_BINARY makes this cast throw
             // InvalidCastException.
