@@ -113,6 +113,21 @@ namespace JALLELIX.Tests
             Assert.True(companyTop >= formatBottom && warehouseTop >= formatBottom, companyTop + "/" + warehouseTop + " above " + formatBottom);
         }
 
+        [Fact]
+        public void ModeGivenAtStartShowsTheSaveButton()
+        {
+            WriteConf(Database());
+            int footerWidth = 0, saveRight = 0;
+
+            Start("1", f =>
+            {
+                footerWidth = Field<FlowLayoutPanel>(f, "footerButtons").Width;
+                saveRight = Field<SimpleButton>(f, "btnFinish").Right;
+            });
+
+            Assert.True(saveRight <= footerWidth, saveRight + " > " + footerWidth);
+        }
+
         [Theory]
         [InlineData(false, "2", true, 1, false)]
         [InlineData(true, "2", false, 1, true)]
