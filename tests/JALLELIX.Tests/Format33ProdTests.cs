@@ -119,5 +119,20 @@ namespace JALLELIX.Tests
                     rpk.Skip(3).Select(l => l.Split('|')).Select(c => string.Join("|", c[1], c[3], c[6], c[8], c[9])));
             }
         }
+
+        [Fact]
+        public void InquiryIsAnsweredForAListOfProducers()
+        {
+            using (var cycle = Cykl())
+            {
+                cycle.Set("MethodIdentProducts", "Separated").Set("ValueIdentProducts", "'Alfa'");
+                cycle.AddImportFile("ASK_332.TXT", "ID_ASK|DATA_OD|DATA_DO", "ASK-33-2|2025-06-01|2025-06-30",
+                    "ID_ASK|ID_MAG|ID_ASO|ID_KAT_ASO|ZRODLO_CEL|NAZWA", "ASK-33-2|MAG2|1|FARBY|SPRZEDAZ|Farba biała 1 l");
+
+                cycle.Run();
+
+                Assert.Equal(new[] { "FK", "FK", "PA", "KFA", "FK" }, cycle.ExportFile("RPK").Skip(3).Select(l => l.Split('|')[3]));
+            }
+        }
     }
 }

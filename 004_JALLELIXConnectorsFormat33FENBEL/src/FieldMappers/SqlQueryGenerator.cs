@@ -232,9 +232,19 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
         {
             string where = string.Empty;
             if (!Configuration.AllStoreExport)
-                where = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  {4} {5} '{6}'", Configuration.StoreSymbol, Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.MethodIdentProducts == MethodsIdentField.Like ? "like" : "=", Configuration.ValueIdentProducts);
+            {
+                if (Configuration.MethodIdentProducts == MethodsIdentField.Separated)
+                    where = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and {4} in({5})", Configuration.StoreSymbol, Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.ValueIdentProducts);
+                else
+                    where = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and  {4} {5} '{6}'", Configuration.StoreSymbol, Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.MethodIdentProducts == MethodsIdentField.Like ? "like" : "=", Configuration.ValueIdentProducts);
+            }
             else
-                where = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  {3} {4} '{5}'", Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.MethodIdentProducts == MethodsIdentField.Like ? "like" : "=", Configuration.ValueIdentProducts);
+            {
+                if (Configuration.MethodIdentProducts == MethodsIdentField.Separated)
+                    where = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and {3} in({4})", Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.ValueIdentProducts);
+                else
+                    where = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  {3} {4} '{5}'", Configuration.CompanyName, _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, Configuration.MethodIdentProducts == MethodsIdentField.Like ? "like" : "=", Configuration.ValueIdentProducts);
+            }
             return string.Format(new XmlQueryReader(Configuration.ConnectorVersion).GetSqlStmt("RPK"),
                 WarehouseSelectionResolver.ApplyStoreSelectionToWhereClause(where, "m.symbol"));
         }
