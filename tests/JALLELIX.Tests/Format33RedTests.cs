@@ -79,6 +79,18 @@ namespace JALLELIX.Tests
         }
 
         [Fact]
+        public void CompetitionProductsOfTheTradeIndexComeBesideTheEqualProducerInAllStores()
+        {
+            using (var cycle = Cykl())
+            {
+                cycle.Set("AllStoreExport", "true").Set("CanExportCompetitionProducts", "true").Set("CompetitionProductsFieldIdent", "Indeks_handlowy").Run();
+
+                // Alfa by equality, and the Beta brush, the only article with a trade index.
+                Assert.Equal(new[] { "1", "2", "3", "5" }, cycle.ExportFile("ASO").Skip(1).Select(l => l.Split('|')[1]));
+            }
+        }
+
+        [Fact]
         public void OrderFileBecomesAnOrderAndABadOneIsRefused()
         {
             using (var cycle = Cykl())

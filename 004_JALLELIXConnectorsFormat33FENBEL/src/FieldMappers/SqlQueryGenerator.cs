@@ -296,7 +296,7 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                     if (Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         where = string.Format("f.nazwa='{0}' and ({1} in({2}) or isnull({3},'')<>'' )", Configuration.CompanyName, _productFieldIdent, Configuration.ValueIdentProducts, _competitionProductsFieldIdent);
                     else
-                        where = string.Format("f.nazwa='{0}' and ({1} {2} '%{3}%' or isnull({4},'')<>'')"
+                        where = string.Format("f.nazwa='{0}' and ({1} {2} '{3}' or isnull({4},'')<>'')"
                             , Configuration.CompanyName
                             , _productFieldIdent
                             , Configuration.MethodIdentProducts == MethodsIdentField.Like ? "like" : "="
@@ -434,7 +434,7 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                 else if (field == "Indeks_katalogowy")
                     return "a.Indeks_katalogowy";
                 else if (field == "Indeks_handlowy")
-                    return "a.Indeks_katalogowy";
+                    return "a.Indeks_handlowy";
                 else if (field == "Nazwa kategorii")
                     return "ka.Nazwa";
                 else if (field == "Kategoria wielopoziomowa")

@@ -380,7 +380,7 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
                     if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                         whereClause = string.Format("f.nazwa='{0}' and ({1} in({2}) or isnull({3},'')<>'' )", EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts, _competitionProductsFieldIdent);
                     else
-                        whereClause = string.Format("f.nazwa='{0}' and ({1} {2} '%{3}%' or isnull({4},'')<>'')", EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _productFieldIdent, (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal ? "=" : "like"), EscapeSqlLiteral(JallelixConfiguration.Configuration.ValueIdentProducts), _competitionProductsFieldIdent);
+                        whereClause = string.Format("f.nazwa='{0}' and ({1} {2} '{3}' or isnull({4},'')<>'')", EscapeSqlLiteral(JallelixConfiguration.Configuration.CompanyName), _productFieldIdent, (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal ? "=" : "like"), EscapeSqlLiteral(JallelixConfiguration.Configuration.ValueIdentProducts), _competitionProductsFieldIdent);
                 }
             }
 
@@ -482,7 +482,7 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
                 {
                     case "Nazwa": return "a.Nazwa";
                     case "Indeks_katalogowy": return "a.Indeks_katalogowy";
-                    case "Indeks_handlowy": return "a.Indeks_katalogowy";
+                    case "Indeks_handlowy": return "a.Indeks_handlowy";
                     case "Nazwa kategorii": return "ka.Nazwa";
                     case "Kategoria wielopoziomowa": return "katree.Nazwa";
                     case "Wyroznik": return "a.wyroznik";

@@ -1,9 +1,13 @@
--- Format_3_3_FENBELIX_Prod: VAT payer flag of clients, sale date, corrections and employee of sales documents,
--- packaging. Its documents sit in store MAG2 (June 2025), so runs on store MAG do not see them.
+-- Format_3_3_FENBELIX_Prod: VAT payer flag of clients, trade index of articles, sale date, corrections and employee
+-- of sales documents, packaging. Its documents sit in store MAG2 (June 2025), so runs on store MAG do not see them.
 
 ALTER TABLE KONTRAHENT ADD COLUMN PLATNIK_VAT INTEGER DEFAULT 1;
 INSERT INTO KONTRAHENT (ID_KONTRAHENTA, ID_FIRMY, NAZWA, NIP, ID_PLATNIKA, PLATNIK_VAT, NAZWA_PELNA, KOD_KRAJU, MIEJSCOWOSC, KOD_POCZTOWY, ULICA_LOKAL)
     VALUES (301, 1, 'Jan Prywatny', '', 301, 0, 'Jan Prywatny', 'PL', 'Bochnia', '32-700', 'Polna 1');
+
+-- Trade index: only the Beta brush has one, so it is the competition product by that field.
+ALTER TABLE ARTYKUL ADD COLUMN INDEKS_HANDLOWY TEXT COLLATE NOCASE;
+UPDATE ARTYKUL SET INDEKS_HANDLOWY = 'H-100' WHERE ID_ARTYKULU = 3;
 
 -- Returnable packaging of company 2, so no company 1 article list shows it; sold on the documents below.
 INSERT INTO ARTYKUL (ID_ARTYKULU, ID_FIRMY, ID_MAGAZYNU, INDEKS_KATALOGOWY, NAZWA, PRODUCENT, KOD_KRESKOWY, ID_JEDNOSTKI, VAT_SPRZEDAZY,
