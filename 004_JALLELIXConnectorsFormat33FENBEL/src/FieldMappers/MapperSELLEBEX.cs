@@ -52,6 +52,8 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                         document.Header.NR_ZAM = sqlRd["NumerZamowienia"].ToString();
                         document.Header.ID_STATUS = 0;
                         document.Header.STATUS_OPIS = "";
+                        rowsRPSNumber++;
+                        rowsList.Add(document);
                     }
                     
                     sIdOld = sIdNew;

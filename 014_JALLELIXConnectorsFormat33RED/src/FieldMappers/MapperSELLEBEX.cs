@@ -59,6 +59,8 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
                         // New confirmations start with status 0 and an empty description.
                         Ord.Header.ID_STATUS = 0;
                         Ord.Header.STATUS_OPIS = "";
+                        SumDok++;
+                        SELLEBEXDocList.Add(Ord);
                     }
                     
                     bufIdZamowienia = IdZamowienia;
