@@ -39,16 +39,15 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
 
 				while (reader.Read())
 				{
-					// A non-empty StoreSymbolAlternative wins; otherwise the inner test compares
-					// StoreSymbol with null on both sides, so a null StoreSymbol gives null and
-					// any other value gives the row's SymbolMagazynu.
+					// A non-empty StoreSymbolAlternative wins, then a non-empty StoreSymbol; the
+					// row's SymbolMagazynu only when both are empty.
 					FileStruct.ASL aslElement = new FileStruct.ASL
 					{
 						ID_MAG =
 							Configuration.StoreSymbolAlternative == null || Configuration.StoreSymbolAlternative == string.Empty
-								? Configuration.StoreSymbol == null || Configuration.StoreSymbol == null  
-									? Configuration.StoreSymbol
-									: reader["SymbolMagazynu"].ToString()
+								? Configuration.StoreSymbol == null || Configuration.StoreSymbol == string.Empty
+									? reader["SymbolMagazynu"].ToString()
+									: Configuration.StoreSymbol
 								: Configuration.StoreSymbolAlternative,
 						ID_ASO = reader["IdArtykulu"].ToString(),
 						ID_JED = reader["IdJednostki"].ToString(),
