@@ -203,8 +203,7 @@ namespace JALLELIX.Connectors.Format_3_3_KP.FieldMappers
                     pozItem.ID_JED = reader["IdJednostki"].ToString();
                     pozItem.ILOSC = decimal.Parse(reader["Ilosc"].ToString());
                     // ID_PROD is always the default manufacturer at this point. The exception
-                    // check below therefore compares the configured default manufacturer, not the
-                    // product's own manufacturer.
+                    // check below compares the product's own manufacturer instead.
                     pozItem.ID_PROD = Configuration.DefaultManufacturer;                    
                     pozItem.CENA_NETTO = decimal.Parse(reader["CenaNettoPoRabacie"].ToString());
                     pozItem.CENA_NETTO_B = decimal.Parse(reader["CenaNettoBezRabatu"].ToString());
@@ -226,12 +225,12 @@ namespace JALLELIX.Connectors.Format_3_3_KP.FieldMappers
 
                     bool isException = false;
 
-                    // The exception list is uppercased with spaces removed, while ID_PROD is
-                    // compared as is. A match therefore needs DefaultManufacturer written the same
-                    // way. The configuration is split again for every row.
+                    // The product's manufacturer (or the default one) is compared in the form of the
+                    // exception list: uppercased, spaces removed. The configuration is split again
+                    // for every row.
                     foreach(var producent in SprWyjatkuProducentow())
                     {
-                        if(producent == pozItem.ID_PROD.ToString())
+                        if(producent == (reader["Producent"].ToString() == string.Empty ? Configuration.DefaultManufacturer : reader["Producent"].ToString()).ToUpper().Replace(" ", ""))
                         {
                             isException = true;
                         }

@@ -283,13 +283,12 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                     }
 
                     bool mangerErr = false;
-                    // The exemption list is parsed again for every row. Matching is exact against
-                    // upper-cased, space-stripped entries, so ID_PROD must be in that same form to
-                    // match.
+                    // The exemption list is parsed again for every row. ID_PROD is compared in the
+                    // form of its upper-cased, space-stripped entries.
                     String[] SPWManagerow = SprWyjatkuProducentow();
                     foreach (String pSPWManagerow in SPWManagerow)
                     {
-                        if (pSPWManagerow == rpsPoz.ID_PROD.ToString())
+                        if (pSPWManagerow == rpsPoz.ID_PROD.ToString().ToUpper().Replace(" ", ""))
                         {
                             mangerErr = true;
                         }
