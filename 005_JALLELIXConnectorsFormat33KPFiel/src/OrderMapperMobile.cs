@@ -42,8 +42,7 @@ namespace JALLELIX.Connectors.Format_3_3_KP.FieldMappers
                 pozycja.DocumentId = "112233";
                 pozycja.Number = collection.Header.NR_ZAM;
                 pozycja.ProductUniqueId = item.ID_ASO;
-                // Every line gets Ordinal 1, so line order is not carried over.
-                pozycja.Ordinal = 1;
+                pozycja.Ordinal = item.NR_POZ;
                 pozycja.Quantity = item.ILOSC;
                 pozycja.UnitId = item.ID_JED;
                 

@@ -42,8 +42,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
 				// The article id is passed as text here, unlike the desktop mapper, which parses
 				// it to a long.
 				jallelixZAM_POZMobile.ProductUniqueId = item.ID_ASO;
-				// Every position gets Ordinal 1, so positions cannot be told apart by ordinal.
-				jallelixZAM_POZMobile.Ordinal = 1;
+				jallelixZAM_POZMobile.Ordinal = item.NR_POZ;
 				jallelixZAM_POZMobile.Quantity = item.ILOSC;
 				jallelixZAM_POZMobile.UnitId = item.ID_JED;
 

@@ -9,7 +9,7 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
 {
     /// <summary>
     /// Maps a deserialized ZAM order into the mobile order type; the header and every line share
-    /// the same fixed WarId, DocumentId and Ordinal values.
+    /// the same fixed WarId and DocumentId values.
     /// </summary>
     public class OrderMapperMobile : IOrderMapperMobile
     {
@@ -44,7 +44,7 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                 poz.DocumentId = "112233";
                 poz.Number = subiekt.Header.NR_ZAM;
                 poz.ProductUniqueId = item.ID_ASO;
-                poz.Ordinal = 1;
+                poz.Ordinal = item.NR_POZ;
                 poz.Quantity = item.ILOSC;
                 poz.UnitId = item.ID_JED;
                 jallelix.PozycjeMobile.Add(poz);

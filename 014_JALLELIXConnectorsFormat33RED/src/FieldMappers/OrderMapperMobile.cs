@@ -45,7 +45,7 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
                     DocumentId = "112233",
                     Number = order_original.Header.NR_ZAM,
                     ProductUniqueId = item.ID_ASO,
-                    Ordinal = 1,
+                    Ordinal = item.NR_POZ,
                     Quantity = item.ILOSC,
                     UnitId = item.ID_JED
                 };
