@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using JALLELIX.Common.Types.Orders;
+using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Interfaces;
 using JALLELIX.Common.Serialization;
 using JALLELIX.Connectors.Format_3_3_KP.FileStruct;
@@ -44,6 +45,7 @@ namespace JALLELIX.Connectors.Format_3_3_KP.FieldMappers
             catch (System.FormatException exception)
             {
                 string result = string.Format("Błąd ID_PRAC, wymagana wartość numeryczna.");
+                JallelixLogger.Info(result);
             }
 
 

@@ -66,7 +66,7 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                             KOD = reader["KodPocztowy"].ToString() == string.Empty ? "00000" : reader["KodPocztowy"].ToString(),
                             ULICA = reader["UlicaLokal"].ToString() == string.Empty ? "BRAK" : reader["UlicaLokal"].ToString(),
                             NR_LOK = "",
-                            NIP = reader["NIP"].ToString().Replace("-", "") == string.Empty ? "0000000000" : reader["NIP"].ToString(),
+                            NIP = reader["NIP"].ToString().Replace("-", "") == string.Empty ? "0000000000" : reader["NIP"].ToString().Replace("-", ""),
                             ST_MOB = int.Parse(reader["Zablokowany"].ToString())
                         };
 

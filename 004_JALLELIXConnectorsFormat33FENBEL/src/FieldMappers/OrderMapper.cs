@@ -1,3 +1,4 @@
+using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Interfaces;
 using JALLELIX.Common.Serialization;
 using JALLELIX.Common.Types;
@@ -35,7 +36,7 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
             if (subiekt.Header.ID_PRAC == null)
                 subiekt.Header.ID_PRAC = "0";
 
-            // A non-numeric employee id is swallowed here, leaving IdPracownika at its default.
+            // A non-numeric employee id is logged here, leaving IdPracownika at its default.
             // Overflow is not caught and still throws.
             try
             {
@@ -44,6 +45,7 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
             catch (FormatException e)
             {
                 string opis = string.Format("Błąd ID_PRAC, wymagana wartość numeryczna.");
+                JallelixLogger.Info(opis);
             }
             jallelix.Naglowek.Uwagi = subiekt.Header.UWAGI;
 

@@ -86,7 +86,7 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
 								NIP =
 									reader["NIP"].ToString().Replace("-", "") == string.Empty
 										? "0000000000"
-										: reader["NIP"].ToString(),
+										: reader["NIP"].ToString().Replace("-", ""),
 								ST_MOB = int.Parse(reader["Zablokowany"].ToString())
 							};
 
