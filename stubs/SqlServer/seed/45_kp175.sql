@@ -1,6 +1,6 @@
 -- KP_1_7_5_NonStop: the stores' own fields (stores as clients, KLT2), payment forms (SLO), warehouse documents
 -- (RPS2) and its sales documents in store MAG in October 2025. Runs after 30_format33prod.sql, which adds the
--- sale date, correction and VAT payer columns these rows fill, and after 40_format60.sql (trade index of articles).
+-- sale date, correction and VAT payer columns these rows fill, and the trade index its RPS reads.
 
 ALTER TABLE MAGAZYN ADD COLUMN POLE2 TEXT;
 ALTER TABLE MAGAZYN ADD COLUMN POLE3 TEXT;
