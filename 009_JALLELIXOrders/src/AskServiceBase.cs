@@ -56,10 +56,10 @@ namespace JALLELIX.Orders
         {
             var context = new DataContext(ConnectionString);
             var firmaStr = Configuration.CompanyName;
-            // These header checks compare ToString() of the values, so they reject only values
-            // whose text form is empty.
+            // The company check compares ToString() of the id, so it rejects only an id whose text
+            // form is empty.
             if (string.IsNullOrEmpty(_ask.Naglowek.IdFirmy.ToString())) ValidationMessages.Add(new ValidationError("Id_Firmy", "Nieprawidłowa firma w konfiguracji lub brak informacji o Id firmy"));
-            if (string.IsNullOrEmpty(_ask.Naglowek.IdAsk.ToString())) ValidationMessages.Add(new ValidationError("ID_ASK", "Brak ID_ASK w pliku ASK"));
+            if (string.IsNullOrEmpty(_ask.Naglowek.IdAsk)) ValidationMessages.Add(new ValidationError("ID_ASK", "Brak ID_ASK w pliku ASK"));
             // Any date on or before 2000-01-01 counts as missing, which also catches a default
             // DateTime.
             if (string.IsNullOrEmpty(_ask.Naglowek.Data_Od.ToString()) || _ask.Naglowek.Data_Od <= System.DateTime.Parse("2000-01-01")) ValidationMessages.Add(new ValidationError("DATA_OD", "Brak lub nieprawidłowa data OD w pliku ASK"));
@@ -70,12 +70,10 @@ namespace JALLELIX.Orders
                 // missing ID_ASK means the header has none either.
                 pozycjaZam.Id_Ask = _ask.Naglowek.IdAsk;
                 if (string.IsNullOrEmpty(pozycjaZam.Id_Ask)) ValidationMessages.Add(new ValidationError("ID_ASK", "Brak pola ID_ASK w pozycji dla zapytania ASK"));
-                if (string.IsNullOrEmpty(pozycjaZam.SymbolMagazynu)) ValidationMessages.Add(new ValidationError("ID_MAG", "Brak id magazynu w pozycji dla zapytania: " + pozycjaZam.Id_Ask.ToString()));
-                // The message text calls ToString() on SymbolMagazynu, so that field must not be
-                // null when this check runs.
-                if (string.IsNullOrEmpty(pozycjaZam.Id_Aso)) ValidationMessages.Add(new ValidationError("ID_ASO", "Brak pola ID_ASO w pozycji o id magazynu: " + pozycjaZam.SymbolMagazynu.ToString() + " dla zapytania: " + pozycjaZam.Id_Ask.ToString()));
-                if (string.IsNullOrEmpty(pozycjaZam.Zrodlo_Cel)) ValidationMessages.Add(new ValidationError("ZRODLO_CEL", "Brak pola ZRODLO_CEL w pozycji o id artykułu: " + pozycjaZam.Id_Aso + " dla zapytania: " + pozycjaZam.Id_Ask.ToString()));
-                if (string.IsNullOrEmpty(pozycjaZam.Nazwa)) ValidationMessages.Add(new ValidationError("NAZWA", "Brak pola NAZWA w pozycji o id artykułu: " + pozycjaZam.Id_Aso + " dla zapytania: " + pozycjaZam.Id_Ask.ToString()));
+                if (string.IsNullOrEmpty(pozycjaZam.SymbolMagazynu)) ValidationMessages.Add(new ValidationError("ID_MAG", "Brak id magazynu w pozycji dla zapytania: " + pozycjaZam.Id_Ask));
+                if (string.IsNullOrEmpty(pozycjaZam.Id_Aso)) ValidationMessages.Add(new ValidationError("ID_ASO", "Brak pola ID_ASO w pozycji o id magazynu: " + pozycjaZam.SymbolMagazynu + " dla zapytania: " + pozycjaZam.Id_Ask));
+                if (string.IsNullOrEmpty(pozycjaZam.Zrodlo_Cel)) ValidationMessages.Add(new ValidationError("ZRODLO_CEL", "Brak pola ZRODLO_CEL w pozycji o id artykułu: " + pozycjaZam.Id_Aso + " dla zapytania: " + pozycjaZam.Id_Ask));
+                if (string.IsNullOrEmpty(pozycjaZam.Nazwa)) ValidationMessages.Add(new ValidationError("NAZWA", "Brak pola NAZWA w pozycji o id artykułu: " + pozycjaZam.Id_Aso + " dla zapytania: " + pozycjaZam.Id_Ask));
             }
         }
     }

@@ -41,6 +41,22 @@ namespace JALLELIX.Tests
         }
 
         [Fact]
+        public void InquiryWithoutIdOrWithoutWarehouseAndArticleIsRefusedWithItsReasons()
+        {
+            using (var cycle = new ServiceCycle("Format_4_0"))
+            {
+                cycle.AddImportFile("ASK_1.TXT", NaglowekAsk, "|2025-03-01|2025-03-31", PozycjeAsk, "|MAG|1|FARBY|SPRZEDAZ|Farba biała 1 l");
+                cycle.AddImportFile("ASK_2.TXT", NaglowekAsk, "ASK-SC-5|2025-03-01|2025-03-31", PozycjeAsk, "ASK-SC-5|||FARBY|SPRZEDAZ|Farba biała 1 l");
+
+                cycle.Run();
+
+                Assert.Contains("Brak ID_ASK w pliku ASK", cycle.Log);
+                Assert.Contains("Brak pola ID_ASO w pozycji o id magazynu:  dla zapytania: ASK-SC-5", cycle.Log);
+                Assert.True(File.Exists(Path.Combine(cycle.Import, "ASK_2.ERR")));
+            }
+        }
+
+        [Fact]
         public void RefusedFileLogsOnlyItsOwnReasons()
         {
             using (var cycle = new ServiceCycle("Format_4_0"))
