@@ -87,17 +87,17 @@ namespace JALLELIX.Orders
                 catch (Exception ex)
                 {
                     JALLELIXHelper.JallelixLogger.Error("Błąd przy dodawaniu zapytania ASK", ex);
+                    // Added whether or not the rollback below succeeds; the text tells the operator
+                    // the file was marked .ERR and how to retry it.
+                    ValidationMessages.Add(new ValidationError("", "Wycofano import pliku ASK.txt IdAsk " + ask.Naglowek.IdAsk + ". Plik ASK oznaczono rozszerzeniem .ERR, nie będzie dalej przetwarzany. Wyeliminuj problem i zmień rozszerzenie na .txt by ponowić próbę wczytania pliku."));
                     try
                     {
                         transaction.Rollback();
-                        // Added only after a successful rollback; the text tells the operator the
-                        // file was marked .ERR and how to retry it.
-                        ValidationMessages.Add(new ValidationError("", "Wycofano import pliku ASK.txt IdAsk " + ask.Naglowek.IdAsk + ". Plik ASK oznaczono rozszerzeniem .ERR, nie będzie dalej przetwarzany. Wyeliminuj problem i zmień rozszerzenie na .txt by ponowić próbę wczytania pliku."));
                     }
                     catch (Exception exRollback)
                     {
-                        // A failed rollback is only logged; no validation message is added, so
-                        // callers see no error for this file.
+                        // A failed rollback is only logged; the message above already refuses
+                        // the file.
                         JALLELIXHelper.JallelixLogger.Error("Nie udało się wycofać transakcji", exRollback);
                     }
                 }

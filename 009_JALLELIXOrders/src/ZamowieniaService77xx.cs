@@ -60,10 +60,9 @@ namespace JALLELIX.Orders
                 catch (Exception ex)
                 {
                     JALLELIXHelper.JallelixLogger.Error("Błąd przy dodawaniu zamówienia", ex);
+                    ValidationMessages.Add(new ValidationError("", "Wycofano zamówienie nr Klienta: " + zamowienie.Naglowek.NumerKlienta + ". Zamówienie oznaczono rozszerzeniem .ERR, nie będzie dalej przetwarzane. Wyeliminuj problem i zmień rozszerzenie na .ZAM by ponowić próbę wczytania zamówienia."));
                     try
                     {
-                        // Only logged on failure; ValidationMessages stays empty, so
-                        // DodajZamowienie still returns true.
                         transaction.Rollback();
                     }
                     catch (Exception exRollback)

@@ -60,10 +60,9 @@ namespace JALLELIX.Orders
                 catch (Exception ex)
                 {
                     JALLELIXHelper.JallelixLogger.Error("Błąd przy dodawaniu zamówienia", ex);
+                    ValidationMessages.Add(new ValidationError("", "Wycofano zamówienie nr Klienta: " + zamowienie.Naglowek.NumerKlienta + ". Zamówienie oznaczono rozszerzeniem .ERR, nie będzie dalej przetwarzane. Wyeliminuj problem i zmień rozszerzenie na .ZAM by ponowić próbę wczytania zamówienia."));
                     try
                     {
-                        // Failures add no validation message, so the caller cannot tell a
-                        // rolled-back order from a stored one.
                         transaction.Rollback();
                     }
                     catch (Exception exRollback)

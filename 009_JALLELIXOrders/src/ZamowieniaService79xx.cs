@@ -7,8 +7,8 @@ using JALLELIXHelper = JALLELIX.Common.Helpers;
 namespace JALLELIX.Orders
 {
     /// <summary>
-    /// Order import on the 79xx procedures; a failure is rolled back and logged but adds no
-    /// validation message, so the caller gets no error.
+    /// Order import on the 79xx procedures; a failure is rolled back, logged and reported in
+    /// ValidationMessages.
     /// </summary>
     public class ZamowieniaService79xx : ZamowienieServiceBase
     {
@@ -61,10 +61,9 @@ namespace JALLELIX.Orders
                 catch (Exception ex)
                 {
                     JALLELIXHelper.JallelixLogger.Error("Błąd przy dodawaniu zamówienia", ex);
+                    ValidationMessages.Add(new ValidationError("", "Wycofano zamówienie nr Klienta: " + zamowienie.Naglowek.NumerKlienta + ". Zamówienie oznaczono rozszerzeniem .ERR, nie będzie dalej przetwarzane. Wyeliminuj problem i zmień rozszerzenie na .ZAM by ponowić próbę wczytania zamówienia."));
                     try
                     {
-                        // Only rolls back; ValidationMessages stays empty, so DodajZamowienie has
-                        // already returned true to the caller.
                         transaction.Rollback();
                     }
                     catch (Exception exRollback)

@@ -110,10 +110,9 @@ namespace JALLELIX.Orders
                 catch (Exception ex)
                 {
                     JallelixLogger.Error("Błąd przy dodawaniu zamówienia", ex);
+                    ValidationMessages.Add(new ValidationError("", "Wycofano zamówienie nr Klienta: " + zamowienie.Naglowek.NumerKlienta + ". Zamówienie oznaczono rozszerzeniem .ERR, nie będzie dalej przetwarzane. Wyeliminuj problem i zmień rozszerzenie na .ZAM by ponowić próbę wczytania zamówienia."));
                     try
                     {
-                        // A failure is only logged and rolled back; no message is added, so the
-                        // caller sees success.
                         transaction.Rollback();
                     }
                     catch (Exception exRollback)

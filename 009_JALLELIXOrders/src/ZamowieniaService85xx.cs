@@ -69,12 +69,12 @@ namespace JALLELIX.Orders
                 catch (Exception ex)
                 {
                     JALLELIXHelper.JallelixLogger.Error("Błąd przy dodawaniu zamówienia", ex);
+                    // Added whether or not the rollback below succeeds; the text points the
+                    // operator to the .ERR file and to renaming it to .ZAM to retry the order.
+                    ValidationMessages.Add(new ValidationError("", "Wycofano zamówienie nr Klienta: " + zamowienie.Naglowek.NumerKlienta + ". Zamówienie oznaczono rozszerzeniem .ERR, nie będzie dalej przetwarzane. Wyeliminuj problem i zmień rozszerzenie na .ZAM by ponowić próbę wczytania zamówienia."));
                     try
                     {
                         transaction.Rollback();
-                        // The text points the operator to the .ERR file and to renaming it to .ZAM
-                        // to retry the order.
-                        ValidationMessages.Add(new ValidationError("", "Wycofano zamówienie nr Klienta: " + zamowienie.Naglowek.NumerKlienta + ". Zamówienie oznaczono rozszerzeniem .ERR, nie będzie dalej przetwarzane. Wyeliminuj problem i zmień rozszerzenie na .ZAM by ponowić próbę wczytania zamówienia."));
                     }
                     catch (Exception exRollback)
                     {

@@ -77,17 +77,15 @@ namespace JALLELIX.Orders
                 catch (Exception ex)
                 {
                     JALLELIXHelper.JallelixLogger.Error("Błąd przy dodawaniu zamówienia", ex);
+                    // Added whether or not the rollback below succeeds; the text points the
+                    // operator to the .ERR file and to renaming it to .ZAM to retry the order.
+                    ValidationMessages.Add(new ValidationError("", "Wycofano zamówienie nr Klienta: " + zamowienie.Naglowek.NumerKlienta + ". Zamówienie oznaczono rozszerzeniem .ERR, nie będzie dalej przetwarzane. Wyeliminuj problem i zmień rozszerzenie na .ZAM by ponowić próbę wczytania zamówienia."));
                     try
                     {
                         transaction.Rollback();
-                        // Shown only when the rollback succeeded; the text tells the operator the
-                        // order file was marked .ERR and renamed to .ZAM to retry.
-                        ValidationMessages.Add(new ValidationError("", "Wycofano zamówienie nr Klienta: " + zamowienie.Naglowek.NumerKlienta + ". Zamówienie oznaczono rozszerzeniem .ERR, nie będzie dalej przetwarzane. Wyeliminuj problem i zmień rozszerzenie na .ZAM by ponowić próbę wczytania zamówienia."));
                     }
                     catch (Exception exRollback)
                     {
-                        // If the rollback itself fails, only the log records it and no message
-                        // reaches the caller.
                         JALLELIXHelper.JallelixLogger.Error("Nie udało się wycofać transakcji", exRollback);
                     }
                 }

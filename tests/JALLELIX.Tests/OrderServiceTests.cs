@@ -76,5 +76,26 @@ namespace JALLELIX.Tests
             wersja.SetValue(fabryka, "9.10.0");
             Assert.IsType<ZamowieniaService85xx>(fabryka.Create());
         }
+
+        [Theory]
+        [InlineData(typeof(ZamowieniaService77xx))]
+        [InlineData(typeof(ZamowieniaService78xx))]
+        [InlineData(typeof(ZamowieniaService79xx))]
+        [InlineData(typeof(ZamowieniaService83xx))]
+        public void OrderWhoseWriteIsRolledBackIsRefused(Type wersja)
+        {
+            var service = (ZamowienieServiceBase)Activator.CreateInstance(wersja);
+            service.ConnectionString = StandIn.Start();
+            var zamowienie = new ZamowienieType();
+            zamowienie.Naglowek.IdFirmy = 1;
+            zamowienie.Naglowek.IdKontrahenta = 99;
+            zamowienie.Naglowek.IdMagazynu = 1;
+            zamowienie.Naglowek.NumerKlienta = "ZK/3/25";
+            zamowienie.Pozycje.Add(new PozycjaType { IdArtykulu = 1, NazwaArtykulu = "Farba biała 1 l", Ilosc = 1m, Jednostka = "szt." });
+
+            // The database refuses the header of a client it does not hold.
+            Assert.False(service.DodajZamowienie(zamowienie));
+            Assert.Contains(service.ValidationMessages, m => m.ErrorMessage.StartsWith("Wycofano zamówienie nr Klienta: ZK/3/25."));
+        }
     }
 }
