@@ -45,10 +45,9 @@ namespace JALLELIX.Orders
                 catch (Exception ex)
                 {
                     JALLELIXHelper.JallelixLogger.Error("Błąd przy dodawaniu zamówienia", ex);
+                    ValidationMessages.Add(new ValidationError("", "Błąd przy dodawaniu zamówienia"));
                     try
                     {
-                        // A failure is only logged and rolled back; no message is added, so the
-                        // caller sees success.
                         transaction.Rollback();
                     }
                     catch (Exception exRollback)

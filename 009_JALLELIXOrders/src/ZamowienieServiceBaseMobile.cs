@@ -14,19 +14,20 @@ namespace JALLELIX.Orders
 
         private ZamowienieTypeMobile _zamowienieMobile;
         /// <summary>
-        /// ValidationMessages is not cleared, so reusing one instance carries old errors forward
-        /// and rejects later orders.
+        /// Returns false when validation fails, or when the writer adds messages after a failed
+        /// write.
         /// </summary>
         public bool DodajZamowienieMobile(ZamowienieTypeMobile zamowienieMobile)
         {
             _zamowienieMobile = zamowienieMobile;
+            ValidationMessages.Clear();
             Validate();
             if (ValidationMessages.Count > 0)
             {
                 return false;
             }
             DodajZamowienieSerwerMobile(_zamowienieMobile);
-            return true;
+            return ValidationMessages.Count == 0;
         }
 
         protected abstract void DodajZamowienieSerwerMobile(ZamowienieTypeMobile zamowienieMobile);

@@ -97,5 +97,20 @@ namespace JALLELIX.Tests
             Assert.False(service.DodajZamowienie(zamowienie));
             Assert.Contains(service.ValidationMessages, m => m.ErrorMessage.StartsWith("Wycofano zamówienie nr Klienta: ZK/3/25."));
         }
+
+        [Fact]
+        public void MobileOrderWhoseWriteFailsIsRefusedWithOnlyItsOwnMessage()
+        {
+            var service = new ZamowienieServiceFabrykaMobile(StandIn.Start()).Create();
+            var bezFirmy = new ZamowienieTypeMobile();
+            var zamowienie = new ZamowienieTypeMobile();
+            zamowienie.NaglowekMobile.CompId = 1;
+            zamowienie.NaglowekMobile.DateMod = zamowienie.NaglowekMobile.IssueDate = new DateTime(2025, 3, 5);
+
+            Assert.False(service.DodajZamowienieMobile(bezFirmy));
+            // The stand-in holds no mobile procedures, so the write of the header fails.
+            Assert.False(service.DodajZamowienieMobile(zamowienie));
+            Assert.Equal(new[] { "Błąd przy dodawaniu zamówienia" }, service.ValidationMessages.Select(m => m.ErrorMessage));
+        }
     }
 }
