@@ -67,7 +67,7 @@ namespace JALLELIX.Orders
                         zamowienie.Naglowek.NarzutLubRabat, zamowienie.Naglowek.ZnakRabatu, zamowienie.Naglowek.Uwagi, zamowienie.Naglowek.InformacjeDodatkowe);
 
                     //używam, żeby pozbyć się warninga, przypisania nieużywanego
-                    long _NettoP, _BruttoP, _NettoW, _BruttoW;
+                    decimal _NettoP, _BruttoP, _NettoW, _BruttoW;
                     // The totals are read into locals and not used; the call itself runs after
                     // approval inside the transaction.
                     db_85xx.RM_SumujZamowienie_Server(context, docId, out _NettoP, out _BruttoP, out _NettoW, out _BruttoW);

@@ -1,10 +1,12 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Reflection;
 using JALLELIX.Common.Types.Orders;
 using JALLELIX.Orders;
 using JALLELIX.Orders.DAL;
+using JALLELIX.Orders.Types;
 using Xunit;
 
 namespace JALLELIX.Tests
@@ -111,6 +113,24 @@ namespace JALLELIX.Tests
             // The stand-in holds no mobile procedures, so the write of the header fails.
             Assert.False(service.DodajZamowienieMobile(zamowienie));
             Assert.Equal(new[] { "Błąd przy dodawaniu zamówienia" }, service.ValidationMessages.Select(m => m.ErrorMessage));
+        }
+
+        [Fact]
+        public void OrderTotalsKeepTheirFractions()
+        {
+            using (var connection = new SqlConnection(StandIn.Start()))
+            {
+                connection.Open();
+                var context = new SqlContext(connection, connection.BeginTransaction());
+                db_85xx.RM_DodajZamowienie_Server(context, 1, 2, 1, 1, 0, 0, 0, "Netto", 1, out long docId);
+                db_85xx.RM_DodajPozycjeZamowienia_Server(context, out long posId, docId, 1, "23", 3m, 0m, 0m, 0m, 10.25m, 12.61m, 0m, 0m, 1m, "szt.", 0m, "", 0, 0, 0);
+
+                db_85xx.RM_SumujZamowienie_Server(context, docId, out var netto, out var brutto, out var nettoWal, out var bruttoWal);
+                Assert.Equal(new[] { 30.75m, 37.83m, 0m, 0m }, new decimal[] { netto, brutto, nettoWal, bruttoWal });
+                db_87xx.RM_SumujZamowienie_Server(context, docId, out netto, out brutto, out nettoWal, out bruttoWal);
+                Assert.Equal(new[] { 30.75m, 37.83m, 0m, 0m }, new decimal[] { netto, brutto, nettoWal, bruttoWal });
+                context.Transaction.Rollback();
+            }
         }
     }
 }

@@ -126,27 +126,27 @@ SqlParameter param = new SqlParameter() { ParameterName ="@ID_POZYCJI_ZAMOWIENIA
 		
 
 /// <summary>
-/// All four totals are declared BigInt, so the procedure's values are read as whole numbers.
+/// All four totals are declared Money, so the procedure's values keep their fractional parts.
 /// </summary>
-public static void RM_SumujZamowienie_Server(JALLELIX.Orders.Types.SqlContext sqlContext, System.Int64 id_zamowienia,   out System.Int64 suma_netto,  out System.Int64 suma_brutto, out System.Int64 suma_netto_wal,   out System.Int64 suma_brutto_wal)
+public static void RM_SumujZamowienie_Server(JALLELIX.Orders.Types.SqlContext sqlContext, System.Int64 id_zamowienia,   out System.Decimal suma_netto,  out System.Decimal suma_brutto, out System.Decimal suma_netto_wal,   out System.Decimal suma_brutto_wal)
 {
 var cmd = new System.Data.SqlClient.SqlCommand(@"RM_SumujZamowienie_Server", sqlContext.Connection){Transaction= sqlContext.Transaction, CommandType  = System.Data.CommandType.StoredProcedure};
 
 			cmd.Parameters.AddWithValue("@ID_ZAMOWIENIA",id_zamowienia);
-SqlParameter param = new SqlParameter() { ParameterName ="@SUMA_NETTO", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.BigInt, IsNullable  = false};
+SqlParameter param = new SqlParameter() { ParameterName ="@SUMA_NETTO", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.Money, IsNullable  = false};
 			cmd.Parameters.Add(param);
-SqlParameter param1 = new SqlParameter() { ParameterName ="@SUMA_BRUTTO", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.BigInt, IsNullable  = false};
+SqlParameter param1 = new SqlParameter() { ParameterName ="@SUMA_BRUTTO", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.Money, IsNullable  = false};
 			cmd.Parameters.Add(param1);
-SqlParameter param2 = new SqlParameter() { ParameterName ="@SUMA_NETTO_WAL", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.BigInt, IsNullable  = false};
+SqlParameter param2 = new SqlParameter() { ParameterName ="@SUMA_NETTO_WAL", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.Money, IsNullable  = false};
 			cmd.Parameters.Add(param2);
-SqlParameter param3 = new SqlParameter() { ParameterName ="@SUMA_BRUTTO_WAL", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.BigInt, IsNullable  = false};
+SqlParameter param3 = new SqlParameter() { ParameterName ="@SUMA_BRUTTO_WAL", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.Money, IsNullable  = false};
 			cmd.Parameters.Add(param3);
 			cmd.ExecuteNonQuery();
 
-						suma_netto = System.Convert.ToInt64(param.Value);
-			suma_brutto = System.Convert.ToInt64(param1.Value);
-			suma_netto_wal = System.Convert.ToInt64(param2.Value);
-			suma_brutto_wal = System.Convert.ToInt64(param3.Value);
+						suma_netto = System.Convert.ToDecimal(param.Value);
+			suma_brutto = System.Convert.ToDecimal(param1.Value);
+			suma_netto_wal = System.Convert.ToDecimal(param2.Value);
+			suma_brutto_wal = System.Convert.ToDecimal(param3.Value);
 }
 
 		

@@ -137,10 +137,9 @@ namespace JALLELIX.Orders.DAL
     }
 
         /// <summary>
-        /// Totals an order; all four sums come back as BigInt, so fractional amounts cannot be
-        /// returned through these outputs.
+        /// Totals an order; all four sums come back as Money, with their fractional amounts.
         /// </summary>
-        public static void RM_SumujZamowienie_Server(SqlContext sqlContext, long id_zamowienia, out long suma_netto, out long suma_brutto, out long suma_netto_wal, out long suma_brutto_wal)
+        public static void RM_SumujZamowienie_Server(SqlContext sqlContext, long id_zamowienia, out decimal suma_netto, out decimal suma_brutto, out decimal suma_netto_wal, out decimal suma_brutto_wal)
     {
       SqlParameter suma_netto_DbParam;
       SqlParameter suma_brutto_DbParam;
@@ -150,25 +149,25 @@ namespace JALLELIX.Orders.DAL
 
       sqlCommand.Parameters.AddWithValue("@ID_ZAMOWIENIA", id_zamowienia);
 
-      suma_netto_DbParam = new SqlParameter { ParameterName = "@SUMA_NETTO", Direction = ParameterDirection.Output, SqlDbType = SqlDbType.BigInt, IsNullable = false };
+      suma_netto_DbParam = new SqlParameter { ParameterName = "@SUMA_NETTO", Direction = ParameterDirection.Output, SqlDbType = SqlDbType.Money, IsNullable = false };
       sqlCommand.Parameters.Add(suma_netto_DbParam);
 
-      suma_brutto_DbParam = new SqlParameter { ParameterName = "@SUMA_BRUTTO", Direction = ParameterDirection.Output, SqlDbType = SqlDbType.BigInt, IsNullable = false };
+      suma_brutto_DbParam = new SqlParameter { ParameterName = "@SUMA_BRUTTO", Direction = ParameterDirection.Output, SqlDbType = SqlDbType.Money, IsNullable = false };
       sqlCommand.Parameters.Add(suma_brutto_DbParam);
 
-      suma_netto_wal_DbParam = new SqlParameter { ParameterName = "@SUMA_NETTO_WAL", Direction = ParameterDirection.Output, SqlDbType = SqlDbType.BigInt, IsNullable = false };
+      suma_netto_wal_DbParam = new SqlParameter { ParameterName = "@SUMA_NETTO_WAL", Direction = ParameterDirection.Output, SqlDbType = SqlDbType.Money, IsNullable = false };
       sqlCommand.Parameters.Add(suma_netto_wal_DbParam);
 
-      suma_brutto_wal_DbParam = new SqlParameter { ParameterName = "@SUMA_BRUTTO_WAL", Direction = ParameterDirection.Output, SqlDbType = SqlDbType.BigInt, IsNullable = false };
+      suma_brutto_wal_DbParam = new SqlParameter { ParameterName = "@SUMA_BRUTTO_WAL", Direction = ParameterDirection.Output, SqlDbType = SqlDbType.Money, IsNullable = false };
       sqlCommand.Parameters.Add(suma_brutto_wal_DbParam);
  
       sqlCommand.ExecuteNonQuery();
       // Outputs are read in the order they were declared, after ExecuteNonQuery; any of them being
-      // DBNull makes Convert.ToInt64 throw.
-      suma_netto = Convert.ToInt64(suma_netto_DbParam.Value);
-      suma_brutto = Convert.ToInt64(suma_brutto_DbParam.Value);
-      suma_netto_wal = Convert.ToInt64(suma_netto_wal_DbParam.Value);
-      suma_brutto_wal = Convert.ToInt64(suma_brutto_wal_DbParam.Value);
+      // DBNull makes Convert.ToDecimal throw.
+      suma_netto = Convert.ToDecimal(suma_netto_DbParam.Value);
+      suma_brutto = Convert.ToDecimal(suma_brutto_DbParam.Value);
+      suma_netto_wal = Convert.ToDecimal(suma_netto_wal_DbParam.Value);
+      suma_brutto_wal = Convert.ToDecimal(suma_brutto_wal_DbParam.Value);
     }
 
   }
