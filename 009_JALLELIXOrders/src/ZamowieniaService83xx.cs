@@ -20,7 +20,7 @@ namespace JALLELIX.Orders
             new System.Collections.Generic.Dictionary<string, Type>
             {
                 {"8.31.0", typeof(ZamowieniaService83xx)},
-                {"default", typeof(ZamowieniaService83xx)}
+                {"default", typeof(ZamowieniaService85xx)}
             };
 
         /// <summary>

@@ -77,6 +77,8 @@ namespace JALLELIX.Tests
             Assert.IsType<ZamowieniaService79xx>(fabryka.Create());
             wersja.SetValue(fabryka, "9.10.0");
             Assert.IsType<ZamowieniaService85xx>(fabryka.Create());
+            // The factory beside the 8.3x service gives it only to 8.31.0.
+            Assert.IsType<ZamowieniaService85xx>(new ZamowieniaServiceFabryka(StandIn.Start()).Create());
         }
 
         [Theory]
