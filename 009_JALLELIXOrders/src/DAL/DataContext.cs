@@ -97,7 +97,7 @@ namespace JALLELIX.Orders.DAL
 
         /// <summary>
         /// Existence is signalled by the exception path: no row gives a null scalar, ToString
-        /// throws, and any failure, including a connection error, returns false.
+        /// throws and false is returned; a connection or query error is thrown to the caller.
         /// </summary>
         public bool SprawdzCzyIstniejeArtykul(long idArtykulu)
         {
@@ -107,7 +107,7 @@ namespace JALLELIX.Orders.DAL
                 var dataRow = SqlHelper.Instance.GetScalar(sqlQuery);
                 dataRow.ToString();
             }
-            catch (Exception e)
+            catch (NullReferenceException)
             {
                 return false;
             }
@@ -126,7 +126,7 @@ namespace JALLELIX.Orders.DAL
                 var dataRow = SqlHelper.Instance.GetScalar(sqlQuery);
                 dataRow.ToString();
             }
-            catch (Exception e)
+            catch (NullReferenceException)
             {
                 return false;
             }
@@ -145,7 +145,7 @@ namespace JALLELIX.Orders.DAL
                 var dataRow = SqlHelper.Instance.GetScalar(sqlQuery);
                 dataRow.ToString();
             }
-            catch (Exception e)
+            catch (NullReferenceException)
             {
                 return false;
             }
@@ -163,7 +163,7 @@ namespace JALLELIX.Orders.DAL
                 var dataRow = SqlHelper.Instance.GetScalar(sqlQuery);
                 dataRow.ToString();
             }
-            catch (Exception e)
+            catch (NullReferenceException)
             {
                 return false;
             }
