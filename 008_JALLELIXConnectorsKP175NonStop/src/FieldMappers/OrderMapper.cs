@@ -30,7 +30,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
             zamowienie.Naglowek.NumerKlienta = zam.Header.NR_ZAM;
             // Both name parts are joined with a space, so empty names give a single space.
             zamowienie.Naglowek.InformacjeDodatkowe = zam.Header.IMIE + " " + zam.Header.NAZWISKO;
-            // A missing employee id becomes 0. A non-numeric one is swallowed and leaves
+            // A missing employee id becomes 0. A non-numeric one is logged and leaves
             // IdPracownika at its default.
             if (zam.Header.ID_PRAC == null) zam.Header.ID_PRAC = "0";
             try
@@ -40,6 +40,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
             catch (FormatException)
             {
                 String err = string.Format("Błąd ID_PRAC, wymagana wartość numeryczna.");
+                JallelixLogger.Info(err);
             }
             zamowienie.Naglowek.Uwagi = zam.Header.UWAGI;
             foreach (ZAM_POZ item in zam.Items)
