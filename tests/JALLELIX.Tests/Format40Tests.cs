@@ -121,5 +121,18 @@ namespace JALLELIX.Tests
                 Assert.Equal(new[] { "2025-03-05", "2025-03-20", "2025-03-25" }, rpk.Skip(3).Select(l => l.Split('|')[9]));
             }
         }
+
+        [Fact]
+        public void InquiryOverAllStoresWithAValueListIsAnsweredWithItsSales()
+        {
+            using (var cycle = new ServiceCycle("Format_4_0"))
+            {
+                cycle.AddImportFile("ASK_3.TXT", "ID_ASK|DATA_OD|DATA_DO", "ASK-40-3|2025-03-01|2025-03-31",
+                    "ID_ASK|ID_MAG|ID_ASO|ID_KAT_ASO|ZRODLO_CEL|NAZWA", "ASK-40-3|MAG|1|FARBY|SPRZEDAZ|Farba biała 1 l");
+                cycle.Set("AllStoreExport", "true").Set("MethodIdentProducts", "Separated").Set("ValueIdentProducts", "'Alfa'").Run();
+
+                Assert.Equal(new[] { "2025-03-05", "2025-03-20", "2025-03-25" }, cycle.ExportFile("RPK").Skip(3).Select(l => l.Split('|')[9]));
+            }
+        }
     }
 }

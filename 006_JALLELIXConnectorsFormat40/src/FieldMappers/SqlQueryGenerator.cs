@@ -402,15 +402,21 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
             {
                 if (JallelixConfiguration.Configuration.CanExportCompetitionProducts == false)
                 {
-                    // In the all-store branch there is no IsOneOf variant, so only "=" or "like"
-                    // is produced.
-                    whStr = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  {3} {4} '{5}'",
-                           EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts));
+                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
+                        whStr = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and {3} in({4})",
+                                  EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts);
+                    else
+                        whStr = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  {3} {4} '{5}'",
+                               EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts));
                 }
                 else
                 {
-                    whStr = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  ({3} {4} '{5}' or isnull({6},'')<>'')",
-                           EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts), _competitionProductsFieldIdent);
+                    if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
+                        whStr = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and ({3} in({4}) or isnull({5},'')<>'')",
+                                  EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, JallelixConfiguration.Configuration.ValueIdentProducts, _competitionProductsFieldIdent);
+                    else
+                        whStr = string.Format("f.nazwa='{0}' and dh.DataWystawienia>='{1}' and dh.DataWystawienia<='{2}' and  ({3} {4} '{5}' or isnull({6},'')<>'')",
+                               EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _exportSettings.DateFrom.ToString("yyyyMMdd"), _exportSettings.DateTo.ToString("yyyyMMdd"), _productFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Equal) ? "=" : "like"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentProducts), _competitionProductsFieldIdent);
                 }
             }
 
