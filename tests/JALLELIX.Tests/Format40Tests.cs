@@ -35,6 +35,18 @@ namespace JALLELIX.Tests
             }
         }
 
+        [Fact]
+        public void ConfiguredStoreSymbolIsTheStoreIdOfTheFiles()
+        {
+            using (var cycle = new ServiceCycle("Format_4_0"))
+            {
+                cycle.Set("StoreSymbol", "mag").Run();
+
+                foreach (string kind in new[] { "ASO", "GRK", "RGB" })
+                    Assert.All(cycle.ExportFile(kind).Skip(1), l => Assert.StartsWith("mag|", l));
+            }
+        }
+
         [Theory]
         [InlineData("Equal", "Beta", new[] { "B-100", "B-200" })]
         [InlineData("Like", "%lf%", new[] { "A-100", "A-200" })]

@@ -55,7 +55,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                     ASL newASL = new ASL();
 
                     //Uzupelnianie stanow
-                    newASL.ID_MAG = !(Configuration.StoreSymbolAlternative != null && Configuration.StoreSymbolAlternative != string.Empty) ? (!(Configuration.StoreSymbol != null && Configuration.StoreSymbol != null) ? Configuration.StoreSymbol : reader["SymbolMagazynu"].ToString()) : Configuration.StoreSymbolAlternative;
+                    newASL.ID_MAG = StoreSymbolResolver.ResolveExportStoreSymbol(reader["SymbolMagazynu"].ToString());
                     newASL.ID_ASO = reader["IdArtykulu"].ToString();
                     newASL.ID_JED = reader["IdJednostki"].ToString();
                     // An empty barcode becomes a fourteen-zero placeholder so the field is never

@@ -32,11 +32,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                 while (reader.Read())
                 {
                     var aso = new ASO();
-                    aso.ID_MAG = !string.IsNullOrEmpty(Configuration.StoreSymbolAlternative)
-                                ? Configuration.StoreSymbolAlternative
-                                : ((Configuration.StoreSymbol != null) && (Configuration.StoreSymbol != null)
-                                    ? reader["SymbolMagazynu"].ToString()
-                                    : Configuration.StoreSymbol);
+                    aso.ID_MAG = StoreSymbolResolver.ResolveExportStoreSymbol(reader["SymbolMagazynu"].ToString());
                     aso.ID_ASO = reader["IdArtykulu"].ToString();
                     aso.NR_FAB = reader["IndeksKatalogowy"].ToString();
                     // Only barcodes of length 6, 7, 8, 13 or 14 are passed on; anything else is

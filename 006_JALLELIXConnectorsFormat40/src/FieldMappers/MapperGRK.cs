@@ -34,9 +34,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                 {
                     GRK dataRow = new GRK
                     {
-                        ID_MAG = (Configuration.StoreSymbolAlternative == null || Configuration.StoreSymbolAlternative == string.Empty)
-                            ? (Configuration.StoreSymbol == null ? Configuration.StoreSymbol : sqlReader["SymbolMagazynu"].ToString())
-                            : Configuration.StoreSymbolAlternative,
+                        ID_MAG = StoreSymbolResolver.ResolveExportStoreSymbol(sqlReader["SymbolMagazynu"].ToString()),
                         ID_GRUPA = sqlReader["IdGrupy"].ToString(),
                         NAZWA_GRUPA = sqlReader["NazwaGrupy"].ToString(),
                         WSK_ASO_KLT = sqlReader["WskaznikAsoKlt"].ToString(),

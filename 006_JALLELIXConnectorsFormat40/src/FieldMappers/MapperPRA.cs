@@ -38,11 +38,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                 {
                     var pra = new PRA();
                     pra.ID_PRAC = reader["IdPracownika"].ToString();
-                    pra.ID_MAG = !string.IsNullOrEmpty(Configuration.StoreSymbolAlternative)
-                                ? Configuration.StoreSymbolAlternative
-                                : ((Configuration.StoreSymbol != null) && (Configuration.StoreSymbol != null)
-                                    ? reader["SymbolMagazynu"].ToString()
-                                    : Configuration.StoreSymbol);
+                    pra.ID_MAG = StoreSymbolResolver.ResolveExportStoreSymbol(reader["SymbolMagazynu"].ToString());
                     pra.IMIE = reader["Imie"].ToString();
                     pra.NAZWISKO = reader["Nazwisko"].ToString();
 

@@ -34,9 +34,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                 {
                     RGB dataRow = new RGB
                     {
-                        ID_MAG = (Configuration.StoreSymbolAlternative == null || Configuration.StoreSymbolAlternative == string.Empty)
-                            ? (Configuration.StoreSymbol == null ? Configuration.StoreSymbol : sqlReader["SymbolMagazynu"].ToString())
-                            : Configuration.StoreSymbolAlternative,
+                        ID_MAG = StoreSymbolResolver.ResolveExportStoreSymbol(sqlReader["SymbolMagazynu"].ToString()),
                         ID_PRZYPIS = sqlReader["IdPrzypis"].ToString(),
                         ID_GRUPA_ASO = "A" + sqlReader["GrupaASO"].ToString(),
                         ID_GRUPA_KLT = "K" + sqlReader["GrupaKLT"].ToString(),

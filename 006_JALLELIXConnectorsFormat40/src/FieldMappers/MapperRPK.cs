@@ -79,7 +79,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                     RPK_POZ newRPK_POZ = new RPK_POZ();
                         
                     //Uzupelnianie pozycji
-                    newRPK_POZ.ID_MAG = !(Configuration.StoreSymbolAlternative != null && Configuration.StoreSymbolAlternative != string.Empty) ? (!(Configuration.StoreSymbol != null && Configuration.StoreSymbol != null) ? Configuration.StoreSymbol : reader["SymbolMagazynu"].ToString()) : Configuration.StoreSymbolAlternative;
+                    newRPK_POZ.ID_MAG = StoreSymbolResolver.ResolveExportStoreSymbol(reader["SymbolMagazynu"].ToString());
                     newRPK_POZ.ID_KAT_ASO = "TOTAL_PIWO";
 
                     // Maps the source document signature to an export type; an unknown signature

@@ -147,13 +147,10 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
 
                         }
 
-                        // A non-empty alternative store symbol overrides every row; otherwise the
-                        // store symbol from the row is used whenever StoreSymbol is not null.
-                        rpsDocument.Header.ID_MAG = !string.IsNullOrEmpty(Configuration.StoreSymbolAlternative)
-                                ? Configuration.StoreSymbolAlternative
-                                : ((Configuration.StoreSymbol != null) && (Configuration.StoreSymbol != null)
-                                    ? reader["SymbolMagazynu"].ToString()
-                                    : Configuration.StoreSymbol);
+                        // A non-empty alternative store symbol overrides every row; otherwise a
+                        // single-store export gives the configured StoreSymbol, and the row's one
+                        // when that is empty or all stores are exported.
+                        rpsDocument.Header.ID_MAG = StoreSymbolResolver.ResolveExportStoreSymbol(reader["SymbolMagazynu"].ToString());
 
                         rpsDocument.Header.NR_DOKUMENTU = reader["NumerDokumentu"].ToString();
                         rpsDocument.Header.ID_WALUTA = reader["Waluta"].ToString();

@@ -72,10 +72,10 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
 
                         newSELLEBEX.Header.ZRODLO_CEL = "1";
 
-                        // Store symbol precedence: a non-empty alternative symbol wins; when
-                        // StoreSymbol is non-null the row's SymbolMagazynu column is used; when it
-                        // is null the null StoreSymbol is used.
-                        newSELLEBEX.Header.ID_MAG = !(Configuration.StoreSymbolAlternative != null && Configuration.StoreSymbolAlternative != string.Empty) ? (!(Configuration.StoreSymbol != null && Configuration.StoreSymbol != null) ? Configuration.StoreSymbol : reader["SymbolMagazynu"].ToString()) : Configuration.StoreSymbolAlternative;
+                        // Store symbol precedence: a non-empty alternative symbol wins; then a
+                        // single-store export gives the configured StoreSymbol, and the row's
+                        // SymbolMagazynu when that is empty or all stores are exported.
+                        newSELLEBEX.Header.ID_MAG = StoreSymbolResolver.ResolveExportStoreSymbol(reader["SymbolMagazynu"].ToString());
                         newSELLEBEX.Header.NR_ZAM = reader["NumerZamowienia"].ToString();                     
 
                         newSELLEBEX.Header.ID_STATUS = 0;
