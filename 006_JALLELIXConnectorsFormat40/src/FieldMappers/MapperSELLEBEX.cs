@@ -81,6 +81,8 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                         newSELLEBEX.Header.ID_STATUS = 0;
                         newSELLEBEX.Header.STATUS_OPIS = "";
 
+                        dataSELLEBEX.Add(newSELLEBEX);
+                        countHeader++;
                     }
 
                     lastId = currId;
@@ -89,6 +91,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
 
                     //Uzupelnianie pozycji
                     newSELLEBEX_POZ.NR_POZ = int.Parse(reader["IdPozycjiZamowienia"].ToString());
+                    newSELLEBEX.Items.Add(newSELLEBEX_POZ);
 
                     countItems++;
                 }

@@ -1,14 +1,15 @@
 using JALLELIX.Common.Types;
+using System.Collections.Generic;
 
 namespace JALLELIX.Connectors.Format_4_0.FileStruct
 {
     /// <summary>
-    /// Only a header is held here; the item class is declared separately and is not part of this
-    /// container.
+    /// One order's header and its item rows.
     /// </summary>
     public class SELLEBEX
     {
         public SELLEBEX_NAG Header = new SELLEBEX_NAG();
+        public List<SELLEBEX_POZ> Items = new List<SELLEBEX_POZ>();
     }
 
     public class SELLEBEX_POZ
