@@ -278,8 +278,8 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
             }
             catch (Exception ex)
             {
-                // If the query fails, the result becomes 999999 instead of 0.
-                result = "999999";
+                // If the query fails, no payer is added: the list stays "0".
+                result = "0";
             }
             return result;
         }
@@ -304,7 +304,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
             }
             catch (Exception ex)
             {
-                result = "999999";
+                result = "0";
             }
             return result;
         }
