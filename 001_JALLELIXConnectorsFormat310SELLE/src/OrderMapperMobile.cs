@@ -47,9 +47,7 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
                 pozycjaTypeMobile.DocumentId = "112233";
                 pozycjaTypeMobile.Number = input.Header.NR_ZAM;
                 pozycjaTypeMobile.ProductUniqueId = item.ID_ASO;
-                // Every item gets ordinal 1, so items are not numbered by their position in the
-                // file.
-                pozycjaTypeMobile.Ordinal = 1;
+                pozycjaTypeMobile.Ordinal = item.NR_POZ;
                 pozycjaTypeMobile.Quantity = item.ILOSC;
                 pozycjaTypeMobile.UnitId = item.ID_JED;
 

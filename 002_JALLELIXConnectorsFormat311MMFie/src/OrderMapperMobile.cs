@@ -54,9 +54,7 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                 pozycjaMobile.Number = zam.Header.NR_ZAM;
 
                 pozycjaMobile.ProductUniqueId = item.ID_ASO;
-                // Every item gets ordinal 1. The order of items is only kept by their position in
-                // the list.
-                pozycjaMobile.Ordinal = 1;
+                pozycjaMobile.Ordinal = item.NR_POZ;
                 pozycjaMobile.Quantity = item.ILOSC;
 
                 pozycjaMobile.UnitId = item.ID_JED;

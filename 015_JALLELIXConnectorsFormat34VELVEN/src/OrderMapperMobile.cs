@@ -46,7 +46,7 @@ namespace JALLELIX.Connectors.Format_3_4_VELVENIX.FieldMappers
                 pozycja.DocumentId = "112233";
                 pozycja.Number = zamItem.Header.NR_ZAM;
                 pozycja.ProductUniqueId = zamItemPoz.ID_ASO;
-                pozycja.Ordinal = (int)1;
+                pozycja.Ordinal = zamItemPoz.NR_POZ;
                 pozycja.Quantity = zamItemPoz.ILOSC;
                 pozycja.UnitId = zamItemPoz.ID_JED;
                 zamowienieMobile.PozycjeMobile.Add(pozycja);

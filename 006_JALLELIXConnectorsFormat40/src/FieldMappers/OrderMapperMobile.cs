@@ -46,8 +46,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                 pozycje.DocumentId                  = "112233";
                 pozycje.Number                      = zam.Header.NR_ZAM;
                 pozycje.ProductUniqueId             = item.ID_ASO;    
-                // Every position gets ordinal 1, so positions are not numbered in sequence.
-                pozycje.Ordinal                     = 1;
+                pozycje.Ordinal                     = item.NR_POZ;
                 pozycje.Quantity                    = item.ILOSC;
                 pozycje.UnitId                      = item.ID_JED;
                 zamowieniaTempMobile.PozycjeMobile.Add(pozycje);
