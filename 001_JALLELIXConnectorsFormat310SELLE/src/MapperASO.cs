@@ -60,11 +60,11 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
                         
                     };
                     // The store symbol from the initializer is recalculated here. An alternative
-                    // symbol always wins. Without one, a single-store export uses the row's store
-                    // only when StoreSymbol is set. An all-store export uses the row's store and
-                    // falls back to StoreSymbol when that is empty.
+                    // symbol always wins. Without one, a single-store export uses StoreSymbol and
+                    // falls back to the row's store when that is empty. An all-store export uses
+                    // the row's store and falls back to StoreSymbol when that is empty.
                     if (JallelixConf.Configuration.AllStoreExport == false)
-                        aso.ID_MAG = JallelixConf.Configuration.StoreSymbolAlternative == null || JallelixConf.Configuration.StoreSymbolAlternative == string.Empty ? (JallelixConf.Configuration.StoreSymbol == null || JallelixConf.Configuration.StoreSymbol == string.Empty ? JallelixConf.Configuration.StoreSymbol : reader["SymbolMagazynu"].ToString()) : JallelixConf.Configuration.StoreSymbolAlternative;
+                        aso.ID_MAG = JallelixConf.Configuration.StoreSymbolAlternative == null || JallelixConf.Configuration.StoreSymbolAlternative == string.Empty ? (JallelixConf.Configuration.StoreSymbol == null || JallelixConf.Configuration.StoreSymbol == string.Empty ? reader["SymbolMagazynu"].ToString() : JallelixConf.Configuration.StoreSymbol) : JallelixConf.Configuration.StoreSymbolAlternative;
                     else 
                     {
                         aso.ID_MAG = JallelixConf.Configuration.StoreSymbolAlternative == null || JallelixConf.Configuration.StoreSymbolAlternative == string.Empty ? (reader["SymbolMagazynu"].ToString() == null || reader["SymbolMagazynu"].ToString() == string.Empty ? JallelixConf.Configuration.StoreSymbol : reader["SymbolMagazynu"].ToString()) : JallelixConf.Configuration.StoreSymbolAlternative;

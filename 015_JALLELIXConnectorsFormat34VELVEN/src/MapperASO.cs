@@ -30,16 +30,15 @@ namespace JALLELIX.Connectors.Format_3_4_VELVENIX.FieldMappers
                 JallelixLogger.Trace("ASO - has rows: " + reader.HasRows);
                 while (reader.Read())
                 {
-                    // A non-empty StoreSymbolAlternative always wins; otherwise the row's
-                    // warehouse symbol is used only when StoreSymbol is set, and an empty
-                    // StoreSymbol is copied through as is.
+                    // A non-empty StoreSymbolAlternative always wins; otherwise StoreSymbol is
+                    // used, and the row's warehouse symbol when StoreSymbol is empty.
                     ASO asoitem = new ASO
                     {
                         ID_MAG = Configuration.StoreSymbolAlternative == null
                                     || Configuration.StoreSymbolAlternative == string.Empty
                                         ? ((Configuration.StoreSymbol == null || Configuration.StoreSymbol == string.Empty)
-                                            ? Configuration.StoreSymbol
-                                            : reader["SymbolMagazynu"].ToString())
+                                            ? reader["SymbolMagazynu"].ToString()
+                                            : Configuration.StoreSymbol)
                                         : Configuration.StoreSymbolAlternative,
                         ID_ASO = reader["IdArtykulu"].ToString(),
                         EAN = (reader["KodKreskowy"].ToString().Length == 8 
