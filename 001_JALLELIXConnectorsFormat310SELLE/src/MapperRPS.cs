@@ -175,7 +175,7 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
                         }
                         else
                         {
-                            rps.Header.DATA_DOK_KR = Convert.ToDateTime("1900-01-01 00:00:00.000");
+                            rps.Header.DATA_DOK_KR = Convert.ToDateTime(reader["DataWystawieniaDokumentuOryginalnego"].ToString());
                         }
 
                         nowe_faktury++;
@@ -384,8 +384,8 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
         #endregion
 
         /// <summary>
-        /// Returns the PLATNIK_VAT flag of the customer. A non-numeric id, a failed query or an
-        /// unparsable result all give 0, which the caller treats as not a VAT payer.
+        /// Returns the PLATNIK_VAT flag of the customer. A non-numeric id or an unparsable result
+        /// give 0, which the caller treats as not a VAT payer; a failed query throws.
         /// </summary>
         private decimal IdPlatnika(string ids)
         {
@@ -398,10 +398,11 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
             string sqlStmt = string.Format("select PLATNIK_VAT from KONTRAHENT where ID_KONTRAHENTA = {0}", id_kontrahenta);
 
             decimal id_platnika = 0;
+            object platnik_vat = SqlHelper.Instance.GetScalar(sqlStmt);
 
             try
             {
-                id_platnika = decimal.Parse(SqlHelper.Instance.GetScalar(sqlStmt).ToString());
+                id_platnika = decimal.Parse(platnik_vat.ToString());
             }
             catch (Exception)
             {
