@@ -33,6 +33,12 @@ namespace JALLELIX.Tests
         }
 
         [Fact]
+        public void DatesWithTimeUseTheTwentyFourHourClock()
+        {
+            Assert.Equal("2026-03-05 15:30", FieldFormatter.FormatToString(new DateTime(2026, 3, 5, 15, 30, 0), new FieldAttribute { DateWithTime = true }));
+        }
+
+        [Fact]
         public void ReadingAColumnParsesDecimalsWithDot()
         {
             Assert.Equal(12.5m, FieldFormatter.FormatToObject("12.5", typeof(Probe).GetField("Kwota")));

@@ -48,11 +48,11 @@ namespace JALLELIX.Common.Serialization
             }
             if (value.GetType() == typeof(System.DateTime))
             {
-                // MinValue and SqlDateTime.Null both give an empty column.
-                if ((DateTime)value == DateTime.MinValue || (DateTime)value == (DateTime)SqlDateTime.Null)
+                // MinValue and SQL Server's empty date 1900-01-01 both give an empty column.
+                if ((DateTime)value == DateTime.MinValue || (DateTime)value == new DateTime(1900, 1, 1))
                     return string.Empty;
                 if (attr.DateWithTime)
-                    return ((DateTime)value).ToString("yyy-MM-dd hh:mm");
+                    return ((DateTime)value).ToString("yyy-MM-dd HH:mm");
                 return ((DateTime)value).ToString("yyy-MM-dd");
             }
             if (value.GetType() == typeof(System.Int32))
