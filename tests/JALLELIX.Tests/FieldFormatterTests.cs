@@ -39,10 +39,26 @@ namespace JALLELIX.Tests
         }
 
         [Fact]
+        public void ValuesLineSkipsNonExportedFieldsAsTheHeaderDoes()
+        {
+            var rekord = new Rekord { Kod = "A-100", Uwagi = "tylko w programie", Ilosc = 2 };
+            Assert.Equal("Kod|Ilosc|", JallelixSerializer.GetHeaderLine<Rekord>());
+            Assert.Equal("A-100|2|", JallelixSerializer.GetValuesLine<Rekord>(rekord));
+            Assert.Equal("A-100|2|", JallelixSerializer.GetValuesLine<Rekord>((object)rekord));
+        }
+
+        [Fact]
         public void ReadingAColumnParsesDecimalsWithDot()
         {
             Assert.Equal(12.5m, FieldFormatter.FormatToObject("12.5", typeof(Probe).GetField("Kwota")));
             Assert.Null(FieldFormatter.FormatToObject(string.Empty, typeof(Probe).GetField("Kwota")));
+        }
+
+        private class Rekord
+        {
+            [Field(Length = 20)] public string Kod;
+            [Field(Length = 50, IsNonExported = true)] public string Uwagi;
+            [Field] public int Ilosc;
         }
 
         private class Probe

@@ -65,12 +65,11 @@ namespace JALLELIX.Common.Serialization
 
         public static string GetValuesLine<T>(object item)
         {
-            return GetValuesLine<Type>(typeof(T));
+            return GetValuesLine<T>((T)item);
         }
 
         /// <summary>
-        /// Unlike the object overload this does not skip IsNonExported fields, so columns can
-        /// differ from the header.
+        /// Like the object overload this skips IsNonExported fields, so columns match the header.
         /// </summary>
         public static string GetValuesLine<T>(T item)
         {
@@ -78,7 +77,9 @@ namespace JALLELIX.Common.Serialization
             foreach (FieldInfo field in typeof(T).GetFields())
             {
                 object val = field.GetValue(item);
-                valuesLine += FieldFormatter.FormatToString(val, (FieldAttribute)Attribute.GetCustomAttribute(field, typeof(FieldAttribute)));
+                FieldAttribute att = (FieldAttribute)Attribute.GetCustomAttribute(field, typeof(FieldAttribute));
+                if (att.IsNonExported) continue;
+                valuesLine += FieldFormatter.FormatToString(val, att);
                 valuesLine += "|";
             }
             return valuesLine;
