@@ -1,6 +1,10 @@
 using System;
+using System.Linq;
+using JALLELIX.Common.Helpers;
 using JALLELIX.Common.Serialization;
 using JALLELIX.Common.Types;
+using NLog;
+using NLog.Targets;
 using Xunit;
 
 namespace JALLELIX.Tests
@@ -45,6 +49,15 @@ namespace JALLELIX.Tests
             Assert.Equal("Kod|Ilosc|", JallelixSerializer.GetHeaderLine<Rekord>());
             Assert.Equal("A-100|2|", JallelixSerializer.GetValuesLine<Rekord>(rekord));
             Assert.Equal("A-100|2|", JallelixSerializer.GetValuesLine<Rekord>((object)rekord));
+        }
+
+        [Fact]
+        public void ErrorLoggerWritesAnExceptionThatWasNeverThrown()
+        {
+            var log = new MemoryTarget { Layout = "${message}" };
+            LogManager.Setup().LoadConfiguration(c => c.ForLogger().WriteTo(log));
+            JallelixLogger.Error("Nie zapisano pliku", new InvalidOperationException("brak miejsca"));
+            Assert.Contains("Message: brak miejsca", log.Logs.Single());
         }
 
         [Fact]

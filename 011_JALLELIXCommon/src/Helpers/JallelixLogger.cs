@@ -11,9 +11,9 @@ namespace JALLELIX.Common.Helpers
         public static void Error(string userMsg, Exception ex)
         {
             string strMessage;
-            // TargetSite can be null, which makes building the message throw.
+            // TargetSite can be null (an exception never thrown); it is then written empty.
             strMessage = string.Format("{0}\r\nException: {1}\r\nMessage: {2}\r\nSource: {3}\r\nStackTrace: {4}\r\nTargetSite: {5}\r\n",
-                userMsg, ex.GetType().ToString(), ex.Message, ex.Source, ex.StackTrace, ex.TargetSite.ToString());
+                userMsg, ex.GetType().ToString(), ex.Message, ex.Source, ex.StackTrace, ex.TargetSite);
             // SQL errors get extra server and procedure details in the same log entry.
             if (ex is SqlException)
             {
