@@ -30,7 +30,8 @@ namespace JALLELIX.Common.Helpers
         public static void EnsureSchema()
         {
             // Idempotent script: every step checks existence first, so it can run on each start
-            // against a new or an older table.
+            // against a new or an older table. The UPDATEs go through EXEC so the batch compiles
+            // while an older table still lacks Kod_Producenta.
             SqlHelper.Instance.ExecuteSql(@"
 IF OBJECT_ID(N'dbo.JALLELIX_Produkt_Mapowanie', N'U') IS NULL
 BEGIN
@@ -50,12 +51,12 @@ END
 IF COL_LENGTH(N'dbo.JALLELIX_Produkt_Mapowanie', N'Kod_Producenta') IS NULL
 BEGIN
     ALTER TABLE dbo.JALLELIX_Produkt_Mapowanie ADD Kod_Producenta NVARCHAR(50) NULL
-    UPDATE dbo.JALLELIX_Produkt_Mapowanie SET Kod_Producenta = N'' WHERE Kod_Producenta IS NULL
+    EXEC(N'UPDATE dbo.JALLELIX_Produkt_Mapowanie SET Kod_Producenta = N'''' WHERE Kod_Producenta IS NULL')
     ALTER TABLE dbo.JALLELIX_Produkt_Mapowanie ALTER COLUMN Kod_Producenta NVARCHAR(50) NOT NULL
 END
 ELSE
 BEGIN
-    UPDATE dbo.JALLELIX_Produkt_Mapowanie SET Kod_Producenta = N'' WHERE Kod_Producenta IS NULL
+    EXEC(N'UPDATE dbo.JALLELIX_Produkt_Mapowanie SET Kod_Producenta = N'''' WHERE Kod_Producenta IS NULL')
     ALTER TABLE dbo.JALLELIX_Produkt_Mapowanie ALTER COLUMN Kod_Producenta NVARCHAR(50) NOT NULL
 END
 
