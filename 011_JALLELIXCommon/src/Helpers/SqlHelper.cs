@@ -95,7 +95,7 @@ namespace JALLELIX.Common.Helpers
             // Gdy przekazane ID = 0, ustawiamy do bazy NULL
             if (sqlType == SqlDbType.Int && paramDirection == ParameterDirection.Input)
             {
-                if (paramvalue != null && (int)paramvalue == 0)
+                if (paramvalue != null && paramvalue.ToString() == "0")
                     param.Value = System.DBNull.Value;
             }
 
