@@ -128,9 +128,9 @@ namespace JALLELIX.Common.Helpers
             }
 
             var symbols = GetSelectedStoreSymbols();
-            if (symbols.Count == 1)
+            if (symbols.Count <= 1)
             {
-                return BuildSingleStorePrefix(storeSymbolColumn, symbols[0]);
+                return BuildSingleStorePrefix(storeSymbolColumn, symbols.FirstOrDefault());
             }
 
             string values = String.Join(",", symbols.Select(symbol => "'" + EscapeSqlLiteral(symbol) + "'"));
