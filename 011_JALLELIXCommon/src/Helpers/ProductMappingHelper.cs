@@ -225,6 +225,7 @@ ORDER BY
             // may be read wrongly.
             string[] lines = File.ReadAllLines(filePath, Encoding.Default);
             List<List<string>> rows = new List<List<string>>();
+            char separator = '\0';
             foreach (string line in lines)
             {
                 if (String.IsNullOrWhiteSpace(line))
@@ -232,9 +233,9 @@ ORDER BY
                     continue;
                 }
 
-                // The separator is detected per line, so header and data lines may use different
-                // separators.
-                rows.Add(ParseCsvLine(line, DetectSeparator(line)));
+                // The separator is detected on the header line and kept for the data lines.
+                if (separator == '\0') separator = DetectSeparator(line);
+                rows.Add(ParseCsvLine(line, separator));
             }
 
             return ConvertRows(rows);
@@ -396,7 +397,7 @@ ORDER BY
         private static string ReadCellValue(XmlNode cellNode, List<string> sharedStrings, XmlNamespaceManager ns)
         {
             string type = GetAttribute(cellNode, "t");
-            XmlNode valueNode = cellNode.SelectSingleNode("x:v", ns);
+            XmlNode valueNode = cellNode.SelectSingleNode(type == "inlineStr" ? "x:is" : "x:v", ns);
             if (valueNode == null)
             {
                 return String.Empty;
