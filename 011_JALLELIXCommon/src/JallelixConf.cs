@@ -148,12 +148,13 @@ namespace JALLELIX.Common
             try
             {
                 XmlSerializer serializerObj = new XmlSerializer(typeof(JallelixConf));
-                XmlTextReader reader = new XmlTextReader(Path.Combine(WorkingFolder, @"conf.xml"));
-                reader.DtdProcessing = DtdProcessing.Prohibit;
-                // Replaces the shared instance wholesale, so references taken from Configuration
-                // before this call keep the old settings.
-                _configuration = (JallelixConf)serializerObj.Deserialize(reader);
-                reader.Close();
+                using (XmlTextReader reader = new XmlTextReader(Path.Combine(WorkingFolder, @"conf.xml")))
+                {
+                    reader.DtdProcessing = DtdProcessing.Prohibit;
+                    // Replaces the shared instance wholesale, so references taken from Configuration
+                    // before this call keep the old settings.
+                    _configuration = (JallelixConf)serializerObj.Deserialize(reader);
+                }
             }
             catch (FileNotFoundException l_exc1)
             {
