@@ -52,9 +52,9 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                         PRA pra = new PRA();
                         pra.ID_PRAC = dr["IdPracownika"].ToString();
                         // When an alternative store symbol is configured, it wins for every
-                        // employee. Otherwise a configured StoreSymbol wins, and the row's own
-                        // store symbol is used only when StoreSymbol is empty.
-                        pra.ID_MAG = JallelixConf.Configuration.StoreSymbolAlternative == null || JallelixConf.Configuration.StoreSymbolAlternative == string.Empty ? JallelixConf.Configuration.StoreSymbol == null || JallelixConf.Configuration.StoreSymbol == string.Empty ? dr["SymbolMagazynu"].ToString() : JallelixConf.Configuration.StoreSymbol : JallelixConf.Configuration.StoreSymbolAlternative;
+                        // employee. Otherwise a single-store export gives a configured StoreSymbol,
+                        // and the row's own store symbol is used when it is empty or all stores are exported.
+                        pra.ID_MAG = StoreSymbolResolver.ResolveExportStoreSymbol(dr["SymbolMagazynu"].ToString());
                         pra.IMIE = dr["Imie"].ToString();
                         pra.NAZWISKO = dr["Nazwisko"].ToString();
                         dataPRA.Add(pra);

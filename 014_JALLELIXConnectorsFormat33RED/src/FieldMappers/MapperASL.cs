@@ -39,16 +39,11 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
 
 				while (reader.Read())
 				{
-					// A non-empty StoreSymbolAlternative wins, then a non-empty StoreSymbol; the
-					// row's SymbolMagazynu only when both are empty.
+					// A non-empty StoreSymbolAlternative wins; a single-store export then gives a
+					// non-empty StoreSymbol, otherwise the row's SymbolMagazynu.
 					FileStruct.ASL aslElement = new FileStruct.ASL
 					{
-						ID_MAG =
-							Configuration.StoreSymbolAlternative == null || Configuration.StoreSymbolAlternative == string.Empty
-								? Configuration.StoreSymbol == null || Configuration.StoreSymbol == string.Empty
-									? reader["SymbolMagazynu"].ToString()
-									: Configuration.StoreSymbol
-								: Configuration.StoreSymbolAlternative,
+						ID_MAG = StoreSymbolResolver.ResolveExportStoreSymbol(reader["SymbolMagazynu"].ToString()),
 						ID_ASO = reader["IdArtykulu"].ToString(),
 						ID_JED = reader["IdJednostki"].ToString(),
 						EAN = reader["KodKreskowy"].ToString() == string.Empty ? "00000000000000" : reader["KodKreskowy"].ToString(),

@@ -50,10 +50,9 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
                         Ord.Items = new List<SELLEBEX_POZ>();
 
                         Ord.Header.ZRODLO_CEL = "1";
-                        // A non-empty alternative store symbol, then a non-empty store symbol,
-                        // takes precedence over the symbol from the query.
-                        Ord.Header.ID_MAG = Configuration.StoreSymbolAlternative == null || Configuration.StoreSymbolAlternative == String.Empty ? (Configuration.StoreSymbol == null || Configuration.StoreSymbol == String.Empty ? sqlDRseg["SymbolMagazynu"].ToString() : Configuration.StoreSymbol)
-                            : Configuration.StoreSymbolAlternative;
+                        // A non-empty alternative store symbol, then on a single-store export a
+                        // non-empty store symbol, takes precedence over the symbol from the query.
+                        Ord.Header.ID_MAG = StoreSymbolResolver.ResolveExportStoreSymbol(sqlDRseg["SymbolMagazynu"].ToString());
 
                         Ord.Header.NR_ZAM = sqlDRseg["NumerZamowienia"].ToString();
                         // New confirmations start with status 0 and an empty description.
