@@ -71,7 +71,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                         newKLT.NR_LOK = "";
                         // The dash-stripped NIP is checked only for emptiness; a non-empty NIP is
                         // stored with its dashes.
-                        newKLT.NIP = reader["NIP"].ToString().Replace("-", "") == "" ? "0000000000" : reader["NIP"].ToString();
+                        newKLT.NIP = reader["NIP"].ToString().Replace("-", "") == "" ? "0000000000" : reader["NIP"].ToString().Replace("-", "");
                         // Any of these int.Parse or decimal.Parse calls throws on an empty or
                         // non-numeric column and stops the mapping.
                         newKLT.ST_MOB = int.Parse(reader["Zablokowany"].ToString());

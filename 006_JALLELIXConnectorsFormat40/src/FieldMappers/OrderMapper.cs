@@ -47,13 +47,14 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
 
             try
             {
-                // A non-numeric ID_PRAC is swallowed, leaving IdPracownika unset, so the order
+                // A non-numeric ID_PRAC is logged, leaving IdPracownika unset, so the order
                 // still goes through.
                 zamowieniaTemp.Naglowek.IdPracownika = int.Parse(zam.Header.ID_PRAC);
             }
             catch (System.FormatException)
             {
                 var formatExceptionMessage = string.Format("Błąd ID_PRAC, wymagana wartość numeryczna.");
+                JallelixLogger.Info(formatExceptionMessage);
 
                 // Don't add it to the file - possibility of failure is too big.
             }

@@ -60,7 +60,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                                 POSTAL_CODE         = rd["KodPocztowy"].ToString() == string.Empty ? "00000" : rd["KodPocztowy"].ToString(),
                                 STREET              = rd["UlicaLokal"].ToString() == string.Empty ? "BRAK" : rd["UlicaLokal"].ToString(),
                                 APT_NUMBER          = "",
-                                TIN                 = rd["NIP"].ToString().Replace("-", "") == string.Empty ? "0000000000" : rd["NIP"].ToString(),
+                                TIN                 = rd["NIP"].ToString().Replace("-", "") == string.Empty ? "0000000000" : rd["NIP"].ToString().Replace("-", ""),
                                 ACTIVITY            = int.Parse(rd["Zablokowany"].ToString()) == 0 ? 1 : 0,
                                 LATITUDE            = 0,
                                 LONGITUDE           = 0,

@@ -177,7 +177,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                 orders.Header.EMPLOYEE_ID = "0";
             try
             {
-                // A non-numeric employee id is caught and the order still goes on, with
+                // A non-numeric employee id is caught and logged, and the order goes on, with
                 // IdPracownika left at its default. Only FormatException is caught: a value too
                 // large for int throws OverflowException and ends the mapping.
                 zam.Naglowek.IdPracownika = System.Int32.Parse(orders.Header.EMPLOYEE_ID);
@@ -185,6 +185,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
             catch (FormatException)
             {
                 string message = string.Format("Błąd ID_PRAC, wymagana wartość numeryczna.");
+                JallelixLogger.Info(message);
             }
 
             zam.Naglowek.Uwagi = orders.Header.COMMENTS;

@@ -68,7 +68,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
 						MIASTO = data["Miejscowosc"].ToString() == String.Empty ? "BRAK" : data["Miejscowosc"].ToString(),
 						KOD = data["KodPocztowy"].ToString() == String.Empty ? "00000" : data["KodPocztowy"].ToString(),
 						ULICA = data["UlicaLokal"].ToString() == String.Empty ? "BRAK" : data["UlicaLokal"].ToString(),
-						NIP = data["NIP"].ToString().Replace("-", "") == String.Empty ? "0000000000" : data["NIP"].ToString(),
+						NIP = data["NIP"].ToString().Replace("-", "") == String.Empty ? "0000000000" : data["NIP"].ToString().Replace("-", ""),
                         ST_MOB = 1,
                         WSK_DOMYSLNY = 1
 
