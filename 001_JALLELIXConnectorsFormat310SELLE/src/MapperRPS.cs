@@ -229,12 +229,11 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
                     //ustawianie cen zakupu dla wyjątków producentów
                     bool wyjatek = false;
 
-                    // Matching is exact and case-sensitive against the list, which is upper-cased
-                    // with its spaces removed. The manufacturer value itself is not normalised, so
-                    // it only matches if it is already upper-case with no spaces.
+                    // The manufacturer is compared in the form of the list: upper case, without
+                    // spaces.
                     foreach (string wyjatek_prod in SprWyjatkuProducentow())
                     {
-                        if (wyjatek_prod == rps_poz.ID_PROD.ToString())
+                        if (wyjatek_prod == rps_poz.ID_PROD.ToString().ToUpper().Replace(" ", ""))
                             wyjatek = true;
                     }
 

@@ -200,11 +200,10 @@ namespace JALLELIX.Connectors.Format_3_4_VELVENIX.FieldMappers
                     }
 
                     bool exeptionFlag = false;
-                    // Matching is case-sensitive against the upper-cased, space-free list, so a
-                    // manufacturer written in lower case in the data never counts as an exception.
+                    // The manufacturer is compared in the form of the upper-cased, space-free list.
                     foreach (string exemanu in SprWyjatkuProducentow())
                     {
-                        if (exemanu == rpsPoz.ID_PROD.ToString())
+                        if (exemanu == rpsPoz.ID_PROD.ToString().ToUpper().Replace(" ", ""))
                         {
                             exeptionFlag = true;
                         }
