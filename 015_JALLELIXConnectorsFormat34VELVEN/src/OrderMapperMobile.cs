@@ -9,7 +9,7 @@ namespace JALLELIX.Connectors.Format_3_4_VELVENIX.FieldMappers
 {
     /// <summary>
     /// Converts an incoming ZAM file into a mobile order; totals are zero and every line gets the
-    /// same fixed ids and ordinal 1.
+    /// same fixed ids; each line keeps its NR_POZ as ordinal.
     /// </summary>
     public class OrderMapperMobile:IOrderMapperMobile
     {

@@ -69,8 +69,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                         newKLT.KOD = reader["KodPocztowy"].ToString() == "" ? "00000" : reader["KodPocztowy"].ToString();
                         newKLT.ULICA = reader["UlicaLokal"].ToString() == "" ? "BRAK" : reader["UlicaLokal"].ToString();
                         newKLT.NR_LOK = "";
-                        // The dash-stripped NIP is checked only for emptiness; a non-empty NIP is
-                        // stored with its dashes.
+                        // The NIP is stored without dashes; an empty one becomes ten zeros.
                         newKLT.NIP = reader["NIP"].ToString().Replace("-", "") == "" ? "0000000000" : reader["NIP"].ToString().Replace("-", "");
                         // Any of these int.Parse or decimal.Parse calls throws on an empty or
                         // non-numeric column and stops the mapping.
