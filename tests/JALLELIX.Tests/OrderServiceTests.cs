@@ -12,7 +12,7 @@ using Xunit;
 namespace JALLELIX.Tests
 {
     /// <summary>
-    /// Orders written into the ERP database through 009's services, on the SQL Server stand-in.
+    /// Orders written into the ERP database through JALLELIX.Orders' services, on the SQL Server stand-in.
     /// </summary>
     public class OrderServiceTests
     {
