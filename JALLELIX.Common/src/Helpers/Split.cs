@@ -7,15 +7,13 @@ namespace JALLELIX.Common.Helpers
     {
         public string[] SprWyjatkuProducentow()
         {
-            string[] temp;
-            string[] SprWyjatkuProducentow;
-            string charSeparator;
+            string[] separator;
+            string listaWyjatkuProd;
             // Exception list is uppercased with spaces removed, so "abc, De" gives ABC and DE.
-            charSeparator = JallelixConf.Configuration.ExceptionManufacturer.ToUpper().ToString().Replace(" ", "");
-            temp = new string[] { "," };
+            listaWyjatkuProd = JallelixConf.Configuration.ExceptionManufacturer.ToUpper().Replace(" ", "");
+            separator = new string[] { "," };
             // Empty entries are dropped, so an empty setting gives an empty array.
-            SprWyjatkuProducentow = charSeparator.Split(temp, StringSplitOptions.RemoveEmptyEntries);
-            return SprWyjatkuProducentow;
+            return listaWyjatkuProd.Split(separator, StringSplitOptions.RemoveEmptyEntries);
         }
     }
 }
