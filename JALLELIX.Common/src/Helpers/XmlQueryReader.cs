@@ -11,8 +11,8 @@ namespace JALLELIX.Common.Helpers
         {
             // The file is looked up next to this assembly, e.g. version "2" gives "<assembly
             // dir>\sql_2.xml".
-            string pathSuffix = typeof(XmlQueryReader).Assembly.Location.ToString();
-            _xmlPathFile = string.Format(Path.GetDirectoryName(pathSuffix) + @"\sql_{0}.xml", connectorVersion);
+            string assemblyPath = typeof(XmlQueryReader).Assembly.Location;
+            _xmlPathFile = string.Format(Path.GetDirectoryName(assemblyPath) + @"\sql_{0}.xml", connectorVersion);
         }
 
         public string GetSqlStmt(string stmtName)
