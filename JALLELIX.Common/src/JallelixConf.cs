@@ -79,7 +79,7 @@ namespace JALLELIX.Common
         public MethodsIdentField MethodIdentProducts;
         public MethodsIdentField MethodIdentCompetitions;
         public int OneDayOfMonth = 7;
-        public int TwoDayOfMonth = 0x18;
+        public int TwoDayOfMonth = 24;
         public bool IsAutomatOrdersImport = true;
         public string JM_PROD_NAME = "JM_PROD";
         public long UserId = 3000001L;
@@ -138,7 +138,7 @@ namespace JALLELIX.Common
         {
             // Config file is resolved against the assembly's folder, not the process working
             // directory.
-            WorkingFolder = Path.GetDirectoryName(typeof(JallelixConf).Assembly.Location.ToString());
+            WorkingFolder = Path.GetDirectoryName(typeof(JallelixConf).Assembly.Location);
             logger = NLog.LogManager.GetCurrentClassLogger();
             _configuration = new JallelixConf();
         }
@@ -148,7 +148,7 @@ namespace JALLELIX.Common
             try
             {
                 XmlSerializer serializerObj = new XmlSerializer(typeof(JallelixConf));
-                using (XmlTextReader reader = new XmlTextReader(Path.Combine(WorkingFolder, @"conf.xml")))
+                using (XmlTextReader reader = new XmlTextReader(Path.Combine(WorkingFolder, CONF_FILE_NAME)))
                 {
                     reader.DtdProcessing = DtdProcessing.Prohibit;
                     // Replaces the shared instance wholesale, so references taken from Configuration
@@ -156,14 +156,14 @@ namespace JALLELIX.Common
                     _configuration = (JallelixConf)serializerObj.Deserialize(reader);
                 }
             }
-            catch (FileNotFoundException l_exc1)
+            catch (FileNotFoundException ex)
             {
-                logger.Error(l_exc1.Message);
-                throw new FileNotFoundException("Brak pliku konfiguracyjnego. Proszę ponownie skonfigurować moduł", @"conf.xml");
+                logger.Error(ex.Message);
+                throw new FileNotFoundException("Brak pliku konfiguracyjnego. Proszę ponownie skonfigurować moduł", CONF_FILE_NAME);
             }
-            catch (Exception l_exc)
+            catch (Exception ex)
             {
-                logger.Error(l_exc.Message);
+                logger.Error(ex.Message);
                 throw;
             }
             return _configuration;
@@ -176,16 +176,16 @@ namespace JALLELIX.Common
                 XmlSerializer serializerObj = new XmlSerializer(typeof(JallelixConf));
                 // Overwrites the whole file in UTF-8; every serializable field is written,
                 // including ones left at defaults.
-                XmlTextWriter writer = new XmlTextWriter(Path.Combine(WorkingFolder, @"conf.xml"), Encoding.UTF8);
+                XmlTextWriter writer = new XmlTextWriter(Path.Combine(WorkingFolder, CONF_FILE_NAME), Encoding.UTF8);
                 writer.Formatting = Formatting.Indented;
                 serializerObj.Serialize(writer, this);
                 writer.Close();
             }
-            catch (Exception l_exc)
+            catch (Exception ex)
             {
                 // Serializer failures wrap the real cause, so the inner message is logged when
                 // present.
-                logger.Error((l_exc.InnerException ?? l_exc).Message);
+                logger.Error((ex.InnerException ?? ex).Message);
                 throw;
             }
         }
