@@ -108,11 +108,11 @@ namespace JALLELIX.Common.Helpers
         public DataSet GetDataSet(string sqlStr)
         {
             DataSet result = new DataSet();
-            using (System.Data.SqlClient.SqlConnection connection = new System.Data.SqlClient.SqlConnection(_sqlConnectionString))
+            using (SqlConnection connection = new SqlConnection(_sqlConnectionString))
             {
                 connection.Open();
-                System.Data.SqlClient.SqlDataAdapter adapter = new System.Data.SqlClient.SqlDataAdapter(
-                    new System.Data.SqlClient.SqlCommand(sqlStr) { Connection = connection, CommandTimeout = 0 });
+                SqlDataAdapter adapter = new SqlDataAdapter(
+                    new SqlCommand(sqlStr) { Connection = connection, CommandTimeout = 0 });
                 adapter.Fill(result);
             }
             return result;
@@ -124,11 +124,10 @@ namespace JALLELIX.Common.Helpers
         public object GetScalar(string sqlStr)
         {
             object result = null;
-            SqlConnection sqlConnection = null;
 
             // Any failure to open is replaced by one generic message about conf.xml, and the inner
             // exception is not kept. Errors from the query itself are not wrapped.
-            using (sqlConnection = new SqlConnection(_sqlConnectionString))
+            using (SqlConnection sqlConnection = new SqlConnection(_sqlConnectionString))
             {
                 // sprawdz czy jest mozliwosc polaczenia do bazy
                 try
@@ -137,7 +136,7 @@ namespace JALLELIX.Common.Helpers
                 }
                 catch
                 {
-                    throw new Exception(string.Format("Błędna nazwa serwera lub bazy danych, zmodyfikuj parametry w pliku conf.xml", System.Array.Empty<object>()));
+                    throw new Exception("Błędna nazwa serwera lub bazy danych, zmodyfikuj parametry w pliku conf.xml");
                 }
 
                 SqlCommand mySqlCommand = new SqlCommand(sqlStr) { Connection = sqlConnection, CommandTimeout = 0 };
@@ -165,7 +164,7 @@ namespace JALLELIX.Common.Helpers
                 }
                 catch
                 {
-                    throw new Exception(string.Format("Błędna nazwa serwera lub bazy danych, zmodyfikuj parametry w pliku conf.xml", System.Array.Empty<object>()));
+                    throw new Exception("Błędna nazwa serwera lub bazy danych, zmodyfikuj parametry w pliku conf.xml");
                 }
 
                 SqlCommand mySqlCommand = new SqlCommand(sqlStr) { Connection = sqlConnection, CommandTimeout = 0 };
@@ -206,11 +205,10 @@ namespace JALLELIX.Common.Helpers
         public object GetScalarMobile(string sqlStr)
         {
             object result = null;
-            SqlConnection sqlConnection = null;
 
             // Uses the mobile connection string, which must be set through
             // UseConnectionStringMobile first. Open errors are not wrapped here.
-            using (sqlConnection = new SqlConnection(_sqlConnectionStringMobile))
+            using (SqlConnection sqlConnection = new SqlConnection(_sqlConnectionStringMobile))
             {
                 sqlConnection.Open();
                 SqlCommand mySqlCommand = new SqlCommand(sqlStr) { Connection = sqlConnection, CommandTimeout = 0 };
@@ -226,8 +224,7 @@ namespace JALLELIX.Common.Helpers
         public int ExecuteSql(string sqlStr)
         {
             int nrOfRowsAffected;
-            SqlConnection con = null;
-            using (con = new SqlConnection(_sqlConnectionString))
+            using (SqlConnection con = new SqlConnection(_sqlConnectionString))
             {
                 con.Open();
                 SqlCommand cmd = new SqlCommand(sqlStr) { Connection = con, CommandTimeout = 0 };
