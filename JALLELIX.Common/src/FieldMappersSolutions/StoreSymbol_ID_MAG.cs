@@ -14,11 +14,11 @@ namespace JALLELIX.Common.FieldMappersSolutions
             {
                 cmdText = @"select top 1 ID_MAGAZYNU from MAGAZYN where SYMBOL=@symbol";
                 return System.Int64.Parse(SqlHelper.Instance.GetScalar(cmdText,
-                    new SqlParameter("@symbol", (object)symbol ?? string.Empty)).ToString());
+                    new SqlParameter("@symbol", symbol ?? string.Empty)).ToString());
             }
             catch(Exception)
             {
-                throw new Exception(string.Format("Błędny symbol magazynu!", Array.Empty<object>()));
+                throw new Exception("Błędny symbol magazynu!");
             }
         }
 

@@ -25,8 +25,8 @@ namespace JALLELIX.Common.FieldMappersSolutions
                 string cmdText = @"select top 1 Id_jednostki from jednostka where id_firmy=@idfirmy and skrot=@skrot";
                 // Null arguments are sent as empty strings, not as SQL NULL.
                 return System.Int64.Parse(SqlHelper.Instance.GetScalar(cmdText,
-                    new SqlParameter("@idfirmy", (object)idfirmy ?? string.Empty),
-                    new SqlParameter("@skrot", (object)skrotjednostki ?? string.Empty)).ToString());
+                    new SqlParameter("@idfirmy", idfirmy ?? string.Empty),
+                    new SqlParameter("@skrot", skrotjednostki ?? string.Empty)).ToString());
             }
             catch(Exception)
             {

@@ -597,7 +597,7 @@ END",
                         new SqlParameter("@Kod_Grupy", row.KodGrupy),
                         new SqlParameter("@Wartosc", row.Wartosc),
                         new SqlParameter("@CzyAktywne", row.CzyAktywne),
-                        new SqlParameter("@Uwagi", (object)(string.IsNullOrEmpty(row.Uwagi) ? DBNull.Value : (object)row.Uwagi))
+                        new SqlParameter("@Uwagi", string.IsNullOrEmpty(row.Uwagi) ? DBNull.Value : (object)row.Uwagi)
                     });
             }
         }
