@@ -71,7 +71,7 @@ namespace JALLELIX.Common.Serialization
             return string.Empty;
         }
 
-        public static object FormatToObject(string value, FieldInfo attr)
+        public static object FormatToObject(string value, FieldInfo field)
         {
             // Decimals are parsed with a dot separator whatever the machine culture.
             System.Globalization.NumberFormatInfo provider = new System.Globalization.NumberFormatInfo();
@@ -79,20 +79,20 @@ namespace JALLELIX.Common.Serialization
             // Empty columns map to null for every type.
             if (value == string.Empty)
                 return null;
-            if (attr.FieldType == typeof(System.String))
+            if (field.FieldType == typeof(System.String))
             {
                 return value;
             }
-            if (attr.FieldType == typeof(System.Decimal))
+            if (field.FieldType == typeof(System.Decimal))
             {
                 return Convert.ToDecimal(value, provider);
             }
-            if (attr.FieldType == typeof(System.DateTime))
+            if (field.FieldType == typeof(System.DateTime))
             {
                 // Dates and ints parse with the current culture.
                 return Convert.ToDateTime(value);
             }
-            if (attr.FieldType == typeof(System.Int32))
+            if (field.FieldType == typeof(System.Int32))
             {
                 return Convert.ToInt32(value);
             }
