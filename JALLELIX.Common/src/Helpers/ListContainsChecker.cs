@@ -33,16 +33,16 @@ namespace JALLELIX.Common.Helpers
         /// </summary>
         private static Dictionary<string, object[]> LoadFieldValue(object item, object x)
         {
-            Dictionary<string, object[]> list = new Dictionary<string, object[]>();
+            Dictionary<string, object[]> fieldValues = new Dictionary<string, object[]>();
             foreach (FieldInfo field in x.GetType().GetFields())
             {
-                FieldInfo fieldVal = item.GetType().GetField(field.Name);
+                FieldInfo itemField = item.GetType().GetField(field.Name);
                 object[] fields = new string[2];
                 fields[0] = field.GetValue(x);
-                fields[1] = fieldVal.GetValue(x);
-                list.Add(field.Name, fields);
+                fields[1] = itemField.GetValue(x);
+                fieldValues.Add(field.Name, fields);
             }
-            return list;
+            return fieldValues;
         }
 
         private static bool CompareFields(object item, object x)
@@ -53,8 +53,8 @@ namespace JALLELIX.Common.Helpers
             List<object[]> vals = new List<object[]>();
             foreach (FieldInfo field in x.GetType().GetFields())
             {
-                FieldInfo fieldVal = item.GetType().GetField(field.Name);
-                object[] fields = new object[] { field.Name, field.GetValue(x), fieldVal.GetValue(item) };
+                FieldInfo itemField = item.GetType().GetField(field.Name);
+                object[] fields = new object[] { field.Name, field.GetValue(x), itemField.GetValue(item) };
                 vals.Add(fields);
 
                 if (!Equals(fields[1], fields[2]))
