@@ -19,34 +19,34 @@ namespace JALLELIX.Common.Types
             // either one throws before the query runs.
             string ver = JallelixConf.Configuration.ConnectorVersion.ToString() + " " + JallelixConf.Configuration.DefaultManufacturer.ToString();
             string sqlBegin = string.Format("select TOP 1 data_od from JALLELIX_ASK_Header where Producent = '{0}' order by RecordCreateDate desc ", ver.Replace("'", "''"));
-            DateTime temp = DateTime.Parse("2010-01-01T00:00:01-0:01");
+            DateTime dataOd = DateTime.Parse("2010-01-01T00:00:01-0:01");
             // Any query or parse failure, including no row, falls back to the same fixed early
             // date.
             try
             {
-                temp = DateTime.Parse(SqlHelper.Instance.GetScalar(sqlBegin).ToString());
+                dataOd = DateTime.Parse(SqlHelper.Instance.GetScalar(sqlBegin).ToString());
             }
             catch (Exception)
             {
-                temp = DateTime.Parse("2010-01-01T00:00:01-0:01");
+                dataOd = DateTime.Parse("2010-01-01T00:00:01-0:01");
             }
-            return temp;
+            return dataOd;
         }
 
         private DateTime DataExDo()
         {
             string ver = JallelixConf.Configuration.ConnectorVersion.ToString() + " " + JallelixConf.Configuration.DefaultManufacturer.ToString();
             string sqlEnd = string.Format("select TOP 1 data_do from JALLELIX_ASK_Header where Producent = '{0}' order by RecordCreateDate desc ", ver.Replace("'", "''"));
-            DateTime temp = DateTime.Parse("2010-01-01T00:00:01-0:01");
+            DateTime dataDo = DateTime.Parse("2010-01-01T00:00:01-0:01");
             try
             {
-                temp = DateTime.Parse(SqlHelper.Instance.GetScalar(sqlEnd).ToString());
+                dataDo = DateTime.Parse(SqlHelper.Instance.GetScalar(sqlEnd).ToString());
             }
             catch (Exception)
             {
-                temp = DateTime.Parse("2010-01-01T00:00:01-0:01");
+                dataDo = DateTime.Parse("2010-01-01T00:00:01-0:01");
             }
-            return temp;
+            return dataDo;
         }
     }
 }
