@@ -133,20 +133,20 @@ public static void RM_SumujZamowienie_Server(JALLELIX.Orders.Types.SqlContext sq
 var cmd = new System.Data.SqlClient.SqlCommand(@"RM_SumujZamowienie_Server", sqlContext.Connection){Transaction= sqlContext.Transaction, CommandType  = System.Data.CommandType.StoredProcedure};
 
 			cmd.Parameters.AddWithValue("@ID_ZAMOWIENIA",id_zamowienia);
-SqlParameter param = new SqlParameter() { ParameterName ="@SUMA_NETTO", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.Money, IsNullable  = false};
-			cmd.Parameters.Add(param);
-SqlParameter param1 = new SqlParameter() { ParameterName ="@SUMA_BRUTTO", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.Money, IsNullable  = false};
-			cmd.Parameters.Add(param1);
-SqlParameter param2 = new SqlParameter() { ParameterName ="@SUMA_NETTO_WAL", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.Money, IsNullable  = false};
-			cmd.Parameters.Add(param2);
-SqlParameter param3 = new SqlParameter() { ParameterName ="@SUMA_BRUTTO_WAL", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.Money, IsNullable  = false};
-			cmd.Parameters.Add(param3);
+SqlParameter suma_netto_DbParam = new SqlParameter() { ParameterName ="@SUMA_NETTO", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.Money, IsNullable  = false};
+			cmd.Parameters.Add(suma_netto_DbParam);
+SqlParameter suma_brutto_DbParam = new SqlParameter() { ParameterName ="@SUMA_BRUTTO", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.Money, IsNullable  = false};
+			cmd.Parameters.Add(suma_brutto_DbParam);
+SqlParameter suma_netto_wal_DbParam = new SqlParameter() { ParameterName ="@SUMA_NETTO_WAL", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.Money, IsNullable  = false};
+			cmd.Parameters.Add(suma_netto_wal_DbParam);
+SqlParameter suma_brutto_wal_DbParam = new SqlParameter() { ParameterName ="@SUMA_BRUTTO_WAL", Direction  = System.Data.ParameterDirection.Output,  SqlDbType  = System.Data.SqlDbType.Money, IsNullable  = false};
+			cmd.Parameters.Add(suma_brutto_wal_DbParam);
 			cmd.ExecuteNonQuery();
 
-						suma_netto = System.Convert.ToDecimal(param.Value);
-			suma_brutto = System.Convert.ToDecimal(param1.Value);
-			suma_netto_wal = System.Convert.ToDecimal(param2.Value);
-			suma_brutto_wal = System.Convert.ToDecimal(param3.Value);
+						suma_netto = System.Convert.ToDecimal(suma_netto_DbParam.Value);
+			suma_brutto = System.Convert.ToDecimal(suma_brutto_DbParam.Value);
+			suma_netto_wal = System.Convert.ToDecimal(suma_netto_wal_DbParam.Value);
+			suma_brutto_wal = System.Convert.ToDecimal(suma_brutto_wal_DbParam.Value);
 }
 
 		
