@@ -64,16 +64,16 @@ namespace JALLELIX.Orders
             // DateTime.
             if (string.IsNullOrEmpty(_ask.Naglowek.Data_Od.ToString()) || _ask.Naglowek.Data_Od <= System.DateTime.Parse("2000-01-01")) ValidationMessages.Add(new ValidationError("DATA_OD", "Brak lub nieprawidłowa data OD w pliku ASK"));
             if (string.IsNullOrEmpty(_ask.Naglowek.Data_Do.ToString()) || _ask.Naglowek.Data_Do <= System.DateTime.Parse("2000-01-01")) ValidationMessages.Add(new ValidationError("DATA_DO", "Brak lub nieprawidłowa data DO w pliku ASK"));
-            foreach (var pozycjaZam in _ask.Pozycje)
+            foreach (var pozycjaAsk in _ask.Pozycje)
             {
                 // Each item takes the header's IdAsk before it is checked, so an item-level
                 // missing ID_ASK means the header has none either.
-                pozycjaZam.Id_Ask = _ask.Naglowek.IdAsk;
-                if (string.IsNullOrEmpty(pozycjaZam.Id_Ask)) ValidationMessages.Add(new ValidationError("ID_ASK", "Brak pola ID_ASK w pozycji dla zapytania ASK"));
-                if (string.IsNullOrEmpty(pozycjaZam.SymbolMagazynu)) ValidationMessages.Add(new ValidationError("ID_MAG", "Brak id magazynu w pozycji dla zapytania: " + pozycjaZam.Id_Ask));
-                if (string.IsNullOrEmpty(pozycjaZam.Id_Aso)) ValidationMessages.Add(new ValidationError("ID_ASO", "Brak pola ID_ASO w pozycji o id magazynu: " + pozycjaZam.SymbolMagazynu + " dla zapytania: " + pozycjaZam.Id_Ask));
-                if (string.IsNullOrEmpty(pozycjaZam.Zrodlo_Cel)) ValidationMessages.Add(new ValidationError("ZRODLO_CEL", "Brak pola ZRODLO_CEL w pozycji o id artykułu: " + pozycjaZam.Id_Aso + " dla zapytania: " + pozycjaZam.Id_Ask));
-                if (string.IsNullOrEmpty(pozycjaZam.Nazwa)) ValidationMessages.Add(new ValidationError("NAZWA", "Brak pola NAZWA w pozycji o id artykułu: " + pozycjaZam.Id_Aso + " dla zapytania: " + pozycjaZam.Id_Ask));
+                pozycjaAsk.Id_Ask = _ask.Naglowek.IdAsk;
+                if (string.IsNullOrEmpty(pozycjaAsk.Id_Ask)) ValidationMessages.Add(new ValidationError("ID_ASK", "Brak pola ID_ASK w pozycji dla zapytania ASK"));
+                if (string.IsNullOrEmpty(pozycjaAsk.SymbolMagazynu)) ValidationMessages.Add(new ValidationError("ID_MAG", "Brak id magazynu w pozycji dla zapytania: " + pozycjaAsk.Id_Ask));
+                if (string.IsNullOrEmpty(pozycjaAsk.Id_Aso)) ValidationMessages.Add(new ValidationError("ID_ASO", "Brak pola ID_ASO w pozycji o id magazynu: " + pozycjaAsk.SymbolMagazynu + " dla zapytania: " + pozycjaAsk.Id_Ask));
+                if (string.IsNullOrEmpty(pozycjaAsk.Zrodlo_Cel)) ValidationMessages.Add(new ValidationError("ZRODLO_CEL", "Brak pola ZRODLO_CEL w pozycji o id artykułu: " + pozycjaAsk.Id_Aso + " dla zapytania: " + pozycjaAsk.Id_Ask));
+                if (string.IsNullOrEmpty(pozycjaAsk.Nazwa)) ValidationMessages.Add(new ValidationError("NAZWA", "Brak pola NAZWA w pozycji o id artykułu: " + pozycjaAsk.Id_Aso + " dla zapytania: " + pozycjaAsk.Id_Ask));
             }
         }
     }
