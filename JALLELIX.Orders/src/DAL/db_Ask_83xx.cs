@@ -6,12 +6,12 @@ using JALLELIX.Orders.Types;
 namespace JALLELIX.Orders.DAL
 {
   /// <summary>
-  /// Wrappers for recording a promotion list and its items under the caller's transaction.
+  /// Wrappers for recording an inquiry (ASK) and its items under the caller's transaction.
   /// </summary>
   public class db_Ask_83xx
   {
         /// <summary>
-        /// Registers a list for a firm with a validity range; the dates are sent as DateTime, so
+        /// Registers an inquiry for a firm with its period; the dates are sent as DateTime, so
         /// the procedure receives a datetime type for them.
         /// </summary>
         public static void JALLELIX_DodajAsk(SqlContext sqlContext, long id_firmy, string id_ask, DateTime data_od, DateTime data_do, string producent)
