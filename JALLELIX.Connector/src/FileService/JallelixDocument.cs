@@ -25,7 +25,6 @@ namespace JALLELIX.Connector.FileService
             {
                 if (_docHeaderType == null)
                 {
-                    string ver = System.IO.Path.GetFileNameWithoutExtension(_connectorAssembly.CodeBase);
                     // For fileKind RPS this builds JALLELIX.Connectors.{version}.FileStruct.RPS_NAG; a
                     // missing type stays null and is retried on each access.
                     string typeName = string.Format(JallelixConnectorSettings.ConnectorFileStructTypeFormat, _connectorVersion, _fileKind + "_NAG");
@@ -41,7 +40,6 @@ namespace JALLELIX.Connector.FileService
             {
                 if (_docSumType == null)
                 {
-                    string ver = System.IO.Path.GetFileNameWithoutExtension(_connectorAssembly.CodeBase);
                     string typeName = string.Format(JallelixConnectorSettings.ConnectorFileStructTypeFormat, _connectorVersion, _fileKind + "_SUM");
                     _docSumType = _connectorAssembly.GetType(typeName);
                 }
@@ -55,7 +53,6 @@ namespace JALLELIX.Connector.FileService
             {
                 if (_docItemType == null)
                 {
-                    string ver = System.IO.Path.GetFileNameWithoutExtension(_connectorAssembly.CodeBase);
                     string typeName = string.Format(JallelixConnectorSettings.ConnectorFileStructTypeFormat, _connectorVersion, _fileKind + "_POZ");
                     _docItemType = _connectorAssembly.GetType(typeName);
                 }
@@ -79,8 +76,6 @@ namespace JALLELIX.Connector.FileService
                 fileWriter.WriteLine(JallelixSerializer.GetHeaderLine(DocHeaderType));
                 fileWriter.WriteLine(JallelixSerializer.GetValuesLine(FileType.GetField("Header").GetValue(dataElem)));
                 // pozycje
-                FieldInfo dataField = FileType.GetField("Items");
-                object dataList = (object)dataField.GetValue(dataElem);
                 fileWriter.WriteLine(JallelixSerializer.GetHeaderLine(DocItemType));
                 foreach (object itemElem in (IEnumerable)(FileType.GetField("Items").GetValue(dataElem)))
                 {

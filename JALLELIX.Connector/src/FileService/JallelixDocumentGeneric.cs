@@ -54,8 +54,6 @@ namespace JALLELIX.Connector.FileService
                 fileWriter.WriteLine(JallelixSerializer.GetValuesLine<H>((H)typeof(T).GetField("Header").GetValue(dataElem)));
 
                 // Document Items header
-                FieldInfo dataField = typeof(T).GetField("Items");
-                object dataList = (object)dataField.GetValue(dataElem);
                 fileWriter.WriteLine(JallelixSerializer.GetHeaderLine<I>());
                 // dataGenericItem is I
                 foreach (I dataGenericItem in (IEnumerable<I>)typeof(T).GetField("Items").GetValue(dataElem))

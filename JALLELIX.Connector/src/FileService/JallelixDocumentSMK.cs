@@ -23,9 +23,6 @@ namespace JALLELIX.Connector.FileService
             {
                 if (_docHeaderType == null)
                 {
-                    // The value is not used; the type name comes only from the version and file
-                    // kind.
-                    string ver = System.IO.Path.GetFileNameWithoutExtension(_connectorAssembly.CodeBase);
                     // For fileKind SMK this builds JALLELIX.Connectors.{version}.FileStruct.SMK_NAG;
                     // GetType returns null when the plug-in lacks it, and a null result is looked
                     // up again on the next access.
@@ -42,7 +39,6 @@ namespace JALLELIX.Connector.FileService
             {
                 if (_docSumType == null)
                 {
-                    string ver = System.IO.Path.GetFileNameWithoutExtension(_connectorAssembly.CodeBase);
                     string typeName = string.Format(JallelixConnectorSettings.ConnectorFileStructTypeFormat, _connectorVersion, _fileKind + "_SUM");
                     _docSumType = _connectorAssembly.GetType(typeName);
                 }
@@ -56,7 +52,6 @@ namespace JALLELIX.Connector.FileService
             {
                 if (_docItemType == null)
                 {
-                    string ver = System.IO.Path.GetFileNameWithoutExtension(_connectorAssembly.CodeBase);
                     string typeName = string.Format(JallelixConnectorSettings.ConnectorFileStructTypeFormat, _connectorVersion, _fileKind + "_POZ");
                     _docItemType = _connectorAssembly.GetType(typeName);
                 }
@@ -83,8 +78,6 @@ namespace JALLELIX.Connector.FileService
             // one element.
             fileWriter.WriteLine(JallelixSerializer.GetValuesLine(FileType.GetField("Header").GetValue(data[0])));
             // pozycje
-            FieldInfo dataField = FileType.GetField("Items");
-            object dataList = (object)dataField.GetValue(data[0]);
             fileWriter.WriteLine(JallelixSerializer.GetHeaderLine(DocItemType));
             // Items from all elements are merged under a single item header line.
             foreach (object dataElem in data)
@@ -113,7 +106,6 @@ namespace JALLELIX.Connector.FileService
             {
                 if (_docHeaderType == null)
                 {
-                    string ver = System.IO.Path.GetFileNameWithoutExtension(_connectorAssembly.CodeBase);
                     // For fileKind RPK this builds JALLELIX.Connectors.{version}.FileStruct.RPK_NAG; a
                     // missing type is retried on each access.
                     string typeName = string.Format(JallelixConnectorSettings.ConnectorFileStructTypeFormat, _connectorVersion, _fileKind + "_NAG");
@@ -129,7 +121,6 @@ namespace JALLELIX.Connector.FileService
             {
                 if (_docSumType == null)
                 {
-                    string ver = System.IO.Path.GetFileNameWithoutExtension(_connectorAssembly.CodeBase);
                     string typeName = string.Format(JallelixConnectorSettings.ConnectorFileStructTypeFormat, _connectorVersion, _fileKind + "_SUM");
                     _docSumType = _connectorAssembly.GetType(typeName);
                 }
@@ -143,7 +134,6 @@ namespace JALLELIX.Connector.FileService
             {
                 if (_docItemType == null)
                 {
-                    string ver = System.IO.Path.GetFileNameWithoutExtension(_connectorAssembly.CodeBase);
                     string typeName = string.Format(JallelixConnectorSettings.ConnectorFileStructTypeFormat, _connectorVersion, _fileKind + "_POZ");
                     _docItemType = _connectorAssembly.GetType(typeName);
                 }
@@ -166,8 +156,6 @@ namespace JALLELIX.Connector.FileService
             // Only the first element's header is written, even when several elements are present.
             fileWriter.WriteLine(JallelixSerializer.GetValuesLine(FileType.GetField("Header").GetValue(data[0])));
             // pozycje
-            FieldInfo dataField = FileType.GetField("Items");
-            object dataList = (object)dataField.GetValue(data[0]);
             fileWriter.WriteLine(JallelixSerializer.GetHeaderLine(DocItemType));
             foreach (object dataElem in data)
             {
