@@ -26,10 +26,9 @@ namespace JALLELIX.Connector.FileService
 				// Resolved once on first use and cached afterwards.
 				if (_fileType == null)
 				{
-					string connectorName = Path.GetFileNameWithoutExtension(_connectorAssembly.CodeBase);
 					// The type is looked up by connector version and file kind; GetType returns
 					// null when no such type exists in the assembly.
-					string fullName = string.Format("JALLELIX.Connectors.{0}.FileStruct.{1}", _connectorVersion, _fileKind);
+					string fullName = string.Format(JallelixConnectorSettings.ConnectorFileStructTypeFormat, _connectorVersion, _fileKind);
 					_fileType = _connectorAssembly.GetType(fullName);
 				}
 				return _fileType;
