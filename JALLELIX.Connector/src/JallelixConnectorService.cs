@@ -29,7 +29,7 @@ namespace JALLELIX.Connector
         /// Plug-in assemblies are resolved next to this assembly, not the process working
         /// directory.
         /// </summary>
-        public static string WorkingFolder = Path.GetDirectoryName(typeof(JallelixConnectorSettings).Assembly.Location.ToString());
+        public static string WorkingFolder = Path.GetDirectoryName(typeof(JallelixConnectorSettings).Assembly.Location);
     }
 
     /// <summary>
