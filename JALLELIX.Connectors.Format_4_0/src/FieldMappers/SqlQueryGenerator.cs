@@ -189,7 +189,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                 string sqlTemplate = "f.nazwa='{0}' and ({1} {2} '{3}{4}{5}' or (k.id_kontrahenta in (0,{6})))";
                 XmlQueryReader reader = new XmlQueryReader(JallelixConfiguration.Configuration.ConnectorVersion);
                 string sql = reader.GetSqlStmt("KLT");
-                // EqualTo produces "= 'X'". Any other method produces "like '%X%'", so the value
+                // Equal produces "= 'X'". Any other method produces "like '%X%'", so the value
                 // matches anywhere in the field. The field expression itself is inserted unquoted.
                 return string.Format(sql, String.Format(sqlTemplate, EscapeSqlText(JallelixConfiguration.Configuration.CompanyName), _clientFieldIdent, ((JallelixConfiguration.Configuration.MethodIdentClient == MethodsIdentField.Equal) ? "=" : "like"), ((JallelixConfiguration.Configuration.MethodIdentClient == MethodsIdentField.Equal) ? "" : "%"), EscapeSqlText(JallelixConfiguration.Configuration.ValueIdentClients), ((JallelixConfiguration.Configuration.MethodIdentClient == MethodsIdentField.Equal) ? "" : "%"), Platnicy_all_ByAttribute()));
             }
@@ -320,7 +320,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
 
             if (JallelixConfiguration.Configuration.AllStoreExport == false)
             {
-                // IsOneOf inserts the configured value verbatim into in(...). The value must
+                // Separated inserts the configured value verbatim into in(...). The value must
                 // already be a valid SQL list such as 'A','B'.
                 if (JallelixConfiguration.Configuration.MethodIdentProducts == MethodsIdentField.Separated)
                     whStr = string.Format("m.symbol='{0}' and f.nazwa='{1}' and dh.DataWystawienia>='{2}' and dh.DataWystawienia<='{3}' and {4} in({5})",
