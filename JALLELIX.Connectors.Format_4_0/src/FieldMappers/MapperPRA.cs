@@ -18,13 +18,13 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
         private ExportSettingsType _exportSettings;
         public void MapJallelixFields(ref Dictionary<string, List<object>> exportedData)
         {
-            var craList = new List<object>();
+            var praList = new List<object>();
             var query = new XmlQueryReader("Telnevex_1_8_0").GetSqlStmt("PRA");
 
             // The stored PRA statement holds a placeholder for this company filter; quotes in the
             // company name are doubled to stay inside the SQL literal.
-            var tester = string.Format("f.nazwa='{0}'", (Configuration.CompanyName ?? string.Empty).Replace("'", "''"));
-            query = string.Format(query, tester);
+            var companyFilter = string.Format("f.nazwa='{0}'", (Configuration.CompanyName ?? string.Empty).Replace("'", "''"));
+            query = string.Format(query, companyFilter);
 
             JallelixLogger.Trace("SQL Query:\r\n" + query);
 
@@ -42,12 +42,12 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                     pra.IMIE = reader["Imie"].ToString();
                     pra.NAZWISKO = reader["Nazwisko"].ToString();
 
-                    craList.Add(pra);
+                    praList.Add(pra);
                 }
                 reader.Close();
 
                 // An existing PRA entry is kept and this list is dropped.
-                if (!exportedData.ContainsKey("PRA")) exportedData.Add("PRA", craList);
+                if (!exportedData.ContainsKey("PRA")) exportedData.Add("PRA", praList);
             }
         }
 
