@@ -227,14 +227,14 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                     // Manufacturers listed as exceptions use PriceRange2; all others use
                     // PriceRange. ID_PROD is compared in the form of the list: upper case,
                     // without spaces.
-                    bool producent1 = false;
+                    bool isException = false;
                     foreach (string prd in SprWyjatkuProducentow())
 
                     {
-                        if (prd == rpsDocItem.ID_PROD.ToString().ToUpper().Replace(" ", "")) { producent1 = true; }
+                        if (prd == rpsDocItem.ID_PROD.ToUpper().Replace(" ", "")) { isException = true; }
                     }
 
-                    if (producent1 == false)
+                    if (isException == false)
                     {
                         // A PriceRange value not listed here leaves the sales prices read above
                         // unchanged.
@@ -338,7 +338,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                     if (korektaFakturaZbiorcza == "1")
                         rpsDocItem.NR_DOK_KLT = reader["NumerDokumentuKorygowanegoFakturyZbiorczej"].ToString();
 
-                    ilosc_poz = int.Parse(ilosc_poz.ToString()) + 1;
+                    ilosc_poz = ilosc_poz + 1;
                     rpsDocument.Items.Add(rpsDocItem);
                     // Net quantity per position: a correction row with ILOSC 5 and ILOSC_BYLO 8
                     // adds -3; non-correction rows leave ILOSC_BYLO at its default.
@@ -363,7 +363,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
         /// Returns the VAT payer of a contractor, or 0 when the id is not numeric or the lookup
         /// fails for any reason.
         /// </summary>
-        private decimal IdPlatnika(string ids)
+        private decimal PlatnikVat(string ids)
         {
             long idKontrahenta;
             if (!long.TryParse(ids, out idKontrahenta)) return 0;
@@ -391,7 +391,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
         public string[] SprWyjatkuProducentow()
         //ChceckProducentException
         {
-            var listaWyjatkuProd = Configuration.ExceptionManufacturer.ToUpper().ToString().Replace(" ", "");
+            var listaWyjatkuProd = Configuration.ExceptionManufacturer.ToUpper().Replace(" ", "");
             string[] prodException = listaWyjatkuProd.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
             return prodException;
 
