@@ -36,9 +36,9 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
         {
             List<object> dataASL = new List<object>();
 
-            SqlQueryGenerator p = new SqlQueryGenerator(ref exportedData, "ASL");
+            SqlQueryGenerator sqlGenerator = new SqlQueryGenerator(ref exportedData, "ASL");
 
-            string sql = p.Generate();
+            string sql = sqlGenerator.Generate();
 
             using (SqlConnection conn = new SqlConnection(Configuration.ConnectionString))
             {

@@ -37,9 +37,9 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
 
             JallelixLogger.Trace("Client export range type: " + Configuration.ClientExportRangeType);
 
-            SqlQueryGenerator p = new SqlQueryGenerator(ref exportedData, "KLT");
+            SqlQueryGenerator sqlGenerator = new SqlQueryGenerator(ref exportedData, "KLT");
 
-            string sql = p.Generate();
+            string sql = sqlGenerator.Generate();
 
             using (SqlConnection conn = new SqlConnection(Configuration.ConnectionString))
             {

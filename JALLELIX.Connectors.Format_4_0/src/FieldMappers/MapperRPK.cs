@@ -41,9 +41,9 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
 
             List<object> dataRPK = new List<object>();
 
-            SqlQueryGenerator p = new SqlQueryGenerator(this._exportSettings, "RPK");
+            SqlQueryGenerator sqlGenerator = new SqlQueryGenerator(this._exportSettings, "RPK");
 
-            string sql = p.Generate();
+            string sql = sqlGenerator.Generate();
 
             using (SqlConnection conn = new SqlConnection(Configuration.ConnectionString))
             {

@@ -39,9 +39,9 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
 
             List<object> dataSELLEBEX = new List<object>();
 
-            SqlQueryGenerator p = new SqlQueryGenerator(this._exportSettings, "SELLEBEX");
+            SqlQueryGenerator sqlGenerator = new SqlQueryGenerator(this._exportSettings, "SELLEBEX");
 
-            string sql = p.Generate();
+            string sql = sqlGenerator.Generate();
 
             using (SqlConnection conn = new SqlConnection(Configuration.ConnectionString))
             {

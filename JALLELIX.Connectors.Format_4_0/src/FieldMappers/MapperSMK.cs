@@ -77,9 +77,9 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
 
             List<object> dataSMK = new List<object>();
 
-            SqlQueryGenerator p = new SqlQueryGenerator(this._exportSettings, "SMK");
+            SqlQueryGenerator sqlGenerator = new SqlQueryGenerator(this._exportSettings, "SMK");
 
-            string sql = p.Generate();
+            string sql = sqlGenerator.Generate();
 
             using (SqlConnection conn = new SqlConnection(Configuration.ConnectionString))
             {
