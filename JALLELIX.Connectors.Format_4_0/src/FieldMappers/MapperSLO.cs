@@ -76,24 +76,24 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
 
         private void Map_ID_JED()
         {
-            SqlQueryGenerator p = new SqlQueryGenerator("SLO_ID_JED");
+            SqlQueryGenerator sqlGenerator = new SqlQueryGenerator("SLO_ID_JED");
 
-            string sql2 = p.Generate();
+            string sql = sqlGenerator.Generate();
 
-            using (SqlConnection conn2 = new SqlConnection(Configuration.ConnectionString))
+            using (SqlConnection conn = new SqlConnection(Configuration.ConnectionString))
             {
-                SqlCommand dbCommand2 = new SqlCommand(sql2, conn2);
-                conn2.Open();
-                SqlDataReader reader2 = dbCommand2.ExecuteReader();
+                SqlCommand dbCommand = new SqlCommand(sql, conn);
+                conn.Open();
+                SqlDataReader reader = dbCommand.ExecuteReader();
 
-                while (reader2.Read())
+                while (reader.Read())
                 {
                     SLO newSLO = new SLO();
 
                     newSLO.ID_MAG = Configuration.StoreSymbol;
                     newSLO.NAZWA_POLA = "ID_JED";
-                    newSLO.IDENTYFIKATOR = reader2["IdJednostki"].ToString();
-                    newSLO.NAZWA = reader2["Skrot"].ToString();
+                    newSLO.IDENTYFIKATOR = reader["IdJednostki"].ToString();
+                    newSLO.NAZWA = reader["Skrot"].ToString();
 
                     // Duplicate check goes through ListContainsChecker, so what counts as equal is
                     // decided there.
@@ -104,7 +104,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
 
 
                 }
-                reader2.Close();
+                reader.Close();
             }
         }
 
@@ -155,24 +155,24 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
 
         private void Map_ID_PROD()
         {
-            SqlQueryGenerator p = new SqlQueryGenerator("SLO_ID_PROD");
+            SqlQueryGenerator sqlGenerator = new SqlQueryGenerator("SLO_ID_PROD");
 
-            string sql2 = p.Generate();
+            string sql = sqlGenerator.Generate();
 
-            using (SqlConnection conn2 = new SqlConnection(Configuration.ConnectionString))
+            using (SqlConnection conn = new SqlConnection(Configuration.ConnectionString))
             {
-                SqlCommand dbCommand2 = new SqlCommand(sql2, conn2);
-                conn2.Open();
-                SqlDataReader reader2 = dbCommand2.ExecuteReader();
+                SqlCommand dbCommand = new SqlCommand(sql, conn);
+                conn.Open();
+                SqlDataReader reader = dbCommand.ExecuteReader();
 
-                while (reader2.Read())
+                while (reader.Read())
                 {
                     SLO newSLO = new SLO();
 
                     newSLO.ID_MAG = Configuration.StoreSymbol;
                     newSLO.NAZWA_POLA = "ID_PROD";
-                    newSLO.IDENTYFIKATOR = reader2["IdentyfikatorProd"].ToString();
-                    newSLO.NAZWA = reader2["NazwaProd"].ToString();
+                    newSLO.IDENTYFIKATOR = reader["IdentyfikatorProd"].ToString();
+                    newSLO.NAZWA = reader["NazwaProd"].ToString();
 
                     // List.Contains uses SLO's own Equals, which may differ from
                     // ListContainsChecker's rule.
@@ -181,7 +181,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                         this._dataSLO.Add(newSLO);
                     }
                 }
-                reader2.Close();
+                reader.Close();
 
                 SLO newSLO_prod = new SLO();
 
@@ -203,44 +203,44 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
 
         private void Map_ID_FOR_PLT()
         {
-            SqlQueryGenerator p = new SqlQueryGenerator("SLO_ID_FOR_PLT");
+            SqlQueryGenerator sqlGenerator = new SqlQueryGenerator("SLO_ID_FOR_PLT");
 
-            string sql2 = p.Generate();
+            string sql = sqlGenerator.Generate();
 
-            using (SqlConnection conn2 = new SqlConnection(Configuration.ConnectionString))
+            using (SqlConnection conn = new SqlConnection(Configuration.ConnectionString))
             {
-                SqlCommand dbCommand2 = new SqlCommand(sql2, conn2);
-                conn2.Open();
-                SqlDataReader reader2 = dbCommand2.ExecuteReader();
+                SqlCommand dbCommand = new SqlCommand(sql, conn);
+                conn.Open();
+                SqlDataReader reader = dbCommand.ExecuteReader();
 
-                while (reader2.Read())
+                while (reader.Read())
                 {
                     SLO newSLO = new SLO();
 
                     newSLO.ID_MAG = Configuration.StoreSymbol;
                     newSLO.NAZWA_POLA = "ID_FOR_PLT";
                     // The form name serves as both identifier and display name.
-                    newSLO.IDENTYFIKATOR = reader2["NazwaFormy"].ToString();
-                    newSLO.NAZWA = reader2["NazwaFormy"].ToString();
+                    newSLO.IDENTYFIKATOR = reader["NazwaFormy"].ToString();
+                    newSLO.NAZWA = reader["NazwaFormy"].ToString();
 
                     if (!this._dataSLO.Contains(newSLO))
                     {
                         this._dataSLO.Add(newSLO);
                     }
                 }
-                reader2.Close();
+                reader.Close();
 
                 // A fixed entry "0" is always offered as a payment form.
-                SLO newSLO2 = new SLO();
+                SLO newSLO_plt = new SLO();
 
-                newSLO2.ID_MAG = Configuration.StoreSymbol;
-                newSLO2.NAZWA_POLA = "ID_FOR_PLT";
-                newSLO2.IDENTYFIKATOR = "0";
-                newSLO2.NAZWA = "0";
+                newSLO_plt.ID_MAG = Configuration.StoreSymbol;
+                newSLO_plt.NAZWA_POLA = "ID_FOR_PLT";
+                newSLO_plt.IDENTYFIKATOR = "0";
+                newSLO_plt.NAZWA = "0";
 
-                if (!this._dataSLO.Contains(newSLO2))
+                if (!this._dataSLO.Contains(newSLO_plt))
                 {
-                    this._dataSLO.Add(newSLO2);
+                    this._dataSLO.Add(newSLO_plt);
                 }
             }
         }
