@@ -53,7 +53,7 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
             }
             catch (System.FormatException)
             {
-                var formatExceptionMessage = string.Format("Błąd ID_PRAC, wymagana wartość numeryczna.");
+                var formatExceptionMessage = "Błąd ID_PRAC, wymagana wartość numeryczna.";
                 JallelixLogger.Info(formatExceptionMessage);
 
                 // Don't add it to the file - possibility of failure is too big.
