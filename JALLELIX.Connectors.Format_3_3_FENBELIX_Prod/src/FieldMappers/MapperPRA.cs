@@ -24,8 +24,8 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
 
             // The filter is inserted into the {0} slot of the stored query. Single quotes are
             // doubled since the name becomes part of the SQL literal.
-            string deviceNameFilter = string.Format("f.nazwa='{0}'", (Configuration.CompanyName ?? string.Empty).Replace("'", "''"));
-            sql = string.Format(sql, deviceNameFilter);
+            string companyFilter = string.Format("f.nazwa='{0}'", (Configuration.CompanyName ?? string.Empty).Replace("'", "''"));
+            sql = string.Format(sql, companyFilter);
 
             JallelixLogger.Trace("SQL Query:\r\n" + sql);
 
