@@ -165,8 +165,8 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
 
                         // If the customer's PLATNIK_VAT is zero, unreadable or missing, the header
                         // falls back to customer "1".
-                        string IDProdukt = dokument.Header.ID_KLT.ToString();
-                        if (IdPlatnika(IDProdukt) == 0)
+                        string idKontrahenta = dokument.Header.ID_KLT;
+                        if (PlatnikVat(idKontrahenta) == 0)
                             dokument.Header.ID_KLT = "1";
 
                         dokument.Header.ID_MAG = Configuration.StoreSymbol;
@@ -283,7 +283,7 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                     bool wyj = false;
                     foreach (string wyjprod in this.SprWyjatkuProducentow())
                     {
-                        if (wyjprod == itemsDocument.ID_PROD.ToString().ToUpper().Replace(" ", ""))
+                        if (wyjprod == itemsDocument.ID_PROD.ToUpper().Replace(" ", ""))
                             wyj = true;
                     }
 
@@ -313,8 +313,8 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                                     // This is computed from the purchase price read earlier, so it
                                     // runs before CENA_ZAKUPU is re-read. For example, 3 units at
                                     // 2.50 give WART_NETTO 7.50.
-                                    itemsDocument.CENA_NETTO = decimal.Parse(itemsDocument.CENA_ZAKUPU.ToString());
-                                    itemsDocument.WART_NETTO = decimal.Parse(itemsDocument.ILOSC.ToString()) * itemsDocument.CENA_ZAKUPU;
+                                    itemsDocument.CENA_NETTO = itemsDocument.CENA_ZAKUPU;
+                                    itemsDocument.WART_NETTO = itemsDocument.ILOSC * itemsDocument.CENA_ZAKUPU;
                                     itemsDocument.WARTOSC_VAT = 0;
                                     itemsDocument.CENA_ZAKUPU = decimal.Parse(reader["CenaZakupuNetto"].ToString());
                                     itemsDocument.CENA_NETTO_B = 0;
@@ -362,8 +362,8 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                                 }
                             case "Ceny zakupu w cenie sprzedaży":
                                 {
-                                    itemsDocument.CENA_NETTO = decimal.Parse(itemsDocument.CENA_ZAKUPU.ToString());
-                                    itemsDocument.WART_NETTO = decimal.Parse(itemsDocument.ILOSC.ToString()) * itemsDocument.CENA_ZAKUPU;
+                                    itemsDocument.CENA_NETTO = itemsDocument.CENA_ZAKUPU;
+                                    itemsDocument.WART_NETTO = itemsDocument.ILOSC * itemsDocument.CENA_ZAKUPU;
                                     itemsDocument.WARTOSC_VAT = 0;
                                     itemsDocument.CENA_ZAKUPU = decimal.Parse(reader["CenaZakupuNetto"].ToString());
                                     itemsDocument.CENA_NETTO_B = 0;
@@ -426,24 +426,24 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
         /// Returns PLATNIK_VAT for a numeric customer id. A non-numeric id, a null result or a
         /// parse failure gives 0.
         /// </summary>
-        private decimal IdPlatnika(string ids)
+        private decimal PlatnikVat(string ids)
         {
             string query;
             long idKontrahenta;
             if (!long.TryParse(ids, out idKontrahenta))
                 return 0;
             query = string.Format("select PLATNIK_VAT from KONTRAHENT where ID_KONTRAHENTA = {0}", idKontrahenta);
-            decimal IdPlatnika;
+            decimal platnikVat;
             try
             {
-                IdPlatnika = decimal.Parse(SqlHelper.Instance.GetScalar(query).ToString());
+                platnikVat = decimal.Parse(SqlHelper.Instance.GetScalar(query).ToString());
 
             }
             catch (Exception)
             {
-                IdPlatnika = 0;
+                platnikVat = 0;
             }
-            return IdPlatnika;
+            return platnikVat;
         }
 
         /// <summary>
@@ -452,10 +452,10 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
         /// </summary>
         public string[] SprWyjatkuProducentow()
         {
-            string wyj = Configuration.ExceptionManufacturer.ToUpper().ToString().Replace(" ", "");
+            string wyj = Configuration.ExceptionManufacturer.ToUpper().Replace(" ", "");
             string[] array;
-            var some = new[] { "," };
-            array = wyj.Split(some, StringSplitOptions.RemoveEmptyEntries);
+            var separators = new[] { "," };
+            array = wyj.Split(separators, StringSplitOptions.RemoveEmptyEntries);
             return array;
         }
     }
