@@ -17,8 +17,8 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
         /// </summary>
         public void MapJallelixFields(ref Dictionary<string, List<object>> exportedData)
         {
-            int rowsRPSNumber = 0;
-            int rowsRPSPozNumber = 0;
+            int rowsSELLEBEXNumber = 0;
+            int rowsSELLEBEXPozNumber = 0;
             List<object> rowsList = new List<object>();
             // The query text comes from the export settings, so ExportSettings must be set before
             // this runs.
@@ -52,7 +52,7 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                         document.Header.NR_ZAM = sqlRd["NumerZamowienia"].ToString();
                         document.Header.ID_STATUS = 0;
                         document.Header.STATUS_OPIS = "";
-                        rowsRPSNumber++;
+                        rowsSELLEBEXNumber++;
                         rowsList.Add(document);
                     }
                     
@@ -62,13 +62,13 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                     // int.Parse throws if the line id is null or not a whole number.
                     item.NR_POZ = int.Parse(sqlRd["IdPozycjiZamowienia"].ToString());
 
-                    rowsRPSPozNumber++;
+                    rowsSELLEBEXPozNumber++;
                     document.Items.Add(item);
                 }
 
                 sqlRd.Close();
 
-                string infoLog = string.Format("Suma RPS: {0}-il.dok., {1}-il.poz.", rowsRPSNumber, rowsRPSPozNumber);
+                string infoLog = string.Format("Suma RPS: {0}-il.dok., {1}-il.poz.", rowsSELLEBEXNumber, rowsSELLEBEXPozNumber);
                 JallelixLogger.Info(infoLog);
 
                 JallelixLogger.Trace("SELLEBEX - rows number: " + rowsList.Count);
