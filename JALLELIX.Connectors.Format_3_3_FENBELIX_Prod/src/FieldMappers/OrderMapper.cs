@@ -44,7 +44,7 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
             }
             catch (FormatException e)
             {
-                string opis = string.Format("Błąd ID_PRAC, wymagana wartość numeryczna.");
+                string opis = "Błąd ID_PRAC, wymagana wartość numeryczna.";
                 JallelixLogger.Info(opis);
             }
             jallelix.Naglowek.Uwagi = subiekt.Header.UWAGI;
