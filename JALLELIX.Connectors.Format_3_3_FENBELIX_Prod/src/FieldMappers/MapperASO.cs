@@ -36,7 +36,7 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                     // An EAN is kept only if it has 8, 13 or 14 characters; otherwise it is
                     // replaced by fourteen zeros. An empty short name falls back to the full name,
                     // an empty currency to PLN and an empty converter to 1.
-                    FileStruct.ASO dokument = new FileStruct.ASO()
+                    FileStruct.ASO aso = new FileStruct.ASO()
                     {
                         ID_MAG = Configuration.StoreSymbol,
                         ID_ASO = reader["IdArtykulu"].ToString(),
@@ -56,7 +56,7 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                         ID_TYP = (reader["RodzajArtykulu"].ToString() == "Opakowanie" ? "OPAK" : "STAN"),
                         PRZELICZNIK = decimal.Parse(reader["PrzelicznikJednostkiProducenta"].ToString() == string.Empty ? "1" : reader["PrzelicznikJednostkiProducenta"].ToString())
                     };
-                    exportedDataTable.Add(dokument);
+                    exportedDataTable.Add(aso);
                 }
                 reader.Close();
 
@@ -88,7 +88,7 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
             }
             catch (Exception)
             {
-                PrzelicznikJM = decimal.Parse("1");
+                PrzelicznikJM = 1;
             }
             return PrzelicznikJM;
         }

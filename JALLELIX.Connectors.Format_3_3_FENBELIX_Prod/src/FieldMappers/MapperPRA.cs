@@ -37,14 +37,14 @@ namespace JALLELIX.Connectors.Format_3_3_FENBELIX_Prod.FieldMappers
                 SqlDataReader reader = cmd.ExecuteReader();
                 while (reader.Read())
                 {
-                    FileStruct.PRA dokument = new FileStruct.PRA()
+                    FileStruct.PRA pra = new FileStruct.PRA()
                     {
                         ID_PRAC = reader["IdPracownika"].ToString(),
                         ID_MAG = Configuration.StoreSymbol,
                         IMIE = reader["Imie"].ToString(),
                         NAZWISKO = reader["Nazwisko"].ToString()
                     };
-                    exportedDataTable.Add(dokument);
+                    exportedDataTable.Add(pra);
                 }
                 reader.Close();
 
