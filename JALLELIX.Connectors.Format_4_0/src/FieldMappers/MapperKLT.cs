@@ -99,25 +99,25 @@ namespace JALLELIX.Connectors.Format_4_0.FieldMappers
                 }
 
                 //Sprzedaz detaliczna - Dodanie rekordu na sztywno
-                KLT newKLT2 = new KLT();
+                KLT newKLT_detal = new KLT();
 
-                newKLT2.ID_MAG = !(Configuration.StoreSymbolAlternative != null && Configuration.StoreSymbolAlternative != string.Empty) ? Configuration.StoreSymbol : Configuration.StoreSymbolAlternative;
-                newKLT2.ID_KLT = "1";
-                newKLT2.ID_PLT = "1";
-                newKLT2.NAZWA = "Sprzedaż detaliczna";
-                newKLT2.SKROT = "Sprzedaż detaliczna";
-                newKLT2.ID_KRAJ = "PL";
-                newKLT2.MIASTO = "BRAK";
-                newKLT2.KOD = "00000";
-                newKLT2.ULICA = "BRAK";
-                newKLT2.NR_LOK = "";
-                newKLT2.NIP = "0000000000";
-                newKLT2.ST_MOB = 1;
-                newKLT2.ID_WALUTA = "PLN";
-                newKLT2.PLAT_METOD = "1";
+                newKLT_detal.ID_MAG = !(Configuration.StoreSymbolAlternative != null && Configuration.StoreSymbolAlternative != string.Empty) ? Configuration.StoreSymbol : Configuration.StoreSymbolAlternative;
+                newKLT_detal.ID_KLT = "1";
+                newKLT_detal.ID_PLT = "1";
+                newKLT_detal.NAZWA = "Sprzedaż detaliczna";
+                newKLT_detal.SKROT = "Sprzedaż detaliczna";
+                newKLT_detal.ID_KRAJ = "PL";
+                newKLT_detal.MIASTO = "BRAK";
+                newKLT_detal.KOD = "00000";
+                newKLT_detal.ULICA = "BRAK";
+                newKLT_detal.NR_LOK = "";
+                newKLT_detal.NIP = "0000000000";
+                newKLT_detal.ST_MOB = 1;
+                newKLT_detal.ID_WALUTA = "PLN";
+                newKLT_detal.PLAT_METOD = "1";
 
                 // Added after all rows, so the retail customer is always the last KLT record.
-                dataKLT.Add(newKLT2);
+                dataKLT.Add(newKLT_detal);
 
 
 
