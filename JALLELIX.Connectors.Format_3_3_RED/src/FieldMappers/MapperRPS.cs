@@ -75,10 +75,10 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
         {
             int licznik_dh = 0;
             int licznik_poz = 0;
-            // licznik_old is never incremented here, so the logged catalogue-quantity total is
+            // licznik_kat is never incremented here, so the logged catalogue-quantity total is
             // always 0.
             decimal licznik_akt = 0;
-            decimal licznik_old = 0;
+            decimal licznik_kat = 0;
             List<object> rpsList = new List<object>();
             string query = new SqlQueryGenerator(_exportSettings, "RPS").Generate();
             using (SqlConnection connection = new SqlConnection(JallelixConf.Configuration.ConnectionString))
@@ -233,7 +233,7 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
                     // ID_PROD is compared in the form of the list: upper case, spaces removed.
                     foreach (var prod in SprWyjatkuProducentow())
                     {
-                        if (prod == item.ID_PROD.ToString().ToUpper().Replace(" ", ""))
+                        if (prod == item.ID_PROD.ToUpper().Replace(" ", ""))
                         {
                             isException = true;
                         }
@@ -345,7 +345,7 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
                 reader.Close();
 
 
-                JallelixLogger.Info($"Suma RPS: {licznik_dh}-il.dok., {licznik_poz}-il.poz., {licznik_akt}-il.szt., {licznik_old}-il.szt.kat.,");
+                JallelixLogger.Info($"Suma RPS: {licznik_dh}-il.dok., {licznik_poz}-il.poz., {licznik_akt}-il.szt., {licznik_kat}-il.szt.kat.,");
 
                 JallelixLogger.Trace("RPS - rows number: " + rpsList.Count);
 
@@ -371,7 +371,7 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
         /// Returns 0 when the id is not numeric, or when the lookup fails or gives no parseable
         /// value; the id is parsed as a long before it is placed in the SQL text.
         /// </summary>
-        private decimal IdPlatnika(string ids)
+        private decimal PlatnikVat(string ids)
         {
             long idKontrahenta;
             if (!long.TryParse(ids, out idKontrahenta))
@@ -398,9 +398,9 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
         {
             // Comma-separated list, upper-cased with all spaces removed; empty entries are
             // dropped, so an empty setting gives an empty array.
-            string sw = JallelixConf.Configuration.ExceptionManufacturer.ToString().ToUpper().Replace(" ", "");
-            string[] splitter = { "," };
-            return sw.Split(splitter, StringSplitOptions.RemoveEmptyEntries);
+            string listaWyjatkuProd = JallelixConf.Configuration.ExceptionManufacturer.ToUpper().Replace(" ", "");
+            string[] separator = { "," };
+            return listaWyjatkuProd.Split(separator, StringSplitOptions.RemoveEmptyEntries);
         }
         #endregion
 
