@@ -64,14 +64,14 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
                     
                     bufIdZamowienia = IdZamowienia;
 
-                    SELLEBEX_POZ ORD_POZ = new SELLEBEX_POZ();
+                    SELLEBEX_POZ item = new SELLEBEX_POZ();
 
                     // Parse throws on an empty or non-numeric position id, which stops the whole
                     // export.
-                    ORD_POZ.NR_POZ = Int32.Parse(sqlDRseg["IdPozycjiZamowienia"].ToString());
+                    item.NR_POZ = Int32.Parse(sqlDRseg["IdPozycjiZamowienia"].ToString());
 
                     SumPoz++;
-                    Ord.Items.Add(ORD_POZ);
+                    Ord.Items.Add(item);
                 }
 
                 sqlDRseg.Close();

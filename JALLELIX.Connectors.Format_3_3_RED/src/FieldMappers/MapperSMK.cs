@@ -132,12 +132,12 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
                     // The id is kept so the next row can be compared with it.
                     bufID_DOKUMENTU_HANDLOWEGO = IdDokumentuHandlowego;
 
-                    SMK_POZ ZAM_POZ = new SMK_POZ();
+                    SMK_POZ item = new SMK_POZ();
 
                     SumPoz++;
                     // Positions go to the current document; the empty SMK made before the loop is
                     // never added to the list.
-                    DocHandl.Items.Add(ZAM_POZ);
+                    DocHandl.Items.Add(item);
                 }
 
                 sqlDRseg.Close();
