@@ -104,14 +104,14 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
 		/// </summary>
 		private void Map_ID_JED_A(ref Dictionary<string, List<object>> exportedData)
 		{
-			foreach (ASO speialAsoStructure in exportedData["ASO"])
+			foreach (ASO aso in exportedData["ASO"])
 			{
 				SLO dest = new SLO
 				{
-					ID_MAG = speialAsoStructure.ID_MAG,
+					ID_MAG = aso.ID_MAG,
 					NAZWA_POLA = "ID_JED",
-					IDENTYFIKATOR = speialAsoStructure.ID_JED,
-					NAZWA = speialAsoStructure.SKROT
+					IDENTYFIKATOR = aso.ID_JED,
+					NAZWA = aso.SKROT
 				};
 
 				if (!ListContainsChecker.Contains<SLO>(ref _dataSLO, dest))
@@ -125,14 +125,14 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
 		{
 			if (Configuration.AllProducentsExport)
 			{
-				foreach (ASO speialAsoStructure in exportedData["ASO"])
+				foreach (ASO aso in exportedData["ASO"])
 				{
 					SLO dest = new SLO
 					{
-						ID_MAG = speialAsoStructure.ID_MAG,
+						ID_MAG = aso.ID_MAG,
 						NAZWA_POLA = "ID_PROD",
-						IDENTYFIKATOR = speialAsoStructure.ID_PROD,
-						NAZWA = speialAsoStructure.ID_PROD
+						IDENTYFIKATOR = aso.ID_PROD,
+						NAZWA = aso.ID_PROD
 					};
 
 					if (!ListContainsChecker.Contains<SLO>(ref _dataSLO, dest))
@@ -222,7 +222,7 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
 				reader.Close();
 
 				// Form "0" is always appended so that form value has a dictionary entry.
-				SLO tempSloFormeKeg = new SLO
+				SLO destStandardPlt = new SLO
 				{
 					ID_MAG = Configuration.StoreSymbol,
 					NAZWA_POLA = "ID_FOR_PLT",
@@ -230,9 +230,9 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
 					NAZWA = "0"
 				};
 
-				if (!_dataSLO.Contains(tempSloFormeKeg))
+				if (!_dataSLO.Contains(destStandardPlt))
 				{
-					_dataSLO.Add(tempSloFormeKeg);
+					_dataSLO.Add(destStandardPlt);
 				}
 			}
 		}
