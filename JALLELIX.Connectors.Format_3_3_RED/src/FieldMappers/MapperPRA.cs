@@ -35,7 +35,7 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
                 var reader = cmd.ExecuteReader();
                 while (reader.Read())
                 {
-                    FileStruct.PRA PRA = new FileStruct.PRA
+                    FileStruct.PRA pra = new FileStruct.PRA
                     {
                         ID_PRAC = reader["IdPracownika"].ToString(),
 
@@ -45,7 +45,7 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
                         NAZWISKO = reader["Nazwisko"].ToString(),
                        
                     };
-                    praList.Add(PRA);
+                    praList.Add(pra);
                 }
                 reader.Close();
 
