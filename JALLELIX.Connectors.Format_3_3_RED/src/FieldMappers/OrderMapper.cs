@@ -19,24 +19,24 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
         public ZamowienieType MapOrderFields(List<object> orderData)
         {
             // conversion from data list to document structure
-            FileStruct.ZAM e = JallelixDeserializer<FileStruct.ZAM>.ConvertDataToDocument<ZAM_NAG, ZAM_POZ>(orderData);
+            FileStruct.ZAM zam = JallelixDeserializer<FileStruct.ZAM>.ConvertDataToDocument<ZAM_NAG, ZAM_POZ>(orderData);
             ZamowienieType zamowienieType = new ZamowienieType();
             // Customer and article ids are parsed with the invariant culture; a non-numeric value
             // throws and the whole order is rejected.
-            zamowienieType.Naglowek.IdKontrahenta = long.Parse(e.Header.ID_KLT, CultureInfo.InvariantCulture);
-            zamowienieType.Naglowek.IdMagazynu = StoreSymbol_ID_MAG.PodajIdMagazynu(e.Header.ID_MAG);
+            zamowienieType.Naglowek.IdKontrahenta = long.Parse(zam.Header.ID_KLT, CultureInfo.InvariantCulture);
+            zamowienieType.Naglowek.IdMagazynu = StoreSymbol_ID_MAG.PodajIdMagazynu(zam.Header.ID_MAG);
             zamowienieType.Naglowek.ObliczanieOd = ObliczanieType.OdNetto;
             zamowienieType.Naglowek.TypZamowienia = TypZamowieniaType.OdOdbiorcy;
-            zamowienieType.Naglowek.Data = e.Header.DATA_ZAM;
-            zamowienieType.Naglowek.DataRealizacji = e.Header.DATA_DOST;
-            zamowienieType.Naglowek.Numer = e.Header.NR_ZAM;
+            zamowienieType.Naglowek.Data = zam.Header.DATA_ZAM;
+            zamowienieType.Naglowek.DataRealizacji = zam.Header.DATA_DOST;
+            zamowienieType.Naglowek.Numer = zam.Header.NR_ZAM;
             // The order number is stored as both the order number and the customer's number.
-            zamowienieType.Naglowek.NumerKlienta = e.Header.NR_ZAM;
+            zamowienieType.Naglowek.NumerKlienta = zam.Header.NR_ZAM;
             // Holds first and last name joined by a space; if both are empty it is a single space.
-            zamowienieType.Naglowek.InformacjeDodatkowe = e.Header.IMIE + " " + e.Header.NAZWISKO;
-            zamowienieType.Naglowek.IdPracownika = (int)EmployeeIdHelper.ParseEmployeeId(e.Header.ID_PRAC);
-            zamowienieType.Naglowek.Uwagi = e.Header.UWAGI;
-            foreach (var item in e.Items)
+            zamowienieType.Naglowek.InformacjeDodatkowe = zam.Header.IMIE + " " + zam.Header.NAZWISKO;
+            zamowienieType.Naglowek.IdPracownika = (int)EmployeeIdHelper.ParseEmployeeId(zam.Header.ID_PRAC);
+            zamowienieType.Naglowek.Uwagi = zam.Header.UWAGI;
+            foreach (var item in zam.Items)
             {
                 PozycjaType poz = new PozycjaType
                 {

@@ -20,39 +20,39 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
         {
 
             // conversion from data list to document structure
-            FileStruct.ZAM order_original = JallelixDeserializer<FileStruct.ZAM>.ConvertDataToDocument<ZAM_NAG, ZAM_POZ>(orderDataMobile);
-            ZamowienieTypeMobile orderJObject = new ZamowienieTypeMobile();
-            orderJObject.NaglowekMobile.WarId = 1;
-            orderJObject.NaglowekMobile.DateMod = order_original.Header.DATA_ZAM;
-            orderJObject.NaglowekMobile.DelInd = 0;
+            FileStruct.ZAM zam = JallelixDeserializer<FileStruct.ZAM>.ConvertDataToDocument<ZAM_NAG, ZAM_POZ>(orderDataMobile);
+            ZamowienieTypeMobile zamowienieMobile = new ZamowienieTypeMobile();
+            zamowienieMobile.NaglowekMobile.WarId = 1;
+            zamowienieMobile.NaglowekMobile.DateMod = zam.Header.DATA_ZAM;
+            zamowienieMobile.NaglowekMobile.DelInd = 0;
             // Header and every item share the same constant document id and the order's number.
-            orderJObject.NaglowekMobile.DocumentId = "112233";
-            orderJObject.NaglowekMobile.Number = order_original.Header.NR_ZAM;
-            orderJObject.NaglowekMobile.IssueDate = order_original.Header.DATA_ZAM;
-            orderJObject.NaglowekMobile.WorthNet = 0;
-            orderJObject.NaglowekMobile.WorthGross = 0;
-            orderJObject.NaglowekMobile.Remarks = order_original.Header.UWAGI;
-            long idPracownika = EmployeeIdHelper.ParseEmployeeId(order_original.Header.ID_PRAC);
-            orderJObject.NaglowekMobile.UserId = idPracownika.ToString(CultureInfo.InvariantCulture);
-            orderJObject.NaglowekMobile.CustomerId = long.Parse(order_original.Header.ID_KLT, CultureInfo.InvariantCulture);
-            foreach (var item in order_original.Items)
+            zamowienieMobile.NaglowekMobile.DocumentId = "112233";
+            zamowienieMobile.NaglowekMobile.Number = zam.Header.NR_ZAM;
+            zamowienieMobile.NaglowekMobile.IssueDate = zam.Header.DATA_ZAM;
+            zamowienieMobile.NaglowekMobile.WorthNet = 0;
+            zamowienieMobile.NaglowekMobile.WorthGross = 0;
+            zamowienieMobile.NaglowekMobile.Remarks = zam.Header.UWAGI;
+            long idPracownika = EmployeeIdHelper.ParseEmployeeId(zam.Header.ID_PRAC);
+            zamowienieMobile.NaglowekMobile.UserId = idPracownika.ToString(CultureInfo.InvariantCulture);
+            zamowienieMobile.NaglowekMobile.CustomerId = long.Parse(zam.Header.ID_KLT, CultureInfo.InvariantCulture);
+            foreach (var item in zam.Items)
             {
                 PozycjaTypeMobile poz = new PozycjaTypeMobile
                 {
                     WarId = 1,
-                    DateMod = order_original.Header.DATA_ZAM,
+                    DateMod = zam.Header.DATA_ZAM,
                     DelInd = 0,
                     DocumentId = "112233",
-                    Number = order_original.Header.NR_ZAM,
+                    Number = zam.Header.NR_ZAM,
                     ProductUniqueId = item.ID_ASO,
                     Ordinal = item.NR_POZ,
                     Quantity = item.ILOSC,
                     UnitId = item.ID_JED
                 };
 
-                orderJObject.PozycjeMobile.Add(poz);
+                zamowienieMobile.PozycjeMobile.Add(poz);
             }
-            return orderJObject;
+            return zamowienieMobile;
         }
         #endregion
     }
