@@ -1,4 +1,4 @@
-				using System;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
@@ -168,7 +168,6 @@ namespace JALLELIX.Connectors.Format_3_3_RED.FieldMappers
             // clients are generated in this mode. A missing key throws KeyNotFoundException.
             foreach (var rps in _exportedData["RPS"])
             {
-                ID_KLT = string.Empty;
                 ID_KLT = (rps as RPS).Header.ID_KLT;
                 whereClause += "," + (rps as RPS).Header.ID_KLT;
                
