@@ -29,8 +29,8 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
 
             // This condition is placed into the query's {0} placeholder. The company name itself
             // goes in as a parameter, so it is never inserted into the SQL text.
-            string ln = "f.nazwa=@companyName";
-            sqlStmt = string.Format(sqlStmt, ln);
+            string companyFilter = "f.nazwa=@companyName";
+            sqlStmt = string.Format(sqlStmt, companyFilter);
 
             JallelixLogger.Trace("SQL Query:\r\n" + sqlStmt);
 
@@ -39,7 +39,7 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
                 SqlCommand cmd = new SqlCommand(sqlStmt, conn);
                 // A null company name is sent as an empty string, because a null value passed to
                 // AddWithValue would not supply the parameter at all.
-                cmd.Parameters.AddWithValue("@companyName", (object)JallelixConf.Configuration.CompanyName ?? string.Empty);
+                cmd.Parameters.AddWithValue("@companyName", JallelixConf.Configuration.CompanyName ?? string.Empty);
                 cmd.CommandTimeout = JallelixConf.Configuration.ServerTimeout;
                 conn.Open();
 
