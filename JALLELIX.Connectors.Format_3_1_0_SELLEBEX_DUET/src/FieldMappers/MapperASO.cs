@@ -42,7 +42,7 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
                         ID_MAG = JallelixConf.Configuration.StoreSymbolAlternative == null || JallelixConf.Configuration.StoreSymbolAlternative == string.Empty ? (JallelixConf.Configuration.StoreSymbol == null || JallelixConf.Configuration.StoreSymbol == string.Empty ? JallelixConf.Configuration.StoreSymbol : reader["SymbolMagazynu"].ToString()) : JallelixConf.Configuration.StoreSymbolAlternative,
                         ID_ASO = reader["IdArtykulu"].ToString(),
                         NR_FAB = reader["IndeksKatalogowy"].ToString(),
-                        EAN = !(reader["KodKreskowy"].ToString().Length != 8 && reader["KodKreskowy"].ToString().Length != 13 && reader["KodKreskowy"].ToString().Length != 14)
+                        EAN = reader["KodKreskowy"].ToString().Length == 8 || reader["KodKreskowy"].ToString().Length == 13 || reader["KodKreskowy"].ToString().Length == 14
                             ? reader["KodKreskowy"].ToString()
                             : "00000000000000",
                         NAZWA = reader["NazwaArtykulu"].ToString(),

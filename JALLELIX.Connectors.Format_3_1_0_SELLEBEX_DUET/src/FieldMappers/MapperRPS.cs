@@ -139,7 +139,7 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
                         }
 
                         //sprawdzenie czy kontrahent jest platnikiem vat
-                        string id_klt = rps.Header.ID_KLT.ToString();
+                        string id_klt = rps.Header.ID_KLT;
                         // A customer who is not a VAT payer, or whose flag cannot be read, is
                         // reported as the generic customer "1".
                         if (IdPlatnika(id_klt) == 0)
@@ -233,7 +233,7 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
                     // spaces.
                     foreach (string wyjatek_prod in SprWyjatkuProducentow())
                     {
-                        if (wyjatek_prod == rps_poz.ID_PROD.ToString().ToUpper().Replace(" ", ""))
+                        if (wyjatek_prod == rps_poz.ID_PROD.ToUpper().Replace(" ", ""))
                             wyjatek = true;
                     }
 
@@ -263,7 +263,7 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
                                 rps_poz.CENA_NETTO = decimal.Parse(reader["CenaZakupuNetto"].ToString());
                                 // The value is recomputed as quantity times purchase price, for
                                 // example 3 × 12.50 = 37.50. VAT is zeroed.
-                                rps_poz.WART_NETTO = decimal.Parse(reader["Ilosc"].ToString()) * decimal.Parse(reader["CenaZakupuNetto"].ToString()); ;
+                                rps_poz.WART_NETTO = decimal.Parse(reader["Ilosc"].ToString()) * decimal.Parse(reader["CenaZakupuNetto"].ToString());
                                 rps_poz.WARTOSC_VAT = 0;
                                 rps_poz.CENA_ZAKUPU = decimal.Parse(reader["CenaZakupuNetto"].ToString());
                                 rps_poz.CENA_NETTO_B = 0;
@@ -312,7 +312,7 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
                                 break;
                             case "Ceny zakupu w cenie sprzedaży":
                                 rps_poz.CENA_NETTO = decimal.Parse(reader["CenaZakupuNetto"].ToString());
-                                rps_poz.WART_NETTO = decimal.Parse(reader["Ilosc"].ToString()) * decimal.Parse(reader["CenaZakupuNetto"].ToString()); ;
+                                rps_poz.WART_NETTO = decimal.Parse(reader["Ilosc"].ToString()) * decimal.Parse(reader["CenaZakupuNetto"].ToString());
                                 rps_poz.WARTOSC_VAT = 0;
                                 rps_poz.CENA_ZAKUPU = decimal.Parse(reader["CenaZakupuNetto"].ToString());
                                 rps_poz.CENA_NETTO_B = 0;
@@ -420,7 +420,7 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
         public string[] SprWyjatkuProducentow()
         {
 
-            string wyjatki = JallelixConf.Configuration.ExceptionManufacturer.ToUpper().ToString().Replace(" ", "");
+            string wyjatki = JallelixConf.Configuration.ExceptionManufacturer.ToUpper().Replace(" ", "");
             string[] wyjatkowi_producenci = wyjatki.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 
 
