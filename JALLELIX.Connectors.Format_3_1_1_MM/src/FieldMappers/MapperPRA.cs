@@ -28,8 +28,8 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
 
             // The query text from the XML carries a {0} placeholder for this filter. Quotes in the
             // company name are doubled to keep it one literal.
-            string _filterCondition = string.Format("f.nazwa='{0}'", (Configuration.CompanyName ?? string.Empty).Replace("'", "''"));
-            queryString = string.Format(queryString, _filterCondition);
+            string companyFilter = string.Format("f.nazwa='{0}'", (Configuration.CompanyName ?? string.Empty).Replace("'", "''"));
+            queryString = string.Format(queryString, companyFilter);
             JallelixLogger.Trace("SQL Query:\r\n" + queryString);
 
             using (SqlConnection connection = new SqlConnection(Configuration.ConnectionString))
@@ -41,14 +41,14 @@ namespace JALLELIX.Connectors.Format_3_1_1_MM.FieldMappers
                 SqlDataReader reader = command.ExecuteReader();
                 while (reader.Read())
                 {
-                    PRA fObj = new PRA
+                    PRA pra = new PRA
                     {
                         ID_PRAC = reader["IdPracownika"].ToString(),
                         ID_MAG = Configuration.StoreSymbol,
                         IMIE = reader["Imie"].ToString(),
                         NAZWISKO = reader["Nazwisko"].ToString(),
                     };
-                    data.Add(fObj);
+                    data.Add(pra);
                 }
                 reader.Close();
 
