@@ -18,29 +18,29 @@ namespace JALLELIX.Connectors.Format_3_3_KP.FieldMappers
             
             // ID_KLT must be numeric. long.Parse throws on null or other text, and the whole order
             // fails.
-            var collection = JallelixDeserializer<ZAM>.ConvertDataToDocument<ZAM_NAG, ZAM_POZ>(orderData);
+            var zam = JallelixDeserializer<ZAM>.ConvertDataToDocument<ZAM_NAG, ZAM_POZ>(orderData);
             ZamowienieType order = new ZamowienieType();
 
             
-            order.Naglowek.IdKontrahenta = long.Parse(collection.Header.ID_KLT);
+            order.Naglowek.IdKontrahenta = long.Parse(zam.Header.ID_KLT);
             order.Naglowek.ObliczanieOd = ObliczanieType.Netto; // brak w zamówieniu
             order.Naglowek.TypZamowienia = TypZamowieniaType.ZamowieniaBiezace;
-            order.Naglowek.Data = collection.Header.DATA_ZAM;
-            order.Naglowek.DataRealizacji = collection.Header.DATA_DOST;
-            order.Naglowek.Numer = collection.Header.NR_ZAM;
+            order.Naglowek.Data = zam.Header.DATA_ZAM;
+            order.Naglowek.DataRealizacji = zam.Header.DATA_DOST;
+            order.Naglowek.Numer = zam.Header.NR_ZAM;
             // The order number is used both as the system number and as the customer's number.
-            order.Naglowek.NumerKlienta = collection.Header.NR_ZAM;
-            order.Naglowek.InformacjeDodatkowe = collection.Header.IMIE + " " + collection.Header.NAZWISKO;
+            order.Naglowek.NumerKlienta = zam.Header.NR_ZAM;
+            order.Naglowek.InformacjeDodatkowe = zam.Header.IMIE + " " + zam.Header.NAZWISKO;
 
             // A missing ID_PRAC is treated as 0. Non-numeric text is caught, and IdPracownika
             // keeps its default value.
-            if( collection.Header.ID_PRAC == null)
+            if( zam.Header.ID_PRAC == null)
             {
-                collection.Header.ID_PRAC = "0";
+                zam.Header.ID_PRAC = "0";
             }
             try
             {
-                order.Naglowek.IdPracownika = int.Parse(collection.Header.ID_PRAC);
+                order.Naglowek.IdPracownika = int.Parse(zam.Header.ID_PRAC);
             }
             catch (System.FormatException exception)
             {
@@ -49,9 +49,9 @@ namespace JALLELIX.Connectors.Format_3_3_KP.FieldMappers
             }
 
 
-            order.Naglowek.Uwagi = collection.Header.UWAGI;
+            order.Naglowek.Uwagi = zam.Header.UWAGI;
 
-            foreach (var item in collection.Items)
+            foreach (var item in zam.Items)
             {
                 PozycjaType pozycja = new PozycjaType();
                 // ID_ASO must parse as a long. An id carrying a text prefix throws here.
