@@ -105,16 +105,16 @@ namespace JALLELIX.Connectors.Format_3_3_KP.FieldMappers
 
             var unitName = string.Format("{0}", Configuration.JM_PROD_NAME).Replace("'", "''");
             var query = string.Format("select TOP 1 PRZELICZNIK from JEDNOSTKA where ID_ARTYKULU={0} and NAZWA='{1}'", idArt, unitName);
-            decimal valToReturn = 1;
+            decimal przelicznik = 1;
             try
             {
-                valToReturn = decimal.Parse((SqlHelper.Instance.GetScalar(query)).ToString());
+                przelicznik = decimal.Parse((SqlHelper.Instance.GetScalar(query)).ToString());
             }
             catch (Exception e)
             {
-                valToReturn = 1;
+                przelicznik = 1;
             }
-            return valToReturn;
+            return przelicznik;
         }
 
         public ExportSettingsType ExportSettings { set { _exportSettings = value; } }

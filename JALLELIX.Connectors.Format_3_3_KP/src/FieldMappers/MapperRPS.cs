@@ -83,7 +83,7 @@ namespace JALLELIX.Connectors.Format_3_3_KP.FieldMappers
             var counterDoc = 0;
             var counterPoz = 0;
             decimal sumQuantity = 0;
-            decimal sumQuantity1 = 0;
+            decimal sumQuantityKat = 0;
             var list = new List<object>();
 
             string sqlQuery = new SqlQueryGenerator(_exportSettings, "RPS").Generate();
@@ -101,15 +101,15 @@ namespace JALLELIX.Connectors.Format_3_3_KP.FieldMappers
                 // The query returns one row per document line. A new RPS record starts whenever
                 // IdDokumentuHandlowego changes, so lines of one document must come back
                 // consecutively, or that document is split into several records.
-                var idn = string.Empty;
-                var idno = string.Empty;
+                var idDokumentu = string.Empty;
+                var idDokumentuOld = string.Empty;
                 var item = new FileStruct.RPS();
 
                 while (reader.Read())
                 {
-                    idn = reader["IdDokumentuHandlowego"].ToString();
+                    idDokumentu = reader["IdDokumentuHandlowego"].ToString();
 
-                    if (idn != idno)
+                    if (idDokumentu != idDokumentuOld)
                     {
                         item = new FileStruct.RPS();
                         item.Header = new FileStruct.RPS_NAG();
@@ -189,7 +189,7 @@ namespace JALLELIX.Connectors.Format_3_3_KP.FieldMappers
                         // export.
                         list.Add(item);
                     }
-                    idno = idn;
+                    idDokumentuOld = idDokumentu;
                     // CzyPozycjaKorekty must parse as an int. An empty or null value throws and
                     // stops the whole export.
                     var correctionPosition = int.Parse(reader["CzyPozycjaKorekty"].ToString());
@@ -364,7 +364,7 @@ namespace JALLELIX.Connectors.Format_3_3_KP.FieldMappers
                     item.Items.Add(pozItem);
                 }
                 reader.Close();
-                var sumInfo = string.Format("Suma RPS: {0}-il.dok., {1}-il.poz., {2}-il.szt., {3}-il.szt.kat.,", counterDoc, counterPoz, sumQuantity, sumQuantity1);
+                var sumInfo = string.Format("Suma RPS: {0}-il.dok., {1}-il.poz., {2}-il.szt., {3}-il.szt.kat.,", counterDoc, counterPoz, sumQuantity, sumQuantityKat);
                 JallelixLogger.Info(sumInfo);
                 JallelixLogger.Trace("RPS - rows number: " + list.Count.ToString());
                 // If the key already exists, the earlier list is kept and this one is dropped.
