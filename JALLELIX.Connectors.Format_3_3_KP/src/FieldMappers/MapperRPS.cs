@@ -304,10 +304,10 @@ namespace JALLELIX.Connectors.Format_3_3_KP.FieldMappers
                                 }
                                 break;
                             case "Ceny zakupu w cenie sprzedaży":
-                                pozItem.CENA_NETTO = decimal.Parse(reader["CenaZakupuNetto"].ToString()); ;
+                                pozItem.CENA_NETTO = decimal.Parse(reader["CenaZakupuNetto"].ToString());
                                 // Same as the first price range: e.g. 3 × 12.50 = 37.50.
                                 pozItem.WART_NETTO = decimal.Parse(reader["Ilosc"].ToString()) * decimal.Parse(reader["CenaZakupuNetto"].ToString());
-                                pozItem.WARTOSC_VAT = decimal.Parse(reader["WartoscVATPozycji"].ToString()); ;
+                                pozItem.WARTOSC_VAT = decimal.Parse(reader["WartoscVATPozycji"].ToString());
                                 pozItem.CENA_ZAKUPU = decimal.Parse(reader["CenaZakupuNetto"].ToString());
                                 pozItem.CENA_NETTO_B = 0;
 
@@ -401,7 +401,7 @@ namespace JALLELIX.Connectors.Format_3_3_KP.FieldMappers
         /// <returns></returns>
         public string[] SprWyjatkuProducentow()
         {
-            var producenciZWyjatkami = Configuration.ExceptionManufacturer.ToUpper().ToString().Replace(" ", "");
+            var producenciZWyjatkami = Configuration.ExceptionManufacturer.ToUpper().Replace(" ", "");
             string[] producenci;
 
             string[] delimiter = { ",", };
