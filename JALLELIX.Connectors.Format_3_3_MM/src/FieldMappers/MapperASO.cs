@@ -31,11 +31,11 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
             List<object> dataASO = new List<object>();
             PriceSettingsResolver priceSettingsResolver = new PriceSettingsResolver();
 
-            string cmd = new SqlQueryGenerator("ASO").Generate();
+            string query = new SqlQueryGenerator("ASO").Generate();
 
             using (System.Data.SqlClient.SqlConnection con = new System.Data.SqlClient.SqlConnection(JallelixConf.Configuration.ConnectionString))
             {
-                System.Data.SqlClient.SqlCommand cmdS = new System.Data.SqlClient.SqlCommand(cmd, con);
+                System.Data.SqlClient.SqlCommand cmdS = new System.Data.SqlClient.SqlCommand(query, con);
                 cmdS.CommandTimeout = JallelixConf.Configuration.ServerTimeout;
                 con.Open();
                 System.Data.SqlClient.SqlDataReader dr = cmdS.ExecuteReader();
@@ -100,18 +100,18 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
             }
             // Single quotes are doubled because the unit name is embedded as a SQL string literal.
             string nazwaJednostki = (JallelixConf.Configuration.JM_PROD_NAME ?? string.Empty).Replace("'", "''");
-            string tex = string.Format("select TOP 1 PRZELICZNIK from JEDNOSTKA where ID_ARTYKULU={0} and NAZWA='{1}'", idArt, nazwaJednostki);
-            decimal id = 1;
+            string query = string.Format("select TOP 1 PRZELICZNIK from JEDNOSTKA where ID_ARTYKULU={0} and NAZWA='{1}'", idArt, nazwaJednostki);
+            decimal przelicznik = 1;
             try
             {
-                id = decimal.Parse(JALLELIX.Common.Helpers.SqlHelper.Instance.GetScalar(tex).ToString());
+                przelicznik = decimal.Parse(JALLELIX.Common.Helpers.SqlHelper.Instance.GetScalar(query).ToString());
             }
             catch (Exception e)
             {
-                id = 1;
+                przelicznik = 1;
             }
 
-            return id;
+            return przelicznik;
         }
     }
 }

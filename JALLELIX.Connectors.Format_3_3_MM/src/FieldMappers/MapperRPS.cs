@@ -120,11 +120,11 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
             int numberOfRows = 0;
             decimal q_count = new decimal(0);
 
-            string cmd = new SqlQueryGenerator(this._exportSettings, "RPS").Generate();
+            string query = new SqlQueryGenerator(this._exportSettings, "RPS").Generate();
 
             using (System.Data.SqlClient.SqlConnection con = new System.Data.SqlClient.SqlConnection(JallelixConf.Configuration.ConnectionString))
             {
-                System.Data.SqlClient.SqlCommand cmdS = new System.Data.SqlClient.SqlCommand(cmd, con);
+                System.Data.SqlClient.SqlCommand cmdS = new System.Data.SqlClient.SqlCommand(query, con);
                 cmdS.CommandTimeout = JallelixConf.Configuration.ServerTimeout;
                 con.Open();
                 System.Data.SqlClient.SqlDataReader dr = cmdS.ExecuteReader();
@@ -242,7 +242,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
 
                     // Throws if the column is empty or not an integer, which aborts the whole RPS
                     // export.
-                    int CPRk = int.Parse(dr["CzyPozycjaKorekty"].ToString());
+                    int czyPozycjaKorekty = int.Parse(dr["CzyPozycjaKorekty"].ToString());
 
                     if(JallelixConf.Configuration.CanExportCompetitionProducts)
                     {
@@ -265,7 +265,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                     rpsPoz.CENA_ZAKUPU = decimal.Parse(dr["CenaZakupuNetto"].ToString());
                     string SygnaturaDocType = dr["SygnaturaDokumentu"].ToString();
 
-                    if(CPRk == 1)
+                    if(czyPozycjaKorekty == 1)
                     {
                         // Correction positions are renumbered to the original position id so they
                         // pair with the corrected line, and they also carry the before values.
@@ -282,22 +282,22 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                         rpsPoz.NR_DOK_KLT = dr["NumerDokumentuKorygowanegoFakturyZbiorczej"].ToString();
                     }
 
-                    bool mangerErr = false;
+                    bool isException = false;
                     // The exemption list is parsed again for every row. ID_PROD is compared in the
                     // form of its upper-cased, space-stripped entries.
-                    String[] SPWManagerow = SprWyjatkuProducentow();
-                    foreach (String pSPWManagerow in SPWManagerow)
+                    String[] wyjatkowiProducenci = SprWyjatkuProducentow();
+                    foreach (String producent in wyjatkowiProducenci)
                     {
-                        if (pSPWManagerow == rpsPoz.ID_PROD.ToString().ToUpper().Replace(" ", ""))
+                        if (producent == rpsPoz.ID_PROD.ToString().ToUpper().Replace(" ", ""))
                         {
-                            mangerErr = true;
+                            isException = true;
                         }
                     }
 
                     // Exempted manufacturers use the second price setting (PriceRange2), and all
                     // others use PriceRange. A value that matches none of the cases leaves the
                     // real prices unchanged.
-                    if (!mangerErr)
+                    if (!isException)
                     {
                         switch (JallelixConf.Configuration.PriceRange.ToString())
                         {
@@ -307,7 +307,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                                 rpsPoz.WARTOSC_VAT = new decimal(0);
                                 rpsPoz.CENA_ZAKUPU = decimal.Parse(dr["CenaZakupuNetto"].ToString());
                                 rpsPoz.CENA_NETTO_B = new decimal(0);
-                                if (CPRk == 1)
+                                if (czyPozycjaKorekty == 1)
                                 {
                                     rpsPoz.WART_NETTO_BYLO = new decimal(0);
                                     rpsPoz.WARTOSC_VAT_BYLO = new decimal(0);
@@ -321,7 +321,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                                 rpsPoz.WARTOSC_VAT = new decimal(0);
                                 rpsPoz.CENA_ZAKUPU = decimal.Parse(dr["CenaZakupuNetto"].ToString());
                                 rpsPoz.CENA_NETTO_B = new decimal(0);
-                                if (CPRk == 1)
+                                if (czyPozycjaKorekty == 1)
                                 {
                                     rpsPoz.WART_NETTO_BYLO = new decimal(0);
                                     rpsPoz.WARTOSC_VAT_BYLO = new decimal(0);
@@ -333,7 +333,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                                 rpsPoz.WARTOSC_VAT = new decimal(0);
                                 rpsPoz.CENA_ZAKUPU = new decimal(0);
                                 rpsPoz.CENA_NETTO_B = new decimal(0);
-                                if (CPRk == 1)
+                                if (czyPozycjaKorekty == 1)
                                 {
                                     rpsPoz.WART_NETTO_BYLO = new decimal(0);
                                     rpsPoz.WARTOSC_VAT_BYLO = new decimal(0);
@@ -351,7 +351,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                                 rpsPoz.WARTOSC_VAT = new decimal(0);
                                 rpsPoz.CENA_ZAKUPU = decimal.Parse(dr["CenaZakupuNetto"].ToString());
                                 rpsPoz.CENA_NETTO_B = new decimal(0);
-                                if (CPRk == 1)
+                                if (czyPozycjaKorekty == 1)
                                 {
                                     rpsPoz.WART_NETTO_BYLO = new decimal(0);
                                     rpsPoz.WARTOSC_VAT_BYLO = new decimal(0);
@@ -363,7 +363,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                                 rpsPoz.WARTOSC_VAT = new decimal(0);
                                 rpsPoz.CENA_ZAKUPU = decimal.Parse(dr["CenaZakupuNetto"].ToString());
                                 rpsPoz.CENA_NETTO_B = new decimal(0);
-                                if (CPRk == 1)
+                                if (czyPozycjaKorekty == 1)
                                 {
                                     rpsPoz.WART_NETTO_BYLO = new decimal(0);
                                     rpsPoz.WARTOSC_VAT_BYLO = new decimal(0);
@@ -375,7 +375,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                                 rpsPoz.WARTOSC_VAT = new decimal(0);
                                 rpsPoz.CENA_ZAKUPU = new decimal(0);
                                 rpsPoz.CENA_NETTO_B = new decimal(0);
-                                if (CPRk == 1)
+                                if (czyPozycjaKorekty == 1)
                                 {
                                     rpsPoz.WART_NETTO_BYLO = new decimal(0);
                                     rpsPoz.WARTOSC_VAT_BYLO = new decimal(0);
@@ -410,11 +410,11 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
             int numberOfDocuments = 0;
             int numberOfRows = 0;
             decimal q_count = new decimal(0);
-            string cmd = new SqlQueryGenerator(this._exportSettings, "RPS2").Generate();
+            string query = new SqlQueryGenerator(this._exportSettings, "RPS2").Generate();
 
             using (System.Data.SqlClient.SqlConnection con = new System.Data.SqlClient.SqlConnection(JallelixConf.Configuration.ConnectionString))
             {
-                System.Data.SqlClient.SqlCommand cmdS = new System.Data.SqlClient.SqlCommand(cmd, con);
+                System.Data.SqlClient.SqlCommand cmdS = new System.Data.SqlClient.SqlCommand(query, con);
                 cmdS.CommandTimeout = JallelixConf.Configuration.ServerTimeout;
                 con.Open();
                 System.Data.SqlClient.SqlDataReader dr = cmdS.ExecuteReader();
@@ -535,11 +535,11 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
             {
                 return new decimal(0);
             }
-            string tex = string.Format("select PLATNIK_VAT from KONTRAHENT where ID_KONTRAHENTA = {0}", idKontrahenta);
+            string query = string.Format("select PLATNIK_VAT from KONTRAHENT where ID_KONTRAHENTA = {0}", idKontrahenta);
             decimal id = new decimal(0);
             try
             {
-                id = decimal.Parse(JALLELIX.Common.Helpers.SqlHelper.Instance.GetScalar(tex).ToString());
+                id = decimal.Parse(JALLELIX.Common.Helpers.SqlHelper.Instance.GetScalar(query).ToString());
             }
             catch (Exception e)
             {
