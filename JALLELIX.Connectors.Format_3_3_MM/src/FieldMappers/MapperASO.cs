@@ -42,7 +42,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                 JallelixLogger.Trace("ASO - has rows: "+ dr.HasRows.ToString());
                 while (dr.Read())
                 {
-                    JALLELIX.Connectors.Format_3_3_MM.FileStruct.ASO aso = new JALLELIX.Connectors.Format_3_3_MM.FileStruct.ASO();
+                    FileStruct.ASO aso = new FileStruct.ASO();
                     aso.ID_MAG = JALLELIX.Common.Helpers.StoreSymbolResolver.ResolveExportStoreSymbol(dr["SymbolMagazynu"].ToString());
                     aso.ID_ASO = dr["IdArtykulu"].ToString();
                     aso.NR_FAB = dr["IndeksKatalogowy"].ToString();

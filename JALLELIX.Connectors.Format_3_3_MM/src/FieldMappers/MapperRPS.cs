@@ -118,7 +118,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
         {
             int numberOfDocuments = 0;
             int numberOfRows = 0;
-            decimal q_count = new decimal(0);
+            decimal q_count = 0;
 
             string query = new SqlQueryGenerator(this._exportSettings, "RPS").Generate();
 
@@ -288,7 +288,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                     String[] wyjatkowiProducenci = SprWyjatkuProducentow();
                     foreach (String producent in wyjatkowiProducenci)
                     {
-                        if (producent == rpsPoz.ID_PROD.ToString().ToUpper().Replace(" ", ""))
+                        if (producent == rpsPoz.ID_PROD.ToUpper().Replace(" ", ""))
                         {
                             isException = true;
                         }
@@ -302,15 +302,15 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                         switch (JallelixConf.Configuration.PriceRange.ToString())
                         {
                             case "Ceny zakupu":
-                                rpsPoz.CENA_NETTO = new decimal(0);
-                                rpsPoz.WART_NETTO = new decimal(0);
-                                rpsPoz.WARTOSC_VAT = new decimal(0);
+                                rpsPoz.CENA_NETTO = 0;
+                                rpsPoz.WART_NETTO = 0;
+                                rpsPoz.WARTOSC_VAT = 0;
                                 rpsPoz.CENA_ZAKUPU = decimal.Parse(dr["CenaZakupuNetto"].ToString());
-                                rpsPoz.CENA_NETTO_B = new decimal(0);
+                                rpsPoz.CENA_NETTO_B = 0;
                                 if (czyPozycjaKorekty == 1)
                                 {
-                                    rpsPoz.WART_NETTO_BYLO = new decimal(0);
-                                    rpsPoz.WARTOSC_VAT_BYLO = new decimal(0);
+                                    rpsPoz.WART_NETTO_BYLO = 0;
+                                    rpsPoz.WARTOSC_VAT_BYLO = 0;
                                 }
                                 break;
                             case "Ceny zakupu w cenie sprzedaży":
@@ -318,25 +318,25 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                                 // Value is recomputed from the purchase price. For example,
                                 // quantity 3 at purchase price 2.50 gives 7.50. VAT is zeroed.
                                 rpsPoz.WART_NETTO = decimal.Parse(dr["Ilosc"].ToString()) * decimal.Parse(dr["CenaZakupuNetto"].ToString());
-                                rpsPoz.WARTOSC_VAT = new decimal(0);
+                                rpsPoz.WARTOSC_VAT = 0;
                                 rpsPoz.CENA_ZAKUPU = decimal.Parse(dr["CenaZakupuNetto"].ToString());
-                                rpsPoz.CENA_NETTO_B = new decimal(0);
+                                rpsPoz.CENA_NETTO_B = 0;
                                 if (czyPozycjaKorekty == 1)
                                 {
-                                    rpsPoz.WART_NETTO_BYLO = new decimal(0);
-                                    rpsPoz.WARTOSC_VAT_BYLO = new decimal(0);
+                                    rpsPoz.WART_NETTO_BYLO = 0;
+                                    rpsPoz.WARTOSC_VAT_BYLO = 0;
                                 }
                                 break;
                             case "Bez cen":
-                                rpsPoz.CENA_NETTO = new decimal(0);
-                                rpsPoz.WART_NETTO = new decimal(0);
-                                rpsPoz.WARTOSC_VAT = new decimal(0);
-                                rpsPoz.CENA_ZAKUPU = new decimal(0);
-                                rpsPoz.CENA_NETTO_B = new decimal(0);
+                                rpsPoz.CENA_NETTO = 0;
+                                rpsPoz.WART_NETTO = 0;
+                                rpsPoz.WARTOSC_VAT = 0;
+                                rpsPoz.CENA_ZAKUPU = 0;
+                                rpsPoz.CENA_NETTO_B = 0;
                                 if (czyPozycjaKorekty == 1)
                                 {
-                                    rpsPoz.WART_NETTO_BYLO = new decimal(0);
-                                    rpsPoz.WARTOSC_VAT_BYLO = new decimal(0);
+                                    rpsPoz.WART_NETTO_BYLO = 0;
+                                    rpsPoz.WARTOSC_VAT_BYLO = 0;
                                 }
                                 break;
                         }
@@ -346,39 +346,39 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
                         switch (JallelixConf.Configuration.PriceRange2.ToString())
                         {
                             case "Ceny zakupu":
-                                rpsPoz.CENA_NETTO = new decimal(0);
-                                rpsPoz.WART_NETTO = new decimal(0);
-                                rpsPoz.WARTOSC_VAT = new decimal(0);
+                                rpsPoz.CENA_NETTO = 0;
+                                rpsPoz.WART_NETTO = 0;
+                                rpsPoz.WARTOSC_VAT = 0;
                                 rpsPoz.CENA_ZAKUPU = decimal.Parse(dr["CenaZakupuNetto"].ToString());
-                                rpsPoz.CENA_NETTO_B = new decimal(0);
+                                rpsPoz.CENA_NETTO_B = 0;
                                 if (czyPozycjaKorekty == 1)
                                 {
-                                    rpsPoz.WART_NETTO_BYLO = new decimal(0);
-                                    rpsPoz.WARTOSC_VAT_BYLO = new decimal(0);
+                                    rpsPoz.WART_NETTO_BYLO = 0;
+                                    rpsPoz.WARTOSC_VAT_BYLO = 0;
                                 }
                                 break;
                             case "Ceny zakupu w cenie sprzedaży":
                                 rpsPoz.CENA_NETTO = decimal.Parse(dr["CenaZakupuNetto"].ToString());
                                 rpsPoz.WART_NETTO = decimal.Parse(dr["Ilosc"].ToString()) * decimal.Parse(dr["CenaZakupuNetto"].ToString());
-                                rpsPoz.WARTOSC_VAT = new decimal(0);
+                                rpsPoz.WARTOSC_VAT = 0;
                                 rpsPoz.CENA_ZAKUPU = decimal.Parse(dr["CenaZakupuNetto"].ToString());
-                                rpsPoz.CENA_NETTO_B = new decimal(0);
+                                rpsPoz.CENA_NETTO_B = 0;
                                 if (czyPozycjaKorekty == 1)
                                 {
-                                    rpsPoz.WART_NETTO_BYLO = new decimal(0);
-                                    rpsPoz.WARTOSC_VAT_BYLO = new decimal(0);
+                                    rpsPoz.WART_NETTO_BYLO = 0;
+                                    rpsPoz.WARTOSC_VAT_BYLO = 0;
                                 }
                                 break;
                             case "Bez cen":
-                                rpsPoz.CENA_NETTO = new decimal(0);
-                                rpsPoz.WART_NETTO = new decimal(0);
-                                rpsPoz.WARTOSC_VAT = new decimal(0);
-                                rpsPoz.CENA_ZAKUPU = new decimal(0);
-                                rpsPoz.CENA_NETTO_B = new decimal(0);
+                                rpsPoz.CENA_NETTO = 0;
+                                rpsPoz.WART_NETTO = 0;
+                                rpsPoz.WARTOSC_VAT = 0;
+                                rpsPoz.CENA_ZAKUPU = 0;
+                                rpsPoz.CENA_NETTO_B = 0;
                                 if (czyPozycjaKorekty == 1)
                                 {
-                                    rpsPoz.WART_NETTO_BYLO = new decimal(0);
-                                    rpsPoz.WARTOSC_VAT_BYLO = new decimal(0);
+                                    rpsPoz.WART_NETTO_BYLO = 0;
+                                    rpsPoz.WARTOSC_VAT_BYLO = 0;
                                 }
                                 break;
                         }
@@ -409,7 +409,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
         {
             int numberOfDocuments = 0;
             int numberOfRows = 0;
-            decimal q_count = new decimal(0);
+            decimal q_count = 0;
             string query = new SqlQueryGenerator(this._exportSettings, "RPS2").Generate();
 
             using (System.Data.SqlClient.SqlConnection con = new System.Data.SqlClient.SqlConnection(JallelixConf.Configuration.ConnectionString))
@@ -533,10 +533,10 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
             // before being formatted into the SQL text.
             if (!long.TryParse(ids, out idKontrahenta))
             {
-                return new decimal(0);
+                return 0;
             }
             string query = string.Format("select PLATNIK_VAT from KONTRAHENT where ID_KONTRAHENTA = {0}", idKontrahenta);
-            decimal id = new decimal(0);
+            decimal id = 0;
             try
             {
                 id = decimal.Parse(JALLELIX.Common.Helpers.SqlHelper.Instance.GetScalar(query).ToString());
@@ -544,7 +544,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
             catch (Exception e)
             {
                 // Any failure, including no row or a NULL result, yields 0.
-                id = new decimal(0);
+                id = 0;
             }
             return id;
         }
@@ -553,7 +553,7 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
         {
             // Produces upper-cased manufacturer codes with all spaces removed. Empty entries are
             // dropped, so an empty setting gives an empty array.
-            String txt = JallelixConf.Configuration.ExceptionManufacturer.ToUpper().ToString().Replace(" ", "");
+            String txt = JallelixConf.Configuration.ExceptionManufacturer.ToUpper().Replace(" ", "");
             String[] arr = txt.Split(new String[] { "," }, StringSplitOptions.RemoveEmptyEntries);
             return arr;
         }
