@@ -199,20 +199,20 @@ namespace JALLELIX.Connectors.Format_3_4_VELVENIX.FieldMappers
                         }
                     }
 
-                    bool exeptionFlag = false;
+                    bool isException = false;
                     // The manufacturer is compared in the form of the upper-cased, space-free list.
-                    foreach (string exemanu in SprWyjatkuProducentow())
+                    foreach (string producent in SprWyjatkuProducentow())
                     {
-                        if (exemanu == rpsPoz.ID_PROD.ToString().ToUpper().Replace(" ", ""))
+                        if (producent == rpsPoz.ID_PROD.ToString().ToUpper().Replace(" ", ""))
                         {
-                            exeptionFlag = true;
+                            isException = true;
                         }
                     }
 
                     // Non-exception manufacturers follow PriceRange, exceptions follow
                     // PriceRange2; any other setting value leaves the prices read from the
                     // database untouched.
-                    if (!exeptionFlag)
+                    if (!isException)
                     {
                         switch (Configuration.PriceRange.ToString())
                         {
