@@ -203,7 +203,7 @@ namespace JALLELIX.Connectors.Format_3_4_VELVENIX.FieldMappers
                     // The manufacturer is compared in the form of the upper-cased, space-free list.
                     foreach (string producent in SprWyjatkuProducentow())
                     {
-                        if (producent == rpsPoz.ID_PROD.ToString().ToUpper().Replace(" ", ""))
+                        if (producent == rpsPoz.ID_PROD.ToUpper().Replace(" ", ""))
                         {
                             isException = true;
                         }

@@ -19,9 +19,9 @@ namespace JALLELIX.Connectors.Format_3_4_VELVENIX.FieldMappers
 
             ZamowienieTypeMobile zamowienieMobile = new ZamowienieTypeMobile();
 
-            zamowienieMobile.NaglowekMobile.WarId = (long)1;
+            zamowienieMobile.NaglowekMobile.WarId = 1;
             zamowienieMobile.NaglowekMobile.DateMod = zamItem.Header.DATA_ZAM;
-            zamowienieMobile.NaglowekMobile.DelInd = (int)0;
+            zamowienieMobile.NaglowekMobile.DelInd = 0;
             zamowienieMobile.NaglowekMobile.DocumentId = "112233";
             zamowienieMobile.NaglowekMobile.Number = zamItem.Header.NR_ZAM;
             zamowienieMobile.NaglowekMobile.IssueDate = zamItem.Header.DATA_ZAM;
@@ -30,19 +30,17 @@ namespace JALLELIX.Connectors.Format_3_4_VELVENIX.FieldMappers
             zamowienieMobile.NaglowekMobile.Remarks = zamItem.Header.UWAGI;
             // The employee id is parsed and then written back as invariant text, so the stored
             // UserId is always numeric.
-            long userIdInt = EmployeeIdHelper.ParseEmployeeId(zamItem.Header.ID_PRAC);
-            string userId = userIdInt.ToString(CultureInfo.InvariantCulture);
-            zamowienieMobile.NaglowekMobile.UserId = userId;
+            zamowienieMobile.NaglowekMobile.UserId = EmployeeIdHelper.ParseEmployeeId(zamItem.Header.ID_PRAC).ToString(CultureInfo.InvariantCulture);
             zamowienieMobile.NaglowekMobile.CustomerId = long.Parse(zamItem.Header.ID_KLT, CultureInfo.InvariantCulture);
 
             foreach (var zamItemPoz in zamItem.Items)
             {
                 var pozycja = new PozycjaTypeMobile();
 
-                pozycja.WarId = (long)1;
+                pozycja.WarId = 1;
                 // Each line takes the header's date and number, so all lines share them.
                 pozycja.DateMod = zamItem.Header.DATA_ZAM;
-                pozycja.DelInd = (int)0;
+                pozycja.DelInd = 0;
                 pozycja.DocumentId = "112233";
                 pozycja.Number = zamItem.Header.NR_ZAM;
                 pozycja.ProductUniqueId = zamItemPoz.ID_ASO;
