@@ -61,17 +61,17 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                 SqlDataReader rd = mqMasterQuery.ExecuteReader();
                 JALLELIX.Common.Helpers.JallelixLogger.Trace("SAL - has rows: " + rd.HasRows.ToString());
 
-                string salClientOrder = string.Empty;
-                string salClientNr = string.Empty;
+                string docId = string.Empty;
+                string prevDocId = string.Empty;
                 SAL sal = new SAL();
                 while (rd.Read())
                 {
                     //zmienne pomocnicze do optymalizacji
-                    salClientOrder = rd["IdDokumentuHandlowego"].ToString();
+                    docId = rd["IdDokumentuHandlowego"].ToString();
 
                     // Like SMK, a new document starts only when the document id changes, so a
                     // document's rows must come one after another.
-                    if (salClientOrder != salClientNr)
+                    if (docId != prevDocId)
                     {
 
                         sal = new SAL
@@ -110,12 +110,12 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                                 sal.Header.CUSTOMER_ID  = rd["IdKontrahenta"].ToString();                                      
                                 break;
                         }
-                        string ids      = sal.Header.CUSTOMER_ID.ToString();
-                        decimal idRezult;   
-                        idRezult        = IdPlatnika(ids);
+                        string ids      = sal.Header.CUSTOMER_ID;
+                        decimal platnikVat;   
+                        platnikVat      = PlatnikVat(ids);
                         // A customer who is not a VAT payer, or whose id is not numeric or cannot
                         // be looked up, is mapped to the retail placeholder "1".
-                        if (idRezult == 0) 
+                        if (platnikVat == 0) 
                         {
                             sal.Header.CUSTOMER_ID = "1"; 
                         }
@@ -143,11 +143,11 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                         sal.Sum.TO_DATE             = _exportSettings.DateTo;                                 
                         resultList.Add(sal);
                     }                   
-                    salClientNr     = salClientOrder;
+                    prevDocId       = docId;
                    
                     // The value 1 marks a correction line; int.Parse throws if the column is
                     // empty.
-                    int stan        = int.Parse(rd["CzyPozycjaKorekty"].ToString());                               
+                    int czyKorekta  = int.Parse(rd["CzyPozycjaKorekty"].ToString());                               
                     //pola pomocnicze
                     SAL_POZ sal_poz = new SAL_POZ
                     {
@@ -161,10 +161,10 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                         VAT_VALUE       = Decimal.Parse(rd["WartoscVATPozycji"].ToString()),
                         PURCHASE_PRICE  = Decimal.Parse(rd["CenaZakupuNetto"].ToString())                     
                     };
-                    string PS           = rd["SygnaturaDokumentu"].ToString();
+                    string sygnatura    = rd["SygnaturaDokumentu"].ToString();
                     // Correction lines point back to the original item id and carry the "was"
                     // values; on other lines the *_WAS fields keep their defaults.
-                    if (stan == 1 && (PS == "FVk" || PS == "PRk"))
+                    if (czyKorekta == 1 && (sygnatura == "FVk" || sygnatura == "PRk"))
                     {
                         sal_poz.ITEM            = int.Parse(rd["IdPozycjiOryginalnej"].ToString());            
                         sal_poz.QUANTITY_WAS    = decimal.Parse(rd["IloscBylo"].ToString());
@@ -178,7 +178,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                     {
                         // PRODUCER_ID is compared in the form of the exception list: upper case,
                         // without spaces.
-                        if (p == sal_poz.PRODUCER_ID.ToString().ToUpper().Replace(" ", ""))
+                        if (p == sal_poz.PRODUCER_ID.ToUpper().Replace(" ", ""))
                         {
                             rezWyjatek = true;
                         }                      
@@ -196,7 +196,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                                sal_poz.VAT_VALUE    = 0;
                                sal_poz.PURCHASE_PRICE = decimal.Parse(rd["CenaZakupuNetto"].ToString());
                                sal_poz.NET_VALUE_WAS = 0;
-                               if (stan == 1)
+                               if (czyKorekta == 1)
                                {                                
                                    sal_poz.NET_VALUE_WAS     = 0;
                                    sal_poz.VAT_VALUE_WAS     = 0;
@@ -210,7 +210,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                                sal_poz.VAT_VALUE    = 0;
                                sal_poz.PURCHASE_PRICE = decimal.Parse(rd["CenaZakupuNetto"].ToString());                            
                                sal_poz.NET_VALUE_WAS = 0;
-                               if (stan == 1)
+                               if (czyKorekta == 1)
                                {                                
                                    sal_poz.NET_VALUE_WAS     = 0;
                                    sal_poz.VAT_VALUE_WAS     = 0;
@@ -222,7 +222,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                                sal_poz.VAT_VALUE     = 0;
                                sal_poz.PURCHASE_PRICE = 0;
                                sal_poz.NET_VALUE_WAS = 0;
-                               if (stan == 1)
+                               if (czyKorekta == 1)
                                {                                
                                    sal_poz.NET_VALUE_WAS     = 0;
                                    sal_poz.VAT_VALUE_WAS     = 0;
@@ -240,7 +240,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                                 sal_poz.VAT_VALUE = 0;
                                 sal_poz.PURCHASE_PRICE = decimal.Parse(rd["CenaZakupuNetto"].ToString());
                                 sal_poz.NET_VALUE_WAS = 0;
-                                if (stan == 1)
+                                if (czyKorekta == 1)
                                 {
                                     sal_poz.NET_VALUE_WAS = 0;
                                     sal_poz.VAT_VALUE_WAS = 0;
@@ -252,7 +252,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                                 sal_poz.VAT_VALUE = 0;
                                 sal_poz.PURCHASE_PRICE = decimal.Parse(rd["CenaZakupuNetto"].ToString());
                                 sal_poz.NET_VALUE_WAS = 0;
-                                if (stan == 1)
+                                if (czyKorekta == 1)
                                 {
                                     sal_poz.NET_VALUE_WAS = 0;
                                     sal_poz.VAT_VALUE_WAS = 0;
@@ -264,7 +264,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                                 sal_poz.VAT_VALUE = 0;
                                 sal_poz.PURCHASE_PRICE = 0;
                                 sal_poz.NET_VALUE_WAS = 0;
-                                if (stan == 1)
+                                if (czyKorekta == 1)
                                 {
                                     sal_poz.NET_VALUE_WAS = 0;
                                     sal_poz.VAT_VALUE_WAS = 0;
@@ -301,7 +301,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
         /// </summary>
         /// <param name="ids"></param>
         /// <returns>decimal id_platnika{0,1}</returns>
-        private decimal IdPlatnika(string ids)
+        private decimal PlatnikVat(string ids)
         {   
             long idNumber;
             // The id is parsed as a long before it is put into the query text, so only a number
@@ -326,11 +326,11 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
         /// <returns>tablica string </returns>
         public string[] SprWyjatkuProducentow()
         {
-            string prod = JALLELIX.Common.JallelixConf.Configuration.ExceptionManufacturer.ToUpper().ToString().Replace(" ", "");                // usuniecie spacji z wartości
-            string[] temp1;             
-            string[] temp2          = new string[] { "," };                                                                           //rozdzielenie po przecinku, usuniecie pustych wartosci ktore mogly powstac
-            temp1                   = prod.Split(temp2, StringSplitOptions.RemoveEmptyEntries);
-            return temp1;
+            string prod = JALLELIX.Common.JallelixConf.Configuration.ExceptionManufacturer.ToUpper().Replace(" ", "");                // usuniecie spacji z wartości
+            string[] producenci;             
+            string[] separatory     = new string[] { "," };                                                                           //rozdzielenie po przecinku, usuniecie pustych wartosci ktore mogly powstac
+            producenci              = prod.Split(separatory, StringSplitOptions.RemoveEmptyEntries);
+            return producenci;
         }
     }
 }
