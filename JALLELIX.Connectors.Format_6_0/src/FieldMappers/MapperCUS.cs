@@ -76,7 +76,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                     }
                     // SAL documents without a known customer are given CUSTOMER_ID "1", and this
                     // entry is what that id refers to.
-                    CUS wrongCUS = new CUS
+                    CUS retailCUS = new CUS
                     {
                         BRANCH_ID           = (JALLELIX.Common.JallelixConf.Configuration.StoreSymbolAlternative == null || JALLELIX.Common.JallelixConf.Configuration.StoreSymbolAlternative == string.Empty) 
                                                                                                                          ? JALLELIX.Common.JallelixConf.Configuration.StoreSymbol 
@@ -102,7 +102,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                     };
                     // It is added after the loop, so it is always the last entry and is there even
                     // when the query returns no rows.
-                    resultList.Add(wrongCUS);
+                    resultList.Add(retailCUS);
                     rd.Close();
                     JALLELIX.Common.Helpers.JallelixLogger.Trace("CUS - rows number: " + resultList.Count.ToString());
                     if (!exportedData.ContainsKey("CUS")) exportedData.Add("CUS", resultList);
