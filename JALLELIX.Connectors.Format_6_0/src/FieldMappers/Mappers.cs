@@ -154,7 +154,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
     {
         public JALLELIX.Common.Types.Orders.ZamowienieType MapOrderFields(List<object> orderData)
         {
-            JALLELIX.Connectors.Format_6_0.FileStruct.ORD orders = JallelixDeserializer<FileStruct.ORD>.ConvertDataToDocument<FileStruct.ORD_NAG, FileStruct.ORD_POZ>(orderData);
+            JALLELIX.Connectors.Format_6_0.FileStruct.ORD order = JallelixDeserializer<FileStruct.ORD>.ConvertDataToDocument<FileStruct.ORD_NAG, FileStruct.ORD_POZ>(orderData);
 
             JALLELIX.Common.Types.Orders.ZamowienieType zam = new JALLELIX.Common.Types.Orders.ZamowienieType();
 
@@ -162,25 +162,25 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
 
             // CUSTOMER_ID must be numeric; long.Parse throws on null or text and no order is
             // produced.
-            zam.Naglowek.IdKontrahenta = long.Parse(orders.Header.CUSTOMER_ID);
+            zam.Naglowek.IdKontrahenta = long.Parse(order.Header.CUSTOMER_ID);
             zam.Naglowek.ObliczanieOd = ObliczanieType.OdNetto;
             zam.Naglowek.TypZamowienia = JALLELIX.Common.Types.Orders.TypZamowieniaType.OdOdbiorcy;
-            zam.Naglowek.Data = orders.Header.ORDER_DATE;
-            zam.Naglowek.DataRealizacji = orders.Header.DELIVERY_DATE;
-            zam.Naglowek.Numer = orders.Header.PURCHASE_ORDER;
+            zam.Naglowek.Data = order.Header.ORDER_DATE;
+            zam.Naglowek.DataRealizacji = order.Header.DELIVERY_DATE;
+            zam.Naglowek.Numer = order.Header.PURCHASE_ORDER;
             // The purchase-order number fills both the document number and the customer number.
-            zam.Naglowek.NumerKlienta = orders.Header.PURCHASE_ORDER;
+            zam.Naglowek.NumerKlienta = order.Header.PURCHASE_ORDER;
             // With both name parts null this gives a single space.
-            zam.Naglowek.InformacjeDodatkowe = orders.Header.FIRST_NAME_EMP + " " + orders.Header.LAST_NAME_EMP;
+            zam.Naglowek.InformacjeDodatkowe = order.Header.FIRST_NAME_EMP + " " + order.Header.LAST_NAME_EMP;
             // A missing employee id is treated as "0", so it parses to employee 0.
-            if (orders.Header.EMPLOYEE_ID == null)
-                orders.Header.EMPLOYEE_ID = "0";
+            if (order.Header.EMPLOYEE_ID == null)
+                order.Header.EMPLOYEE_ID = "0";
             try
             {
                 // A non-numeric employee id is caught and logged, and the order goes on, with
                 // IdPracownika left at its default. Only FormatException is caught: a value too
                 // large for int throws OverflowException and ends the mapping.
-                zam.Naglowek.IdPracownika = System.Int32.Parse(orders.Header.EMPLOYEE_ID);
+                zam.Naglowek.IdPracownika = System.Int32.Parse(order.Header.EMPLOYEE_ID);
             }
             catch (FormatException)
             {
@@ -188,11 +188,11 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                 JallelixLogger.Info(message);
             }
 
-            zam.Naglowek.Uwagi = orders.Header.COMMENTS;
+            zam.Naglowek.Uwagi = order.Header.COMMENTS;
 
             #endregion
 
-            foreach (FileStruct.ORD_POZ orderPoz in orders.Items)
+            foreach (FileStruct.ORD_POZ orderPoz in order.Items)
             {
                 JALLELIX.Common.Types.Orders.PozycjaType poz = new JALLELIX.Common.Types.Orders.PozycjaType();
                 // PRODUCT_ID must be numeric; one bad item aborts the whole order.
@@ -345,17 +345,17 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
             // (0,5,9,5,9,5,9)".
             foreach (var item in _exportedData["SAL"])
             {
-                string name = string.Empty;
+                string customerIdText = string.Empty;
 
-                name = (item as FileStruct.SAL).Header.CUSTOMER_ID;
+                customerIdText = (item as FileStruct.SAL).Header.CUSTOMER_ID;
                 long customerId;
                 // Only numeric customer ids are added. This also keeps the raw id text out of the
                 // SQL.
-                if (!long.TryParse(name, out customerId))
+                if (!long.TryParse(customerIdText, out customerId))
                     continue;
                 idst += "," + customerId.ToString();
                 // The payer lookup is one extra database query per sale row.
-                idst += "," + this.IdPlatnika(name).ToString();
+                idst += "," + this.IdPlatnika(customerIdText).ToString();
             }
 
             string queryFormatted = string.Format(queryCustomers, string.Format(where, idst));
@@ -373,19 +373,19 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
             // The id is appended after a 0 inside the IN list, so "12" gives "in (012)", which
             // still matches 12 as a number. The scalar is the first column of the first row.
             string q = string.Format("select ID_PLATNIKA,',' from KONTRAHENT where ID_KONTRAHENTA in (0{0})", idst);
-            decimal woj;
-            woj = 0;
+            decimal platnikId;
+            platnikId = 0;
             try
             {
                 // No customer, a null payer or any error gives payer 0. Id 0 is already in the
                 // list, so it adds no new customer.
-                woj = decimal.Parse(SqlHelper.Instance.GetScalar(q).ToString());
+                platnikId = decimal.Parse(SqlHelper.Instance.GetScalar(q).ToString());
             }
             catch (Exception)
             {
-                woj = 0;
+                platnikId = 0;
             }
-            return woj;
+            return platnikId;
         }
 
         /// <summary>
