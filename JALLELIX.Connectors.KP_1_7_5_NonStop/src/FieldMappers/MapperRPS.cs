@@ -101,14 +101,14 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
         private void MapDokH()
         {
 
-            int nl = 0;
-            int npo = 0;
-            int npok = 0;
-            decimal sumisz = 0;
-            decimal sumdh = 0;
-            decimal sumpoz = 0;
-            decimal sumpozk = 0;
-            decimal sumpozko = 0;
+            int ilDok = 0;
+            int ilPoz = 0;
+            int ilPozKon = 0;
+            decimal ilSzt = 0;
+            decimal wartDok = 0;
+            decimal wartPoz = 0;
+            decimal wartPozKor = 0;
+            decimal wartPozMinusKor = 0;
             
 
 
@@ -122,8 +122,8 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
 
                 connection.Open();
                 SqlDataReader reader = command.ExecuteReader();
-                string idwho = string.Empty;
-                string idwh = string.Empty;
+                string docId = string.Empty;
+                string prevDocId = string.Empty;
                 int isw = 0;
                 int ip = 0;
 
@@ -131,10 +131,10 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                 RPS _RPS = new RPS();
                 while (reader.Read())
                 {
-                    idwho = reader["IdDokumentuHandlowego"].ToString();
+                    docId = reader["IdDokumentuHandlowego"].ToString();
                     // The first row of each document creates its header. Every row, including that
                     // first one, also becomes an item.
-                    if (idwho != idwh)
+                    if (docId != prevDocId)
                     {
 
                         _RPS = new RPS();
@@ -169,10 +169,10 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                                 break;
                         }
 
-                        string ids = _RPS.Header.ID_KLT.ToString();
+                        string ids = _RPS.Header.ID_KLT;
                         // If the customer's PLATNIK_VAT is zero, or cannot be read or parsed, the
                         // customer is replaced by "1".
-                        if (IdPlatnika(ids) == 0) _RPS.Header.ID_KLT = "1";
+                        if (PlatnikVat(ids) == 0) _RPS.Header.ID_KLT = "1";
 
                         _RPS.Header.ID_MAG = Configuration.StoreSymbol;
                         _RPS.Header.NR_DOKUMENTU = reader["NumerDokumentu"].ToString();
@@ -199,16 +199,16 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                         else _RPS.Header.DATA_DOK_KR = Convert.ToDateTime("1900-01-01 00:00:00.000");
 
 
-                        nl++;
+                        ilDok++;
 
                         _dataRPS.Add(_RPS);
                     }
-                    idwh = idwho;
+                    prevDocId = docId;
 
                  
                     // Throws if CzyPozycjaKorekty is empty or not an integer. That aborts the
                     // whole export.
-                    int isko = int.Parse(reader["CzyPozycjaKorekty"].ToString());
+                    int czyKorekta = int.Parse(reader["CzyPozycjaKorekty"].ToString());
 
                     /* ITEMS */
                     bool pch = false;
@@ -228,10 +228,10 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                     _RPS_POZ.CENA_ZAKUPU = decimal.Parse(reader["CenaZakupuNetto"].ToString());
                     _RPS_POZ.CENA_NETTO_B = decimal.Parse(reader["CenaNettoBezRabatu"].ToString());
 
-                    string sd = reader["SygnaturaDokumentu"].ToString();
+                    string sygnatura = reader["SygnaturaDokumentu"].ToString();
                     // Correction items carry the original item's number and the "before" values.
                     // For other items the *_BYLO fields keep their defaults.
-                    if (isko == 1 && (sd == "FVk" || sd == "PRk"))
+                    if (czyKorekta == 1 && (sygnatura == "FVk" || sygnatura == "PRk"))
                     {
                         _RPS_POZ.LP_ASO = int.Parse(reader["IdPozycjiOryginalnej"].ToString());
                         _RPS_POZ.ILOSC_BYLO = decimal.Parse(reader["IloscBylo"].ToString());
@@ -241,7 +241,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
 
                     // The exception manufacturer uses PriceRange2 and every other manufacturer
                     // uses PriceRange. Both names are compared upper-cased.
-                    if (Configuration.ExceptionManufacturer.ToUpper().ToString() == idProd.ToUpper())
+                    if (Configuration.ExceptionManufacturer.ToUpper() == idProd.ToUpper())
                     {
 
                     switch (Configuration.PriceRange2.ToString())
@@ -253,7 +253,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                                 _RPS_POZ.CENA_ZAKUPU = decimal.Parse(reader["CenaZakupuNetto"].ToString());
                                 _RPS_POZ.CENA_NETTO_B = 0;
 
-                                if (isko == 1)
+                                if (czyKorekta == 1)
                                 {
                                     _RPS_POZ.WART_NETTO_BYLO = 0;
                                     _RPS_POZ.WARTOSC_VAT_BYLO = 0;
@@ -269,7 +269,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                                 _RPS_POZ.CENA_NETTO_B = 0;
 
 
-                                if (isko == 1)
+                                if (czyKorekta == 1)
                                 {
                                     _RPS_POZ.WART_NETTO_BYLO = 0;
                                     _RPS_POZ.WARTOSC_VAT_BYLO = 0;
@@ -282,7 +282,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                                 _RPS_POZ.CENA_ZAKUPU = 0;
                                 _RPS_POZ.CENA_NETTO_B = 0;
 
-                                if (isko == 1)
+                                if (czyKorekta == 1)
                                 {
                                     _RPS_POZ.WART_NETTO_BYLO = 0;
                                     _RPS_POZ.WARTOSC_VAT_BYLO = 0;
@@ -304,7 +304,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                                 _RPS_POZ.CENA_ZAKUPU = decimal.Parse(reader["CenaZakupuNetto"].ToString());
                                 _RPS_POZ.CENA_NETTO_B = 0;
 
-                                if (isko == 1)
+                                if (czyKorekta == 1)
                                 {
                                     _RPS_POZ.WART_NETTO_BYLO = 0;
                                     _RPS_POZ.WARTOSC_VAT_BYLO = 0;
@@ -318,7 +318,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                                 _RPS_POZ.CENA_NETTO_B = 0;
 
 
-                                if (isko == 1)
+                                if (czyKorekta == 1)
                                 {
                                     _RPS_POZ.WART_NETTO_BYLO = 0;
                                     _RPS_POZ.WARTOSC_VAT_BYLO = 0;
@@ -331,7 +331,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                                 _RPS_POZ.CENA_ZAKUPU = 0;
                                 _RPS_POZ.CENA_NETTO_B = 0;
 
-                                if (isko == 1)
+                                if (czyKorekta == 1)
                                 {
                                     _RPS_POZ.WART_NETTO_BYLO = 0;
                                     _RPS_POZ.WARTOSC_VAT_BYLO = 0;
@@ -342,19 +342,19 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                         }
                     }
 
-                    npo++;
+                    ilPoz++;
                     // For corrections this adds the change in quantity, e.g. 5 now minus 8 before
                     // gives -3. For other items it adds the plain quantity.
-                    sumisz = sumisz + (_RPS_POZ.ILOSC - _RPS_POZ.ILOSC_BYLO);
+                    ilSzt = ilSzt + (_RPS_POZ.ILOSC - _RPS_POZ.ILOSC_BYLO);
 
                     _RPS.Items.Add(_RPS_POZ);
 
                     ip++;
                 } reader.Close();
-                sumpozko = sumpozko + (sumpoz - sumpozk);
+                wartPozMinusKor = wartPozMinusKor + (wartPoz - wartPozKor);
 
-                string gtxt = string.Format("Suma RPS: {0}-il.dok., {1}-il.poz., {2}-il.poz.kon., {3}-il.szt., {4}-wart.dok., {5}-wart.poz., {6}-wart.poz.kor., {7}-wart.poz.-kor.", nl, npo, npok, sumisz, sumdh, sumpoz, sumpozk, sumpozko);
-                JallelixLogger.Info(gtxt);
+                string summary = string.Format("Suma RPS: {0}-il.dok., {1}-il.poz., {2}-il.poz.kon., {3}-il.szt., {4}-wart.dok., {5}-wart.poz., {6}-wart.poz.kor., {7}-wart.poz.-kor.", ilDok, ilPoz, ilPozKon, ilSzt, wartDok, wartPoz, wartPozKor, wartPozMinusKor);
+                JallelixLogger.Info(summary);
 
             }
         }
@@ -367,14 +367,14 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
         private void MapDokM()
         {
 
-            int nl = 0;
-            int npo = 0;
-            int npok = 0;
-            decimal sumisz = 0;
-            decimal sumdh = 0;
-            decimal sumpoz = 0;
-            decimal sumpozk = 0;
-            decimal sumpozko = 0;
+            int ilDok = 0;
+            int ilPoz = 0;
+            int ilPozKon = 0;
+            decimal ilSzt = 0;
+            decimal wartDok = 0;
+            decimal wartPoz = 0;
+            decimal wartPozKor = 0;
+            decimal wartPozMinusKor = 0;
 
             string queryString = new SqlQueryGenerator(_exportSettings, "RPS2").Generate();
 
@@ -385,8 +385,8 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
 
                 connection.Open();
                 SqlDataReader reader = command.ExecuteReader();
-                string idwmgo = string.Empty;
-                string idwmg = string.Empty;
+                string docId = string.Empty;
+                string prevDocId = string.Empty;
                 int isw = 0;
                 int ip = 0;
 
@@ -394,8 +394,8 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                 RPS _RPS = new RPS();
                 while (reader.Read())
                 {
-                    idwmgo = reader["IdDokumentuMagazynowego"].ToString();
-                    if (idwmg != idwmgo)
+                    docId = reader["IdDokumentuMagazynowego"].ToString();
+                    if (prevDocId != docId)
                     {
                         _RPS = new RPS();
                         _RPS.Header = new RPS_NAG();
@@ -437,11 +437,11 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
 
                         _RPS.Header.NR_DOK_KR = reader["NumerDokumentuKorygowanego"].ToString();
 
-                        nl++;
+                        ilDok++;
 
                         _dataRPS.Add(_RPS);
                     }
-                    idwmg = idwmgo;
+                    prevDocId = docId;
 
                     ip++;
 
@@ -463,19 +463,19 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                     bool pch = false;
                     if (Configuration.CanExportCompetitionProducts) pch = reader[this._competitionProductFieldIdent].ToString() != string.Empty;
 
-                    sumpoz = sumpoz + _RPS_POZ.WART_NETTO;
-                    npo++;
-                    sumisz = sumisz + _RPS_POZ.ILOSC;
+                    wartPoz = wartPoz + _RPS_POZ.WART_NETTO;
+                    ilPoz++;
+                    ilSzt = ilSzt + _RPS_POZ.ILOSC;
 
                     _RPS.Items.Add(_RPS_POZ);
 
 
 
                 } reader.Close();
-                sumpozko = sumpozko + (sumpoz - sumpozk);
+                wartPozMinusKor = wartPozMinusKor + (wartPoz - wartPozKor);
 
-                string gtxt = string.Format("Suma RPS: {0}-il.dok., {1}-il.poz., {2}-il.poz.kon., {3}-il.szt., {4}-wart.dok., {5}-wart.poz., {6}-wart.poz.kor., {7}-wart.poz.-kor.", nl, npo, npok, sumisz, sumdh, sumpoz, sumpozk, sumpozko);
-                JallelixLogger.Info(gtxt);
+                string summary = string.Format("Suma RPS: {0}-il.dok., {1}-il.poz., {2}-il.poz.kon., {3}-il.szt., {4}-wart.dok., {5}-wart.poz., {6}-wart.poz.kor., {7}-wart.poz.-kor.", ilDok, ilPoz, ilPozKon, ilSzt, wartDok, wartPoz, wartPozKor, wartPozMinusKor);
+                JallelixLogger.Info(summary);
            
             }
            
@@ -488,7 +488,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
         /// unparseable result all give 0. The id is parsed to a long before it is put into the SQL,
         /// so only digits reach the query.
         /// </summary>
-        private decimal IdPlatnika(string ids)
+        private decimal PlatnikVat(string ids)
         {
             long idKontrahenta;
             if (!long.TryParse(ids, out idKontrahenta)) return 0;
