@@ -26,11 +26,11 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
             // Order matters: payment forms go in first, then the manufacturer entries, then units,
             // and MapJallelixFields only ever adds to the end of the list.
             Map_ID_FOR_PLT();
-            SLO ID_MAG = new SLO { ID_MAG = Configuration.StoreSymbol, NAZWA_POLA = "ID_PROD", IDENTYFIKATOR = Configuration.DefaultManufacturer, NAZWA = Configuration.DefaultManufacturer };
-            _dataSLO.Add(ID_MAG);
+            SLO ID_PROD = new SLO { ID_MAG = Configuration.StoreSymbol, NAZWA_POLA = "ID_PROD", IDENTYFIKATOR = Configuration.DefaultManufacturer, NAZWA = Configuration.DefaultManufacturer };
+            _dataSLO.Add(ID_PROD);
 
-			ID_MAG = new SLO { ID_MAG = Configuration.StoreSymbol, NAZWA_POLA = "ID_PROD", IDENTYFIKATOR = "KPKON", NAZWA = "KPKON" };
-			_dataSLO.Add(ID_MAG);
+			ID_PROD = new SLO { ID_MAG = Configuration.StoreSymbol, NAZWA_POLA = "ID_PROD", IDENTYFIKATOR = "KPKON", NAZWA = "KPKON" };
+			_dataSLO.Add(ID_PROD);
 
 			Map_ID_JED();
 
