@@ -39,7 +39,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                     // An EAN is kept only if it is 8, 13 or 14 characters long. Otherwise fourteen
                     // zeros are sent. An empty short name falls back to the full name. An empty
                     // producer conversion factor becomes 1.
-                    ASO fObj = new ASO
+                    ASO aso = new ASO
                     {
                         ID_MAG = Configuration.StoreSymbol,
                         ID_ASO = reader["IdArtykulu"].ToString(),
@@ -56,9 +56,9 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                         STAN_PP = decimal.Parse(reader["Stan"].ToString()),
                         PRZELICZNIK = decimal.Parse((reader["PrzelicznikJednostkiProducenta"].ToString() == string.Empty) ? "1" : reader["PrzelicznikJednostkiProducenta"].ToString()),
                     };
-                    fObj.IdArtukulu = fObj.ID_ASO;
+                    aso.IdArtukulu = aso.ID_ASO;
 
-                    data.Add(fObj);
+                    data.Add(aso);
                 }
                 reader.Close();
                 JallelixLogger.Trace("ASO - rows number: " + data.Count.ToString());
