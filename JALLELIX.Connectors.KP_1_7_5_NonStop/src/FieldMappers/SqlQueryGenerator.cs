@@ -105,7 +105,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
         {
             // The leading 0 turns a run of ",id" pieces into a valid IN list. Ids 5 and 7 give "in
             // (0,5,7)". With no ids it gives "in (0)", which is still valid SQL.
-            var ASLfilter = "j.id_artykulu in (0{0}) and j.skrot<>'{1}'";
+            var asjFilter = "j.id_artykulu in (0{0}) and j.skrot<>'{1}'";
             string idarts = string.Empty;
             // If no ASO rows were exported, the list stays "(0)".
             if (_exportedData.ContainsKey("ASO"))
@@ -115,7 +115,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
             }
             // The inner Format builds the filter and the outer Format places it into the
             // template's {0}. Any other braces in the template would have to be doubled.
-            return string.Format(new XmlQueryReader(JallelixConf.Configuration.ConnectorVersion).GetSqlStmt("ASJ"), string.Format(ASLfilter, idarts, SqlText(JallelixConf.Configuration.JM_PROD_NAME)));
+            return string.Format(new XmlQueryReader(JallelixConf.Configuration.ConnectorVersion).GetSqlStmt("ASJ"), string.Format(asjFilter, idarts, SqlText(JallelixConf.Configuration.JM_PROD_NAME)));
         }
 
         private string GenerateKLT() {
