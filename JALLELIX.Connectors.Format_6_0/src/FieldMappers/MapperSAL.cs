@@ -61,17 +61,17 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                 SqlDataReader rd = mqMasterQuery.ExecuteReader();
                 JALLELIX.Common.Helpers.JallelixLogger.Trace("SAL - has rows: " + rd.HasRows.ToString());
 
-                string docId = string.Empty;
-                string prevDocId = string.Empty;
+                string idDokumentu = string.Empty;
+                string idDokumentuOld = string.Empty;
                 SAL sal = new SAL();
                 while (rd.Read())
                 {
                     //zmienne pomocnicze do optymalizacji
-                    docId = rd["IdDokumentuHandlowego"].ToString();
+                    idDokumentu = rd["IdDokumentuHandlowego"].ToString();
 
                     // Like SMK, a new document starts only when the document id changes, so a
                     // document's rows must come one after another.
-                    if (docId != prevDocId)
+                    if (idDokumentu != idDokumentuOld)
                     {
 
                         sal = new SAL
@@ -143,11 +143,11 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                         sal.Sum.TO_DATE             = _exportSettings.DateTo;                                 
                         resultList.Add(sal);
                     }                   
-                    prevDocId       = docId;
+                    idDokumentuOld  = idDokumentu;
                    
                     // The value 1 marks a correction line; int.Parse throws if the column is
                     // empty.
-                    int czyKorekta  = int.Parse(rd["CzyPozycjaKorekty"].ToString());                               
+                    int czyPozycjaKorekty = int.Parse(rd["CzyPozycjaKorekty"].ToString());                               
                     //pola pomocnicze
                     SAL_POZ sal_poz = new SAL_POZ
                     {
@@ -164,7 +164,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                     string sygnatura    = rd["SygnaturaDokumentu"].ToString();
                     // Correction lines point back to the original item id and carry the "was"
                     // values; on other lines the *_WAS fields keep their defaults.
-                    if (czyKorekta == 1 && (sygnatura == "FVk" || sygnatura == "PRk"))
+                    if (czyPozycjaKorekty == 1 && (sygnatura == "FVk" || sygnatura == "PRk"))
                     {
                         sal_poz.ITEM            = int.Parse(rd["IdPozycjiOryginalnej"].ToString());            
                         sal_poz.QUANTITY_WAS    = decimal.Parse(rd["IloscBylo"].ToString());
@@ -196,7 +196,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                                sal_poz.VAT_VALUE    = 0;
                                sal_poz.PURCHASE_PRICE = decimal.Parse(rd["CenaZakupuNetto"].ToString());
                                sal_poz.NET_VALUE_WAS = 0;
-                               if (czyKorekta == 1)
+                               if (czyPozycjaKorekty == 1)
                                {                                
                                    sal_poz.NET_VALUE_WAS     = 0;
                                    sal_poz.VAT_VALUE_WAS     = 0;
@@ -210,7 +210,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                                sal_poz.VAT_VALUE    = 0;
                                sal_poz.PURCHASE_PRICE = decimal.Parse(rd["CenaZakupuNetto"].ToString());                            
                                sal_poz.NET_VALUE_WAS = 0;
-                               if (czyKorekta == 1)
+                               if (czyPozycjaKorekty == 1)
                                {                                
                                    sal_poz.NET_VALUE_WAS     = 0;
                                    sal_poz.VAT_VALUE_WAS     = 0;
@@ -222,7 +222,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                                sal_poz.VAT_VALUE     = 0;
                                sal_poz.PURCHASE_PRICE = 0;
                                sal_poz.NET_VALUE_WAS = 0;
-                               if (czyKorekta == 1)
+                               if (czyPozycjaKorekty == 1)
                                {                                
                                    sal_poz.NET_VALUE_WAS     = 0;
                                    sal_poz.VAT_VALUE_WAS     = 0;
@@ -240,7 +240,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                                 sal_poz.VAT_VALUE = 0;
                                 sal_poz.PURCHASE_PRICE = decimal.Parse(rd["CenaZakupuNetto"].ToString());
                                 sal_poz.NET_VALUE_WAS = 0;
-                                if (czyKorekta == 1)
+                                if (czyPozycjaKorekty == 1)
                                 {
                                     sal_poz.NET_VALUE_WAS = 0;
                                     sal_poz.VAT_VALUE_WAS = 0;
@@ -252,7 +252,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                                 sal_poz.VAT_VALUE = 0;
                                 sal_poz.PURCHASE_PRICE = decimal.Parse(rd["CenaZakupuNetto"].ToString());
                                 sal_poz.NET_VALUE_WAS = 0;
-                                if (czyKorekta == 1)
+                                if (czyPozycjaKorekty == 1)
                                 {
                                     sal_poz.NET_VALUE_WAS = 0;
                                     sal_poz.VAT_VALUE_WAS = 0;
@@ -264,7 +264,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                                 sal_poz.VAT_VALUE = 0;
                                 sal_poz.PURCHASE_PRICE = 0;
                                 sal_poz.NET_VALUE_WAS = 0;
-                                if (czyKorekta == 1)
+                                if (czyPozycjaKorekty == 1)
                                 {
                                     sal_poz.NET_VALUE_WAS = 0;
                                     sal_poz.VAT_VALUE_WAS = 0;
@@ -328,8 +328,8 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
         {
             string prod = JALLELIX.Common.JallelixConf.Configuration.ExceptionManufacturer.ToUpper().Replace(" ", "");                // usuniecie spacji z wartości
             string[] producenci;             
-            string[] separatory     = new string[] { "," };                                                                           //rozdzielenie po przecinku, usuniecie pustych wartosci ktore mogly powstac
-            producenci              = prod.Split(separatory, StringSplitOptions.RemoveEmptyEntries);
+            string[] separator      = new string[] { "," };                                                                           //rozdzielenie po przecinku, usuniecie pustych wartosci ktore mogly powstac
+            producenci              = prod.Split(separator, StringSplitOptions.RemoveEmptyEntries);
             return producenci;
         }
     }

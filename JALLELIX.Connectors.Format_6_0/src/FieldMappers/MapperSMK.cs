@@ -69,18 +69,18 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
 
                 // Both start empty, so the first row always opens a new document unless its id is
                 // an empty string.
-                string docId = string.Empty;
-                string prevDocId = string.Empty;
+                string idDokumentu = string.Empty;
+                string idDokumentuOld = string.Empty;
                 SMK smk = new SMK();
                 while (rd.Read())
                 {
                     //zmienne pomocnicze do optymalizacji
-                    docId = rd["IdDokumentuHandlowego"].ToString();
+                    idDokumentu = rd["IdDokumentuHandlowego"].ToString();
 
                     // A new document starts only when the id differs from the previous row's, so
                     // rows of one document must come in a row, next to each other; if the same id
                     // shows up again later, it opens a second document.
-                    if (docId != prevDocId)
+                    if (idDokumentu != idDokumentuOld)
                     {
                         smk = new SMK
                         {
@@ -91,7 +91,7 @@ namespace JALLELIX.Connectors.Format_6_0.FieldMappers
                         resultList.Add(smk);
                     }
                     // Remember this row's id so the next row can be compared against it.
-                    prevDocId = docId;
+                    idDokumentuOld = idDokumentu;
                     SMK_POZ smk_poz = new SMK_POZ(); // ustalanie pol dodatkowych: Instantce z klasy = klasa nazwa(zmiena jedynie dla odroznienia od smk)
                     ilPozSMK = ilPozSMK + 1;
                     smk.Items.Add(smk_poz); // wysyła nowa pozycje do .Items
