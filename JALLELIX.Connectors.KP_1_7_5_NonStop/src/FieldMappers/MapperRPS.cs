@@ -122,8 +122,8 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
 
                 connection.Open();
                 SqlDataReader reader = command.ExecuteReader();
-                string docId = string.Empty;
-                string prevDocId = string.Empty;
+                string idDokumentu = string.Empty;
+                string idDokumentuOld = string.Empty;
                 int isw = 0;
                 int ip = 0;
 
@@ -131,10 +131,10 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                 RPS _RPS = new RPS();
                 while (reader.Read())
                 {
-                    docId = reader["IdDokumentuHandlowego"].ToString();
+                    idDokumentu = reader["IdDokumentuHandlowego"].ToString();
                     // The first row of each document creates its header. Every row, including that
                     // first one, also becomes an item.
-                    if (docId != prevDocId)
+                    if (idDokumentu != idDokumentuOld)
                     {
 
                         _RPS = new RPS();
@@ -203,12 +203,12 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
 
                         _dataRPS.Add(_RPS);
                     }
-                    prevDocId = docId;
+                    idDokumentuOld = idDokumentu;
 
                  
                     // Throws if CzyPozycjaKorekty is empty or not an integer. That aborts the
                     // whole export.
-                    int czyKorekta = int.Parse(reader["CzyPozycjaKorekty"].ToString());
+                    int czyPozycjaKorekty = int.Parse(reader["CzyPozycjaKorekty"].ToString());
 
                     /* ITEMS */
                     bool pch = false;
@@ -231,7 +231,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                     string sygnatura = reader["SygnaturaDokumentu"].ToString();
                     // Correction items carry the original item's number and the "before" values.
                     // For other items the *_BYLO fields keep their defaults.
-                    if (czyKorekta == 1 && (sygnatura == "FVk" || sygnatura == "PRk"))
+                    if (czyPozycjaKorekty == 1 && (sygnatura == "FVk" || sygnatura == "PRk"))
                     {
                         _RPS_POZ.LP_ASO = int.Parse(reader["IdPozycjiOryginalnej"].ToString());
                         _RPS_POZ.ILOSC_BYLO = decimal.Parse(reader["IloscBylo"].ToString());
@@ -253,7 +253,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                                 _RPS_POZ.CENA_ZAKUPU = decimal.Parse(reader["CenaZakupuNetto"].ToString());
                                 _RPS_POZ.CENA_NETTO_B = 0;
 
-                                if (czyKorekta == 1)
+                                if (czyPozycjaKorekty == 1)
                                 {
                                     _RPS_POZ.WART_NETTO_BYLO = 0;
                                     _RPS_POZ.WARTOSC_VAT_BYLO = 0;
@@ -269,7 +269,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                                 _RPS_POZ.CENA_NETTO_B = 0;
 
 
-                                if (czyKorekta == 1)
+                                if (czyPozycjaKorekty == 1)
                                 {
                                     _RPS_POZ.WART_NETTO_BYLO = 0;
                                     _RPS_POZ.WARTOSC_VAT_BYLO = 0;
@@ -282,7 +282,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                                 _RPS_POZ.CENA_ZAKUPU = 0;
                                 _RPS_POZ.CENA_NETTO_B = 0;
 
-                                if (czyKorekta == 1)
+                                if (czyPozycjaKorekty == 1)
                                 {
                                     _RPS_POZ.WART_NETTO_BYLO = 0;
                                     _RPS_POZ.WARTOSC_VAT_BYLO = 0;
@@ -304,7 +304,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                                 _RPS_POZ.CENA_ZAKUPU = decimal.Parse(reader["CenaZakupuNetto"].ToString());
                                 _RPS_POZ.CENA_NETTO_B = 0;
 
-                                if (czyKorekta == 1)
+                                if (czyPozycjaKorekty == 1)
                                 {
                                     _RPS_POZ.WART_NETTO_BYLO = 0;
                                     _RPS_POZ.WARTOSC_VAT_BYLO = 0;
@@ -318,7 +318,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                                 _RPS_POZ.CENA_NETTO_B = 0;
 
 
-                                if (czyKorekta == 1)
+                                if (czyPozycjaKorekty == 1)
                                 {
                                     _RPS_POZ.WART_NETTO_BYLO = 0;
                                     _RPS_POZ.WARTOSC_VAT_BYLO = 0;
@@ -331,7 +331,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                                 _RPS_POZ.CENA_ZAKUPU = 0;
                                 _RPS_POZ.CENA_NETTO_B = 0;
 
-                                if (czyKorekta == 1)
+                                if (czyPozycjaKorekty == 1)
                                 {
                                     _RPS_POZ.WART_NETTO_BYLO = 0;
                                     _RPS_POZ.WARTOSC_VAT_BYLO = 0;
@@ -385,8 +385,8 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
 
                 connection.Open();
                 SqlDataReader reader = command.ExecuteReader();
-                string docId = string.Empty;
-                string prevDocId = string.Empty;
+                string idDokumentu = string.Empty;
+                string idDokumentuOld = string.Empty;
                 int isw = 0;
                 int ip = 0;
 
@@ -394,8 +394,8 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
                 RPS _RPS = new RPS();
                 while (reader.Read())
                 {
-                    docId = reader["IdDokumentuMagazynowego"].ToString();
-                    if (prevDocId != docId)
+                    idDokumentu = reader["IdDokumentuMagazynowego"].ToString();
+                    if (idDokumentuOld != idDokumentu)
                     {
                         _RPS = new RPS();
                         _RPS.Header = new RPS_NAG();
@@ -441,7 +441,7 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
 
                         _dataRPS.Add(_RPS);
                     }
-                    prevDocId = docId;
+                    idDokumentuOld = idDokumentu;
 
                     ip++;
 
