@@ -142,7 +142,7 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
                         string id_klt = rps.Header.ID_KLT;
                         // A customer who is not a VAT payer, or whose flag cannot be read, is
                         // reported as the generic customer "1".
-                        if (IdPlatnika(id_klt) == 0)
+                        if (PlatnikVat(id_klt) == 0)
                             rps.Header.ID_KLT = "1";
 
                         rps.Header.ID_MAG = JallelixConf.Configuration.StoreSymbol;
@@ -386,7 +386,7 @@ namespace JALLELIX.Connectors.Format_3_1_0_SELLEBEX_DUET.FieldMappers
         /// Returns the PLATNIK_VAT flag of the customer. A non-numeric id or an unparsable result
         /// give 0, which the caller treats as not a VAT payer; a failed query throws.
         /// </summary>
-        private decimal IdPlatnika(string ids)
+        private decimal PlatnikVat(string ids)
         {
             long id_kontrahenta;
             if (!long.TryParse(ids, out id_kontrahenta))
