@@ -375,8 +375,8 @@ namespace JALLELIX.Connectors.Format_3_3_KP.FieldMappers
 
         public ExportSettingsType ExportSettings { set { _exportSettings = value; } }
 
-        // metoda wyszukująca idPlatnika
-        private decimal IdPlatnika(string ids)
+        // metoda odczytująca znacznik PLATNIK_VAT kontrahenta
+        private decimal PlatnikVat(string ids)
         {
             long idKontrahenta;
             if (!long.TryParse(ids, out idKontrahenta))
