@@ -522,11 +522,11 @@ namespace JALLELIX.Connectors.Format_3_3_MM.FieldMappers
         }
 
         /// <summary>
-        /// Identyfikator płatnika
+        /// Znacznik PLATNIK_VAT kontrahenta
         /// </summary>
         /// <param name="ids">Wejściowy identyfikator</param>
-        /// <returns>Identyfikator płatnika</returns>
-        private decimal IdPlatnika(string ids)
+        /// <returns>Znacznik PLATNIK_VAT kontrahenta</returns>
+        private decimal PlatnikVat(string ids)
         {
             long idKontrahenta;
             // An id that is not numeric returns 0 without querying. It is also checked as numeric
