@@ -80,7 +80,7 @@ namespace WF_EBIE
             // A requested mode that is out of range, or Prestige when that variant is not enabled,
             // is dropped to null so the wizard opens on the choice page instead of a mode the user
             // could not pick.
-            this.requestedMode = IsRequestedModeAvailable(requestedMode) ? requestedMode : (int?)null;
+            this.requestedMode = IsRequestedModeAvailable(requestedMode) ? requestedMode : null;
             installedConnectors = LoadInstalledConnectors();
             InitializeComponent();
             BuildUi();
@@ -1343,7 +1343,7 @@ namespace WF_EBIE
             IEnumerable<string> editValue = configuration.WarehouseScope == JALLELIX.Common.Types.WarehouseSelectionScope.All ||
                                             (!hasExplicitSelection && configuration.AllStoreExport)
                 ? available
-                : (IEnumerable<string>)selected;
+                : selected;
             // The separator must match SeparatorChar set on the control, or the values would not
             // split into items.
             cmbWarehouseSelection.SetEditValue(string.Join(";", editValue));
