@@ -1590,8 +1590,8 @@ namespace WF_EBIE
             }
 
             // Connector names are file names with the "JALLELIX.Connectors." prefix removed, e.g.
-            // JALLELIX.Connectors.Format_7_0.dll gives Format_7_0, sorted ordinally by default
-            // comparer.
+            // JALLELIX.Connectors.Format_7_0.dll gives Format_7_0, sorted by the default
+            // (culture-aware) string comparer.
             return Directory.GetFiles(folder, "JALLELIX.Connectors.*.dll")
                 .Select(Path.GetFileNameWithoutExtension)
                 .Where(name => name != null && name.StartsWith("JALLELIX.Connectors."))
