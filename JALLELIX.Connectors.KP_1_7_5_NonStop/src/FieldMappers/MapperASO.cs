@@ -78,14 +78,14 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
             if (!long.TryParse(idArtykulu, out idArt)) return 0;
 
             string q = string.Format("select top 1 1 from dbo.pozycja_dokumentu_magazynowego pdm with (nolock) left join dbo.widok_dokumenthandlowy dh with (nolock) on (pdm.Id_Dok_Handlowego = dh.IdDokumentu) where dh.DataWystawienia>getdate()-{0} and pdm.ID_ARTYKULU={1}", 180, idArt);
-            int ios = 0;
+            int ostatniaSprzedaz = 0;
             try
             {
-                ios = int.Parse(SqlHelper.Instance.GetScalar(q).ToString());
+                ostatniaSprzedaz = int.Parse(SqlHelper.Instance.GetScalar(q).ToString());
             }
-            catch (Exception) { ios = 0; }
+            catch (Exception) { ostatniaSprzedaz = 0; }
 
-            return ios;
+            return ostatniaSprzedaz;
         }
 
         /// <summary>
@@ -94,19 +94,19 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
         /// </summary>
         private decimal PrzelicznikProd(string idArtykulu)
         {
-            decimal pp = 1;
+            decimal przelicznik = 1;
             long idArt;
-            if (!long.TryParse(idArtykulu, out idArt)) return pp;
+            if (!long.TryParse(idArtykulu, out idArt)) return przelicznik;
 
             string jmName = (Configuration.JM_PROD_NAME ?? string.Empty).Replace("'", "''");
             string q = string.Format("select TOP 1 PRZELICZNIK from JEDNOSTKA where ID_ARTYKULU={0} and NAZWA='{1}'",idArt,jmName);
             try
             {
-                pp = Decimal.Parse(SqlHelper.Instance.GetScalar(q).ToString());
+                przelicznik = Decimal.Parse(SqlHelper.Instance.GetScalar(q).ToString());
             }
-            catch (Exception) { pp = 1; }
+            catch (Exception) { przelicznik = 1; }
 
-            return pp;
+            return przelicznik;
         }
 
         public ExportSettingsType ExportSettings

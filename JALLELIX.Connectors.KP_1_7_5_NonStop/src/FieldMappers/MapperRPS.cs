@@ -494,14 +494,14 @@ namespace JALLELIX.Connectors.KP_1_7_5_NonStop.FieldMappers
             if (!long.TryParse(ids, out idKontrahenta)) return 0;
 
             string q = string.Format("select PLATNIK_VAT from KONTRAHENT where ID_KONTRAHENTA = {0}", idKontrahenta);
-            decimal ipl = 0;
+            decimal platnikVat = 0;
             try
             {
-                ipl = Decimal.Parse(SqlHelper.Instance.GetScalar(q).ToString());
+                platnikVat = Decimal.Parse(SqlHelper.Instance.GetScalar(q).ToString());
             }
-            catch (Exception) { ipl = 0; }
+            catch (Exception) { platnikVat = 0; }
 
-            return ipl;
+            return platnikVat;
         }
 
         public ExportSettingsType ExportSettings
